@@ -1,0 +1,11 @@
+namespace pclibCS.Connect
+{
+    /// <summary>
+    /// Transport used to reach the control unit.
+    /// </summary>
+    public enum LnConnectType
+    {
+        Tcp,
+        Usb
+    }
+}

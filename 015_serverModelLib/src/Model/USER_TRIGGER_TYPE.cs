@@ -1,0 +1,57 @@
+using pclibCS.Database.Model;
+using pclibCS.Generated.GeneratedTables;
+
+
+namespace serverModelLib.Model {
+  /// <summary>
+  /// Entity over one USER_TRIGGER_TYPE row, pairing a user id with a trigger type; setters are
+  /// ignored while read-only.
+  /// </summary>
+  public class USER_TRIGGER_TYPE : EntityBase<GenDbUSER_TRIGGER_TYPE, USER_TRIGGER_TYPE> {
+
+    public uint user_id {
+      get { return _row.user_id; }
+      set {
+        if (IsReadOnly) { return; }
+        UpdateColumn("user_id", value);
+        OnPropertyChanged("user_id");
+      }
+    }
+
+    public GenTRIGGER_TYPE trigger_type_id {
+      get { return _row.trigger_type_id; }
+      set {
+        if (IsReadOnly) { return; }
+        UpdateColumn("trigger_type_id", value);
+        OnPropertyChanged("trigger_type_id");
+      }
+    }
+
+    /// <summary>
+    /// New-row constructor: defaults first, then event binding.
+    /// </summary>
+    internal USER_TRIGGER_TYPE(ServerModel model, ModelMapper mapper) 
+      : base(model, mapper) {
+
+      setDefaultValues();
+      bindEvents();
+    }
+
+    /// <summary>
+    /// Existing-row constructor leaves the loaded values as they are and only binds events.
+    /// </summary>
+    internal USER_TRIGGER_TYPE(ServerModel model, ModelMapper mapper, GenDbUSER_TRIGGER_TYPE row) 
+      : base(model, mapper, row) {
+
+      bindEvents();
+
+    }
+
+    private void setDefaultValues() {
+
+    }
+    public static new System.Type RowType = typeof(GenDbUSER_TRIGGER_TYPE);
+
+  }
+
+}

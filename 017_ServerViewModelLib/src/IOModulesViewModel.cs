@@ -1,0 +1,14 @@
+using AppLib;
+
+namespace ServerViewModelLib
+{
+    /// <summary>
+    /// Holds no state or behaviour yet.
+    /// </summary>
+    internal class IOModulesViewModel
+    {
+        public IOModulesViewModel()
+        {
+        }
+    }
+}

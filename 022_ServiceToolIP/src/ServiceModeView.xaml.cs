@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ServiceToolIP
+{
+	public partial class ServiceModeView : Page
+	{
+		public ServiceModeView()
+		{
+			InitializeComponent();
+		}
+	}
+}
