@@ -24,7 +24,7 @@ using Communicator.ViewModel;
 using NAudio.CoreAudioApi;
 using pclibCS;
 using pclibCS.Connect;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using pclibCS.Protocol;
 using pclibCS.Protocol.Transactions;
 using pjsipLibCS;

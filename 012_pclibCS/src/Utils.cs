@@ -59,7 +59,7 @@ namespace pclibCS
             return structArrayMethod.MakeGenericMethod(new []{type}).Invoke(null, new object[]{outArray, size});
         }
 
-        public static object DynamicCast<T>(object obj)
+        public static dynamic DynamicCast<T>(object obj)
         {
             return ((T) obj);
         }
@@ -67,7 +67,7 @@ namespace pclibCS
         /// <summary>
         /// A failed cast arrives wrapped in TargetInvocationException.
         /// </summary>
-        public static object DynamicCast(this Object obj, Type type)
+        public static dynamic DynamicCast(this Object obj, Type type)
         {
             return dynamicCastMethod.MakeGenericMethod(new[] { type }).Invoke(null, new object[] { obj });
         }

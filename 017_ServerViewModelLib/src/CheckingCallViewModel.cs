@@ -8,7 +8,7 @@ using System.Text;
 using AppLib;
 using AppLib.ModalDialogs;
 using Microsoft.Win32;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 using serverModelLib.Model;
 

@@ -13,7 +13,7 @@ using System.Linq;
 
 using System.Windows;
 using NLog;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace ServerViewModelLib
 {

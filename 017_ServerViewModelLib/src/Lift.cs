@@ -7,7 +7,7 @@ using System.Linq.Expressions;
 using System.Collections.Specialized;
 using System.Text;
 using CentralModelLib.Repository;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 using pclibCS.Protocol;
 using System.Windows.Threading;

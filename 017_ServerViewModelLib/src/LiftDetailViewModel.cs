@@ -21,7 +21,7 @@ using Google.Maps;
 using Google.Maps.StaticMaps;
 using Microsoft.Win32;
 using pclibCS.Database.Cache;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using pclibCS.Protocol;
 using pclibCS.Protocol.Transactions;
 using serverModelLib;

@@ -9,7 +9,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using pclibCS.Collections.Specialized;
 using pclibCS.Database.Cache;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using SharedStrings;
 using serverModelLib;
 using serverModelLib.Model;

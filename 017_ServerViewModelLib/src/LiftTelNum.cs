@@ -15,7 +15,7 @@ using GalaSoft.MvvmLight.Messaging;
 using CentralModelLib.Model;
 using serverModelLib.Model;
 using serverModelLib;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace ServerViewModelLib
 {

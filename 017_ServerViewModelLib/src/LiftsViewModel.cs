@@ -18,7 +18,7 @@ using Microsoft.Win32;
 using pclibCS;
 using pclibCS.Database.Cache;
 using pclibCS.External;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 using serverModelLib.Model;
 using SharedStrings;

@@ -3,7 +3,7 @@ using System.Text;
 using serverModelLib.Model;
 using serverModelLib;
 using System.ComponentModel;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using System.Linq.Expressions;
 
 namespace ServerViewModelLib

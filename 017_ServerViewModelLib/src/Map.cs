@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 using serverModelLib.Model;
 

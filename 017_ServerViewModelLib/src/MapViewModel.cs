@@ -6,7 +6,7 @@ namespace ServerViewModelLib
     using CentralGlobalVariables;
     using GalaSoft.MvvmLight.Messaging;
     using Google.Maps;
-    using pclibCS.Generated.GeneratedTables;
+    using static pclibCS.Generated.GeneratedTables;
     using serverModelLib.Model;
     using serverModelLib.Model.ServerModelProvider;
     using SharedStyles.CustomUserControls;

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using AppLib;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib.Model;
 using SharedStrings;
 

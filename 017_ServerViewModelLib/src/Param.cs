@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using AppLib;
 using GalaSoft.MvvmLight.Messaging;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using PARAM = serverModelLib.Model.PARAM;
 
 namespace ServerViewModelLib

@@ -1,5 +1,5 @@
 using AppLib;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 using serverModelLib.Model;
 using System.Collections.Specialized;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
 using pclibCS.Audio;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 using serverModelLib.Model;
 using AppLib.ModalDialogs;

@@ -6,7 +6,7 @@ namespace ServerViewModelLib
     using System.Linq;
     using AppLib;
     using GalaSoft.MvvmLight.Messaging;
-    using pclibCS.Generated.GeneratedTables;
+    using static pclibCS.Generated.GeneratedTables;
     using serverModelLib;
     using serverModelLib.Model;
     using System.Windows.Data;

@@ -1,7 +1,7 @@
 using AppLib;
 using serverModelLib.Model;
 using System.Collections.Generic;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace Communicator.ViewModel {
     /// <summary>

@@ -1,6 +1,6 @@
 using AppLib;
 using NLog;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using pjsipLibCS;
 using serverModelLib.Model;
 using ServerViewModelLib;

@@ -156,6 +156,9 @@ namespace pclibCS.External
             [DllImport(_dllName, EntryPoint = "ln_pclib_version", CallingConvention = CallingConvention.Cdecl)]
             public static extern ELnRet Version(out IntPtr transaction_id, UInt16 tunnel_id);
 
+            [DllImport(_dllName, EntryPoint = "ln_pclib_version2", CallingConvention = CallingConvention.Cdecl)]
+            public static extern ELnRet Version2(out IntPtr transaction_id, UInt16 tunnel_id);
+
             [DllImport(_dllName, EntryPoint = "ln_pclib_auth_ex", CallingConvention = CallingConvention.Cdecl)]
             public static extern ELnRet Auth(string username, string password,
                 string description, ELnDpAuthType auth_type,
@@ -373,6 +376,18 @@ namespace pclibCS.External
         {
             IntPtr transaction_id;
             return Return(EntryPoints.Version(out transaction_id, tunnelId), out errorVal, transaction_id);
+        }
+
+        public static uint? Version2(out int errorVal, UInt16 tunnelId = LN_DP_NO_TUNNEL_ID)
+        {
+            IntPtr transaction_id;
+            return Return(EntryPoints.Version2(out transaction_id, tunnelId), out errorVal, transaction_id);
+        }
+
+        public static uint? UpgradeFw(uint flags, out int errorVal, UInt16 tunnelId = LN_DP_NO_TUNNEL_ID)
+        {
+            IntPtr transaction_id;
+            return Return(EntryPoints.UpgradeFw(flags, out transaction_id, tunnelId), out errorVal, transaction_id);
         }
 
         public static uint? Auth(string username, string password, ELnDpClientType client_type, ELnDpAuthType auth_type, string description, out int errorVal, UInt16 tunnelId = LN_DP_NO_TUNNEL_ID)

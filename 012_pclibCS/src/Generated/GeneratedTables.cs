@@ -362,6 +362,18 @@ namespace pclibCS.Generated
 			this.TableTypesReverse.Add(typeof(GenDbTASK_STATE), GenTABLE_TYPE.TASK_STATE);
 		}
 
+		public void AddGenTableTypeMAP()
+		{
+			this.TableTypes.Add(GenTABLE_TYPE.MAP, typeof(GenDbMAP));
+			this.TableTypesReverse.Add(typeof(GenDbMAP), GenTABLE_TYPE.MAP);
+		}
+
+		public void AddGenTableTypeTIME()
+		{
+			this.TableTypes.Add(GenTABLE_TYPE.TIME, typeof(GenDbTIME));
+			this.TableTypesReverse.Add(typeof(GenDbTIME), GenTABLE_TYPE.TIME);
+		}
+
 		/// <summary>
 		/// A SetTableDefaults method with an empty body leaves the row with its field initialisers
 		/// and zero-filled fields unchanged.
@@ -2864,6 +2876,64 @@ namespace pclibCS.Generated
 			[Constraint(GenCONSTRAINT.NONE)]
 			public UInt32 timestamp = 0; 
 		}
+
+		//
+		// Table MAP
+		//
+		[Serializable]
+		[StructLayout(LayoutKind.Sequential, Pack = 1)]
+		public class GenDbMAP : GenTableBase
+		{
+			//! name of the map service ("default" is the one in use)
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = (50 * 2))]
+			[StringMinLength(1)]
+			[StringMaxLength(49)]
+			[StringMask(@"")]
+			[Constraint(GenCONSTRAINT.UNIQUE)]
+			public byte[] name; 
+			//! API key of the map service
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = (100 * 2))]
+			[StringMinLength(0)]
+			[StringMaxLength(99)]
+			[StringMask(@"^[\x00-\x7F]*$")]
+			[Constraint(GenCONSTRAINT.NONE)]
+			public byte[] key; 
+			//! URL of the map images
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = (256 * 2))]
+			[StringMinLength(0)]
+			[StringMaxLength(255)]
+			[StringMask(@"^[\x00-\x7F]*$")]
+			[Constraint(GenCONSTRAINT.NONE)]
+			public byte[] url_map; 
+			//! URL of the geocoding service
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = (256 * 2))]
+			[StringMinLength(0)]
+			[StringMaxLength(255)]
+			[StringMask(@"^[\x00-\x7F]*$")]
+			[Constraint(GenCONSTRAINT.NONE)]
+			public byte[] url_addr; 
+			//! status of task
+			[Constraint(GenCONSTRAINT.NONE)]
+			public Int32 state = 0; 
+			//! updated on table change
+			[Constraint(GenCONSTRAINT.NONE)]
+			public UInt32 timestamp = 0; 
+		}
+
+		//
+		// Table TIME
+		//
+		[Serializable]
+		[StructLayout(LayoutKind.Sequential, Pack = 1)]
+		public class GenDbTIME : GenTableBase
+		{
+			//! server time, seconds since 1970-01-01 UTC
+			[Constraint(GenCONSTRAINT.NONE)]
+			public UInt32 time = 0; 
+			//! updated on table change
+			[Constraint(GenCONSTRAINT.NONE)]
+			public UInt32 timestamp = 0; 
+		}
 		/// <summary>
 		/// Several row fields default to or are stored as members of the enums below. Their
 		/// implicit numbering from 0 is what gets marshalled, so inserting or reordering members
@@ -3140,6 +3210,10 @@ namespace pclibCS.Generated
 			TASK_STATE,
 			//! Table ERROR_CALL
 			ERROR_CALL,
+			//! Table MAP
+			MAP,
+			//! Table TIME
+			TIME,
 			/// <summary>
 			/// This is the loop bound used by the registry constructor and by Clear. New kinds must
 			/// be added before it.

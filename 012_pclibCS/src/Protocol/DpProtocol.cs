@@ -292,7 +292,7 @@ namespace pclibCS.Protocol
             {
                 switch (_connection.type)
                 {                        
-                    case ELnCommunicationType.SERIAL:
+                    case ELnDpConnectionType.COM:
                         ConnectionString = "";                        
                         break;
                     default:
@@ -340,7 +340,7 @@ namespace pclibCS.Protocol
             // Stopped first so that later polls do not start another disconnect.
             _disconnectTimer.Stop();
             // One final pass with disconnectedByHost set, so transactions reported as CANCELED
-            // complete with NotConnected as their error source before Stop cancels and clears the
+            // complete with DisconnectedByHost as their error source before Stop cancels and clears the
             // groups.
             Process(null, true);
             _logger.Info("processor was disconnected");
@@ -531,9 +531,9 @@ namespace pclibCS.Protocol
                 case ELnDpTransactionStatus.CANCELED:
                     _logger.Warn("transaction canceled, transaction {0}, Id:{1}", tran.ToString(), tran.Id);
                     grp.SetTranProgress(tran, act_tran_progress = 100);
-                    // A cancellation during a host disconnect is reported as NotConnected rather
+                    // A cancellation during a host disconnect is reported as DisconnectedByHost rather
                     // than as a transaction error.
-                    grp.SetCompleted(tran, true, true, disconnectedByHost ? TransactionErrorSourceType.NotConnected : TransactionErrorSourceType.TransactionError);
+                    grp.SetCompleted(tran, true, true, disconnectedByHost ? TransactionErrorSourceType.DisconnectedByHost : TransactionErrorSourceType.TransactionError);
                     break;
                 case ELnDpTransactionStatus.NOT_A_TRANSACTION:
                     _logger.Error(string.Format("transaction not found (NOT_A_TRANSACTION), transaction {0}, Id:{1}", tran.ToString(), tran.Id));

@@ -50,13 +50,13 @@ namespace pclibCS.Protocol
             }
 
             // An ErrorCode above OkErrorCode right after Start counts as a failed start. Such
-            // transactions complete at once, as NotConnected while the protocol is offline.
+            // transactions complete at once, as DisconnectedByHost while the protocol is offline.
             for (int i = _transactions.Count - 1; i >= 0; i--)
             {
                 Transaction act_tran = _transactions[i];
                 if (act_tran.ErrorCode > 0)
                 {
-                    SetCompleted(act_tran, true, true, DpProtocol._instance.IsConnected ? TransactionErrorSourceType.TransactionError : TransactionErrorSourceType.NotConnected);
+                    SetCompleted(act_tran, true, true, DpProtocol._instance.IsConnected ? TransactionErrorSourceType.TransactionError : TransactionErrorSourceType.DisconnectedByHost);
                 }
             }
         }

@@ -31,6 +31,14 @@ namespace pclibCS.Protocol
             _runningTransactions.Add(null);
         }
 
+        public Sequence(bool stopOnError = true,
+                      AllTransCompletedEventHandler allTransDone = null,
+                      TranCompletedEventHandler tranDone = null,
+                      TranProgressChangedEventHandler tranProgress = null)
+            : this(stopOnError, allTransDone, tranDone, tranProgress, null)
+        {
+        }
+
         // jeden transakce v seq. skoncila
         internal override void OnTranCompleted(Transaction tran, bool error, TransactionErrorSourceType errorType)
         {
@@ -92,9 +100,9 @@ namespace pclibCS.Protocol
             _runningTransactions[0] = _transactions[_runningTransaction];            
             if (!StartTran())
             {
-                // Reported as NotConnected while the protocol is offline, so callers can tell a
+                // Reported as DisconnectedByHost while the protocol is offline, so callers can tell a
                 // link loss from a device error.
-                SetCompleted(_transactions[_runningTransaction], true, true, DpProtocol._instance.IsConnected ? TransactionErrorSourceType.TransactionError : TransactionErrorSourceType.NotConnected);
+                SetCompleted(_transactions[_runningTransaction], true, true, DpProtocol._instance.IsConnected ? TransactionErrorSourceType.TransactionError : TransactionErrorSourceType.DisconnectedByHost);
             }
         }
 

@@ -103,6 +103,21 @@ namespace pclibCS.Protocol
             return true;
         }
 
+        /// <summary>
+        /// Takes the id that a native start returned, or keeps the error code when it returned none.
+        /// </summary>
+        internal bool Started(uint? id, int errorVal)
+        {
+            if (id == null)
+            {
+                _logger.Error("transaction {0} not started, error:{1}", ToString(), errorVal);
+                ErrorCode = errorVal;
+                return false;
+            }
+            Id = id.Value;
+            return true;
+        }
+
         internal virtual void Update(IntPtr data, ELnDpTransactionStatus status)
         {
             Status = status;

@@ -1,5 +1,5 @@
 using pclibCS.External;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace pclibCS.Database.Cache
 {

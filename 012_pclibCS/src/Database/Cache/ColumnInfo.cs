@@ -1,6 +1,6 @@
 using System;
 using pclibCS.Database.Cache.Attributes;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace pclibCS.Database.Cache
 {

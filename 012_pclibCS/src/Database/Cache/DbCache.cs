@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Generated = pclibCS.Generated.GeneratedTables;
 using pclibCS.Database.Model;
 using pclibCS.Protocol;
 using External = pclibCS.External;
@@ -12,6 +11,7 @@ using NLog.Core;
 
 namespace pclibCS.Database.Cache
 {
+    using Generated = pclibCS.Generated.GeneratedTables;
     /// <summary>
     /// Represents the main working class of whole dll. Each access to the database is some way
     /// connected with this class. The class takes care about all reads, writes, saves and so on. It is
@@ -356,7 +356,7 @@ namespace pclibCS.Database.Cache
         {
             // Sends every row already in the tables as a create, one event per non-empty table.
             // This lets a mapper that attaches late fill itself.
-            for (int i = (int)Generated.GenTABLE_TYPE.ACCOUNT; i < (int)Generated.GenTABLE_TYPE.UNKNOWN; i++)
+            for (int i = (int)Generated.GenTABLE_TYPE.PARAM; i < (int)Generated.GenTABLE_TYPE.MAX; i++)
             {
                 var elements = Generated.GetInstance().Tables[(Generated.GenTABLE_TYPE)i];
                 List<ChangedRow> changedRows = new List<ChangedRow>();
@@ -417,8 +417,8 @@ namespace pclibCS.Database.Cache
             BuildReferences();
             BuildInfoAboutTables();
             _beforeSaveTransactions = new List<Transaction>();
-            // Notifications start enabled for every table, counting from index zero up to UNKNOWN.
-            for (int tableId = 0; tableId < (int)Generated.GenTABLE_TYPE.UNKNOWN; tableId++)
+            // Notifications start enabled for every table, counting from index zero up to MAX.
+            for (int tableId = 0; tableId < (int)Generated.GenTABLE_TYPE.MAX; tableId++)
             {
                 SetNotificationToTable((Generated.GenTABLE_TYPE)tableId, true);
             }
@@ -1039,10 +1039,10 @@ namespace pclibCS.Database.Cache
         /// </summary>
         private void BuildReferences()
         {
-            for (int i = (int)Generated.GenTABLE_TYPE.ACCOUNT; i < (int)Generated.GenTABLE_TYPE.UNKNOWN; i++)
+            for (int i = (int)Generated.GenTABLE_TYPE.PARAM; i < (int)Generated.GenTABLE_TYPE.MAX; i++)
             {
                 _references.Add((Generated.GenTABLE_TYPE)i, new List<Reference>());
-                for (int j = (int)Generated.GenTABLE_TYPE.ACCOUNT; j < (int)Generated.GenTABLE_TYPE.UNKNOWN; j++)
+                for (int j = (int)Generated.GenTABLE_TYPE.PARAM; j < (int)Generated.GenTABLE_TYPE.MAX; j++)
                 {
                     foreach (FieldInfo fieldInfo in Generated.GetInstance().TableTypes[(Generated.GenTABLE_TYPE)j].GetFields())
                     {
@@ -1084,7 +1084,7 @@ namespace pclibCS.Database.Cache
 
         private void BuildInfoAboutTables()
         {
-            for (int i = (int)Generated.GenTABLE_TYPE.ACCOUNT; i < (int)Generated.GenTABLE_TYPE.UNKNOWN; i++)
+            for (int i = (int)Generated.GenTABLE_TYPE.PARAM; i < (int)Generated.GenTABLE_TYPE.MAX; i++)
             {
                 _infoAboutTables.Add((Generated.GenTABLE_TYPE)i, new Dictionary<string, ColumnInfo>());
                 foreach (FieldInfo fieldInfo in Generated.GetInstance().TableTypes[(Generated.GenTABLE_TYPE)i].GetFields())

@@ -1,4 +1,4 @@
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace pclibCS.Database.Cache
 {

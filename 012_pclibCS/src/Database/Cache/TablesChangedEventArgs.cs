@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace pclibCS.Database.Cache
 {

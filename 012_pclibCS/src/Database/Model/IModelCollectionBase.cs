@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using System.Collections;
 
 namespace pclibCS.Database.Model

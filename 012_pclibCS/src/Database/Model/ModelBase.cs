@@ -2,10 +2,9 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Reflection;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using pclibCS.Database.Cache.Attributes;
 using pclibCS.External;
-using Pool;
 
 namespace pclibCS.Database.Model
 {

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using pclibCS.Database.Cache;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using pclibCS.External;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -32,13 +32,13 @@ namespace pclibCS.Database.Model
             if (_cache.RemoveRow(row.GetRow()))
             {
                 _cache.AddCRUDAction(new CRUDAction(ELnCRUDType.Delete, row.GetRow(), row.GetRow(), 
-                    GenTableBase.GetInstance().TableTypesReverse[row.GetRow().GetType()], null));
+                    GeneratedTables.GetInstance().TableTypesReverse[row.GetRow().GetType()], null));
             }
         }
 
         public void Read(Action<GenTableBase[]> done, Type tableType)
         {
-            _cache.Read(done, new RowId() {TableId = GenTableBase.GetInstance().TableTypesReverse[tableType]}, true);
+            _cache.Read(done, new RowId() {TableId = GeneratedTables.GetInstance().TableTypesReverse[tableType]}, true);
         }
 
         /// <summary>
@@ -49,9 +49,9 @@ namespace pclibCS.Database.Model
         {
             if (_cache != null)
             {
-                GenTableBase row = _cache.GetRow(new RowId() { TableId = GenTableBase.GetInstance().TableTypesReverse[tableType], Id = rowId});
+                GenTableBase row = _cache.GetRow(new RowId() { TableId = GeneratedTables.GetInstance().TableTypesReverse[tableType], Id = rowId});
                 if (row == null || forceRead)
-                    _cache.Read(done, new RowId() { TableId = GenTableBase.GetInstance().TableTypesReverse[tableType], Id = rowId}, true);
+                    _cache.Read(done, new RowId() { TableId = GeneratedTables.GetInstance().TableTypesReverse[tableType], Id = rowId}, true);
 
                 if (forceRead)
                     return null;
@@ -84,7 +84,7 @@ namespace pclibCS.Database.Model
             if (!AreTwoRowsSame(row, origRow))
             {
                 _cache.AddCRUDAction(new CRUDAction(ELnCRUDType.Update, row, origRow,
-                GenTableBase.GetInstance().TableTypesReverse[origRow.GetType()], column));
+                GeneratedTables.GetInstance().TableTypesReverse[origRow.GetType()], column));
             }
         }
 
@@ -97,7 +97,7 @@ namespace pclibCS.Database.Model
             if (_cache.AddRow(row))
             {
                 _cache.AddCRUDAction(new CRUDAction(ELnCRUDType.Create, row, row, 
-                    GenTableBase.GetInstance().TableTypesReverse[row.GetType()], null));
+                    GeneratedTables.GetInstance().TableTypesReverse[row.GetType()], null));
             }
         }
 

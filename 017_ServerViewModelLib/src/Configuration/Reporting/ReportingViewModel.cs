@@ -7,7 +7,7 @@ using System.Windows;
 using AppLib;
 using AppLib.ModalDialogs;
 using CentralViewModelLib.Configuration;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib.Model;
 using serverModelLib.msgUnils;
 using serverViewModelLib.MainInterface;

@@ -1,5 +1,5 @@
 using System;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace pclibCS.Database.Cache.Attributes
 {
@@ -11,9 +11,9 @@ namespace pclibCS.Database.Cache.Attributes
     {
         public bool IsUnique { get; set; }
 
-        public ConstraintAttribute(int constraint)
+        public ConstraintAttribute(GenCONSTRAINT constraint)
         {
-            GenCONSTRAINT constraintEnum = (GenCONSTRAINT)constraint;
+            GenCONSTRAINT constraintEnum = constraint;
             // Only the bit with value 4 is read and other bits are ignored, e.g. 6 gives unique
             // and 3 does not.
             IsUnique = ((int)constraintEnum & 4) > 0;

@@ -7,7 +7,7 @@ using System.Linq;
 using AppLib;
 using GalaSoft.MvvmLight.Messaging;
 using pclibCS.Database.Cache;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 using serverModelLib.Model;
 using ServerViewModelLib.Configuration.Dashboard.ViewModels;

@@ -1,0 +1,28 @@
+using System;
+using System.Runtime.InteropServices;
+using pclibCS.Generated;
+
+namespace pclibCS.External
+{
+    /// <summary>
+    /// One action of a cnf save, marshalled as { int32 action_type; int32 table_id; void* row; }
+    /// (natural alignment). row points to the GenDb row, whose struct_len gives its size. Row is a
+    /// property, so only RowPtr is marshalled.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public class ELnCRUDAction
+    {
+        public ELnCRUDType ActionType;
+        public GeneratedTables.GenTABLE_TYPE TableId;
+        public IntPtr RowPtr;
+
+        public GeneratedTables.GenTableBase Row { get; set; }
+
+        public ELnCRUDAction(ELnCRUDType actionType, GeneratedTables.GenTABLE_TYPE tableId, GeneratedTables.GenTableBase row)
+        {
+            ActionType = actionType;
+            TableId = tableId;
+            Row = row;
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using pclibCS.Database.Cache;
+using pclibCS.Database.Model;
+using Xunit;
+using static pclibCS.Generated.GeneratedTables;
+
+namespace pclibCS.Tests
+{
+    public class DbCacheTests : ProtocolTest
+    {
+        /// <summary>
+        /// A table's model row, as serverModelLib's models wrap one.
+        /// </summary>
+        private class Row<T> : ModelBase<T> where T : GenTableBase, new()
+        {
+            public Row(ModelMapper mapper) : base(mapper) { }
+            public T Data { get { return _row; } }
+            public void Set(string column, object value) { UpdateColumn(column, value); }
+        }
+
+        private readonly DbCache _cache = DbCache.GetInstance();
+        private readonly ModelMapper _mapper = new ModelMapper();
+
+        public DbCacheTests()
+        {
+            _cache.IsConnected = true;
+            _mapper.SetDatabaseCache(_cache);
+            _cache.SetDbMapper(_mapper);
+        }
+
+        /// <summary>
+        /// Creates a plan and a row that refers to it, both under generated ids, and saves them.
+        /// </summary>
+        private Tuple<Row<GenDbPLAN>, Row<GenDbLIFT_GROUP_PLAN>> SavePlanAndLink()
+        {
+            return Run<Tuple<Row<GenDbPLAN>, Row<GenDbLIFT_GROUP_PLAN>>>(done =>
+            {
+                var plan = new Row<GenDbPLAN>(_mapper);
+                plan.Set("name", "Ground floor");
+                Assert.True(((IModelBase)plan).AcceptRow());
+                var link = new Row<GenDbLIFT_GROUP_PLAN>(_mapper);
+                link.Set("plan_id", plan.GetRowId());
+                Assert.True(((IModelBase)link).AcceptRow());
+                Assert.True(plan.GetRowId() >= 0x80000000);
+                _cache.Save(saved =>
+                {
+                    Assert.True(saved);
+                    done(Tuple.Create(plan, link));
+                });
+            });
+        }
+
+        [Fact]
+        public void Save_ReplacesGeneratedIdsAndReadGetsTheRows()
+        {
+            var plan = SavePlanAndLink().Item1;
+
+            Assert.True(plan.GetRowId() < 0x80000000);
+            Assert.False(_cache.DbDirty());
+            var rows = Run<GenTableBase[]>(done => _mapper.Read(r => done(r), typeof(GenDbPLAN)));
+            var read = (GenDbPLAN)rows.Single(r => r.id == plan.GetRowId());
+            Assert.Equal("Ground floor", ModelMapper.GetEncodedString(read.name));
+        }
+
+        [Fact]
+        public void TableChangeNotification_RefreshesTheCachedRow()
+        {
+            Protocol.DbVersionMatched();
+            var updated = new TaskCompletionSource<GenTableBase>();
+            _mapper.RowUpdated += (row, column) => { if (column == "plan_id") updated.TrySetResult(row); };
+
+            var saved = SavePlanAndLink();
+
+            // The server gave the link the plan's new id; the notification brings it to the cache.
+            Assert.True(updated.Task.Wait(10000));
+            Assert.Equal(saved.Item2.GetRowId(), updated.Task.Result.id);
+            Assert.Equal(saved.Item1.GetRowId(), saved.Item2.Data.plan_id);
+        }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            _cache.ClearInstance();
+        }
+    }
+}
