@@ -30,13 +30,13 @@ namespace UnzipHelp
                 psi.FileName = "7za.exe";
                 // -y answers yes to every archiver prompt, and -o takes the output folder with no
                 // space, so this unpacks cz.zip into help\cz under the working directory.
-                psi.Arguments = "x -yohelp\\cz help\\cz\\cz.zip";
+                psi.Arguments = "x -y -o" + Path.Combine("help", "cz") + " " + Path.Combine("help", "cz", "cz.zip");
                 psi.WindowStyle = ProcessWindowStyle.Hidden;
                 // Process.Start returns without waiting, so both archives may unpack at once and
                 // after this method ends.
                 Process.Start(psi);
                 // Only the arguments change, so the same folder and hidden window apply.
-                psi.Arguments = "x -yohelp\\en help\\en\\en.zip";
+                psi.Arguments = "x -y -o" + Path.Combine("help", "en") + " " + Path.Combine("help", "en", "en.zip");
                 Process.Start(psi);
             }
             catch {  }
@@ -49,7 +49,7 @@ namespace UnzipHelp
             string appLocation = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             try
             {
-            var unpackedDirectory = Directory.EnumerateFiles(Path.Combine(appLocation,"help"), "", SearchOption.AllDirectories);
+            var unpackedDirectory = Directory.EnumerateFiles(Path.Combine(appLocation,"help"), "*", SearchOption.AllDirectories);
             foreach (var file in unpackedDirectory)
             {
                 File.Delete(file);

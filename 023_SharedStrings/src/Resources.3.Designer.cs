@@ -649,6 +649,24 @@ namespace SharedStrings {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized string similar to The configuration was loaded, but it contains errors..
+        /// </summary>
+        public static string ConfigurationEditorCfgError {
+            get {
+                return ResourceManager.GetString("ConfigurationEditorCfgError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check the configuration in the editor and save it to the device again..
+        /// </summary>
+        public static string ConfigurationEditorCfgErrorSugg {
+            get {
+                return ResourceManager.GetString("ConfigurationEditorCfgErrorSugg", resourceCulture);
+            }
+        }
+        
         public static string ConfigurationEditorErrorOpenFromFile {
             get {
                 return ResourceManager.GetString("ConfigurationEditorErrorOpenFromFile", resourceCulture);

@@ -1891,5 +1891,140 @@ namespace SharedStrings {
                 return ResourceManager.GetString("True", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Try it again..
+        /// </summary>
+        public static string TryItAgain {
+            get {
+                return ResourceManager.GetString("TryItAgain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to open the file..
+        /// </summary>
+        public static string UnableToOpenFile {
+            get {
+                return ResourceManager.GetString("UnableToOpenFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to save the file..
+        /// </summary>
+        public static string UnableToSaveFile {
+            get {
+                return ResourceManager.GetString("UnableToSaveFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unknown.
+        /// </summary>
+        public static string Unknown {
+            get {
+                return ResourceManager.GetString("Unknown", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unknown caller.
+        /// </summary>
+        public static string UnknownCaller {
+            get {
+                return ResourceManager.GetString("UnknownCaller", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Upgrading.
+        /// </summary>
+        public static string Upgrading {
+            get {
+                return ResourceManager.GetString("Upgrading", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to User.
+        /// </summary>
+        public static string User {
+            get {
+                return ResourceManager.GetString("User", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} {1} is calling.
+        /// </summary>
+        public static string UserCalling {
+            get {
+                return ResourceManager.GetString("UserCalling", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Do you really want to change the role of this user?.
+        /// </summary>
+        public static string UserRoleChangeMessage {
+            get {
+                return ResourceManager.GetString("UserRoleChangeMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The rights of the user change with the new role..
+        /// </summary>
+        public static string UserRoleChangeSolution {
+            get {
+                return ResourceManager.GetString("UserRoleChangeSolution", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change of user role.
+        /// </summary>
+        public static string UserRoleChangeTitle {
+            get {
+                return ResourceManager.GetString("UserRoleChangeTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Value.
+        /// </summary>
+        public static string Value {
+            get {
+                return ResourceManager.GetString("Value", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Verify.
+        /// </summary>
+        public static string Verify {
+            get {
+                return ResourceManager.GetString("Verify", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Voice messages saved successfully..
+        /// </summary>
+        public static string VoiceMessagesSavedSuccessfully {
+            get {
+                return ResourceManager.GetString("VoiceMessagesSavedSuccessfully", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Wrong format.
+        /// </summary>
+        public static string WrongFormat {
+            get {
+                return ResourceManager.GetString("WrongFormat", resourceCulture);
+            }
+        }
     }
 }

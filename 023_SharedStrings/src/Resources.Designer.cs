@@ -545,6 +545,15 @@ namespace SharedStrings {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized string similar to Call agent server.
+        /// </summary>
+        public static string CallAgentServer {
+            get {
+                return ResourceManager.GetString("CallAgentServer", resourceCulture);
+            }
+        }
+        
         public static string CallCompletedElsewhereNote {
             get {
                 return ResourceManager.GetString("CallCompletedElsewhereNote", resourceCulture);

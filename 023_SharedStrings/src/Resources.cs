@@ -744,6 +744,15 @@ namespace SharedStrings {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Saving to the database failed..
+        /// </summary>
+        public static string DB_SaveFailed {
+            get {
+                return ResourceManager.GetString("DB_SaveFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Shaft bottom.
         /// </summary>
         public static string DB_SHAFT_BOTTOM {

@@ -1,0 +1,26 @@
+using System.IO;
+using Xunit;
+
+namespace SetupHelpers.Tests
+{
+    public class UnzipHelpTests
+    {
+        [Fact]
+        public void InstallUnpacksBothHelpsAndUninstallRemovesThem()
+        {
+            var dir = Run.Folder("UnzipHelp.dll", "7za.exe");
+            Run.Zip(Path.Combine(dir, "help", "cz", "cz.zip"), "index.html", "cz");
+            Run.Zip(Path.Combine(dir, "help", "en", "en.zip"), "index.html", "en");
+
+            // The host's output ends when the 7za processes it started have ended.
+            var (code, output) = Run.Installer(dir, "UnzipHelp.dll");
+            Assert.True(code == 0, output);
+            Assert.Equal("cz", File.ReadAllText(Path.Combine(dir, "help", "cz", "index.html")));
+            Assert.Equal("en", File.ReadAllText(Path.Combine(dir, "help", "en", "index.html")));
+
+            (code, output) = Run.Installer(dir, "UnzipHelp.dll", "/u");
+            Assert.True(code == 0, output);
+            Assert.False(Directory.Exists(Path.Combine(dir, "help")));
+        }
+    }
+}
