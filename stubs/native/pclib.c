@@ -16,10 +16,11 @@
  * - Files: the peer's file system is the folder named by PCLIB_REMOTE_ROOT (default
  *   /tmp/pclib-remote); a remote path is taken relative to it. Through a tunnel to peer id N
  *   the paths are relative to its sub-folder N, and a tunnel opens only where that folder exists.
- * - cnf get_list / get_item / save keep the configuration tables in memory, as rows in the
- *   GenDb layouts of pclibCS.Generated.GeneratedTables (row_sizes below). A save applies all its
- *   actions or none, gives new rows the next id of their table, answers one result per action
- *   in order, and queues a CNF_NOTIFY server transaction listing the changed rows.
+ * - cnf get_list / get_item / save keep the configuration tables in memory for the life of the
+ *   process, as rows in the GenDb layouts of pclibCS.Generated.GeneratedTables (row_sizes
+ *   below). A save applies all its actions or none, gives new rows the next id of their table,
+ *   answers one result per action in order, and queues a CNF_NOTIFY server transaction listing
+ *   the changed rows.
  * - compute_hash writes SHA-256 in hex into the caller's buffer; calc_crc32 is the zlib CRC-32.
  * - is_valid_signed_file always refuses (the licence check stays in force); firmware upgrade
  *   packages are refused for the same reason. No USB devices are found and no device log is held.
@@ -50,7 +51,7 @@ enum { T_UNKNOWN, T_VERSION, T_AUTH, T_FILE_SEND, T_FILE_RECV, T_CNF_INSERT, T_C
 enum { CRUD_DELETE, CRUD_UPDATE, CRUD_CREATE };
 /* ELnDpErrorCodes */
 enum { E_FILE_NOT_FOUND = 12, E_CANNOT_OPEN, E_CNF_GET_ITEM = 18, E_CNF_GET_LIST,
-       E_UPGRADE_PKG_NOT_VALID = 22, E_DIR_NOT_FOUND, E_CNF_SAVE = 25, E_FILE_REMOVE = 31,
+       E_UPGRADE_PKG_NOT_VALID = 22, E_DIR_NOT_FOUND, E_FILE_REMOVE = 31,
        E_FILE_NOT_SAVED, E_UNKNOWN_TUNNEL, E_FILE_DIR_NOT_CREATED = 33, E_DEVICE_NOT_FOUND = 39 };
 
 #define MAX_PATH_LEN 255
@@ -100,6 +101,8 @@ static const uint32_t row_sizes[] = {
     24,   /* REPORT_USER_DESTINATION */
     1636, /* TASK_STATE */
     852,  /* ERROR_CALL */
+    1340, /* MAP */
+    16,   /* TIME */
 };
 #define TABLES_COUNT (sizeof row_sizes / sizeof *row_sizes)
 
@@ -261,22 +264,27 @@ static void make_parents(char *path)
     }
 }
 
-/* Copies a file, reporting progress on the way. */
+/* Copies a file, reporting progress on the way; errors name the remote or the local path. */
 static int copy_file(transaction_t *t, const char *from, const char *to, int remote_source)
 {
-    FILE *in = fopen(from, "rb"), *out;
+    FILE *in = fopen(from, "rb"), *out = NULL;
     char buf[65536];
     size_t n, done = 0;
     struct stat st;
     if (!in || stat(from, &st) || S_ISDIR(st.st_mode)) {
+        if (remote_source)
+            set_error(t, E_FILE_NOT_FOUND, "file not found", t->remote);
+        else
+            set_error(t, E_CANNOT_OPEN, "cannot open", t->local);
+    } else if (!(out = fopen(to, "wb"))) {
+        if (remote_source)
+            set_error(t, E_CANNOT_OPEN, "cannot open", t->local);
+        else
+            set_error(t, E_FILE_NOT_SAVED, "file not saved", t->remote);
+    }
+    if (!out) {
         if (in)
             fclose(in);
-        set_error(t, remote_source ? E_FILE_NOT_FOUND : E_CANNOT_OPEN, "file not found", from);
-        return -1;
-    }
-    if (!(out = fopen(to, "wb"))) {
-        fclose(in);
-        set_error(t, remote_source ? E_CANNOT_OPEN : E_FILE_NOT_SAVED, "cannot open", to);
         return -1;
     }
     while ((n = fread(buf, 1, sizeof buf, in)) > 0) {
@@ -289,7 +297,10 @@ static int copy_file(transaction_t *t, const char *from, const char *to, int rem
         }
     }
     fclose(in);
-    return fclose(out) ? (set_error(t, remote_source ? E_CANNOT_OPEN : E_FILE_NOT_SAVED, "cannot write", to), -1) : 0;
+    if (!fclose(out))
+        return 0;
+    set_error(t, E_FILE_NOT_SAVED, "file not saved", remote_source ? t->local : t->remote);
+    return -1;
 }
 
 static uint32_t crc32_update(uint32_t crc, const uint8_t *p, size_t n)
@@ -400,13 +411,15 @@ static int run_tunnel(transaction_t *t)
         pthread_mutex_unlock(&lock);
         return ret;
     }
-    snprintf(path, sizeof path, "%s/%u", remote_root(), t->arg2);
+    char peer[16];
+    snprintf(peer, sizeof peer, "%u", t->arg2);
+    snprintf(path, sizeof path, "%s/%s", remote_root(), peer);
     tunnel_t *free_slot = find_tunnel(0);
     for (size_t i = 0; !free_slot && i < sizeof tunnels / sizeof *tunnels; i++)
         if (!tunnels[i].id)
             free_slot = &tunnels[i];
     if (stat(path, &st) || !S_ISDIR(st.st_mode))
-        set_error(t, E_DEVICE_NOT_FOUND, "peer not found", path);
+        set_error(t, E_DEVICE_NOT_FOUND, "peer not found", peer);
     else if (!free_slot)
         set_error(t, E_UNKNOWN_TUNNEL, "too many tunnels", NULL);
     else {

@@ -26,7 +26,7 @@ namespace pclibCS.Tests
 
         /// <summary>
         /// Mono's Dispatcher.BeginInvoke is not implemented, so the frames come to this test's own
-        /// callback, opened through Player.EntryPoints as Player.VideoPlayerOpen opens it.
+        /// callback, opened through External.EntryPoints as External.VideoPlayerOpen opens it.
         /// </summary>
         [Fact]
         public void Archives_AreListedAndOneIsPlayed()
