@@ -1,5 +1,4 @@
 using System;
-using MileFen.Usb.DataStructs;
 using AppLib.Annotations;
 
 namespace AppLib.Connect

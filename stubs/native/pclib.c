@@ -21,6 +21,8 @@
  *   below). A save applies all its actions or none, gives new rows the next id of their table,
  *   answers one result per action in order, and queues a CNF_NOTIFY server transaction listing
  *   the changed rows.
+ * - Auth accepts any user, unless PCLIB_PASSWORD is set: then another password is refused
+ *   with LN_DP_ERR_CODE_NOT_AUTH.
  * - compute_hash writes SHA-256 in hex into the caller's buffer; calc_crc32 is the zlib CRC-32.
  * - is_valid_signed_file always refuses (the licence check stays in force); firmware upgrade
  *   packages are refused for the same reason. No USB devices are found and no device log is held.
@@ -50,7 +52,7 @@ enum { T_UNKNOWN, T_VERSION, T_AUTH, T_FILE_SEND, T_FILE_RECV, T_CNF_INSERT, T_C
 /* ELnCRUDType */
 enum { CRUD_DELETE, CRUD_UPDATE, CRUD_CREATE };
 /* ELnDpErrorCodes */
-enum { E_FILE_NOT_FOUND = 12, E_CANNOT_OPEN, E_CNF_GET_ITEM = 18, E_CNF_GET_LIST,
+enum { E_NOT_AUTH = 10, E_FILE_NOT_FOUND = 12, E_CANNOT_OPEN, E_CNF_GET_ITEM = 18, E_CNF_GET_LIST,
        E_UPGRADE_PKG_NOT_VALID = 22, E_DIR_NOT_FOUND, E_FILE_REMOVE = 31,
        E_FILE_NOT_SAVED, E_UNKNOWN_TUNNEL, E_FILE_DIR_NOT_CREATED = 33, E_DEVICE_NOT_FOUND = 39 };
 
@@ -618,6 +620,10 @@ static int run(transaction_t *t)
         *(uint16_t *)t->data = version[0] << 8 | version[1];
         return 0;
     case T_AUTH:
+        if (getenv("PCLIB_PASSWORD") && strcmp(getenv("PCLIB_PASSWORD"), t->local) != 0) {
+            set_error(t, E_NOT_AUTH, "not authorized", t->remote);
+            return -1;
+        }
         return 0;
     case T_UPGRADE_FW:
         set_error(t, E_UPGRADE_PKG_NOT_VALID, "upgrade package not valid", NULL);
@@ -818,9 +824,8 @@ int ln_pclib_version2(intptr_t *transaction_id, uint16_t tunnel_id)
 int ln_pclib_auth_ex(const char *username, const char *password, const char *description, int auth_type,
                      int client_type, intptr_t *transaction_id, uint16_t tunnel_id)
 {
-    (void)password;
     (void)description;
-    return start(T_AUTH, username, NULL, tunnel_id, auth_type, client_type, NULL, transaction_id);
+    return start(T_AUTH, username, password, tunnel_id, auth_type, client_type, NULL, transaction_id);
 }
 
 int ln_pclib_file_send(const char *remote, const char *local, intptr_t *transaction_id, uint16_t tunnel_id)

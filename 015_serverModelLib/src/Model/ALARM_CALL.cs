@@ -1,7 +1,6 @@
 using System;
 using pclibCS.Database.Model;
-using pclibCS.Database.Sql;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace serverModelLib.Model
 {
@@ -53,7 +52,7 @@ namespace serverModelLib.Model
         
                     public string tel_num
                     {
-                        get { return _row.tel_num; }
+                        get { return GetStringColumnValue(_row.tel_num); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -65,7 +64,7 @@ namespace serverModelLib.Model
         
                     public string sn_number
                     {
-                        get { return _row.sn_number; }
+                        get { return GetStringColumnValue(_row.sn_number); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -179,7 +178,7 @@ namespace serverModelLib.Model
         
                     public string note
                     {
-                        get { return _row.note; }
+                        get { return GetStringColumnValue(_row.note); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -246,6 +245,42 @@ namespace serverModelLib.Model
 
                             UpdateColumn("_shaft", value);
                             OnPropertyChanged("shaft");
+                        }
+                    }
+        
+                    public int duration
+                    {
+                        get { return _row.duration; }
+                        set
+                        {
+                            if (IsReadOnly) return;
+
+                            UpdateColumn("duration", value);
+                            OnPropertyChanged("duration");
+                        }
+                    }
+        
+                    public int internal_call
+                    {
+                        get { return _row.internal_call; }
+                        set
+                        {
+                            if (IsReadOnly) return;
+
+                            UpdateColumn("internal_call", value);
+                            OnPropertyChanged("internal_call");
+                        }
+                    }
+        
+                    public int completed_elsewhere
+                    {
+                        get { return _row.completed_elsewhere; }
+                        set
+                        {
+                            if (IsReadOnly) return;
+
+                            UpdateColumn("completed_elsewhere", value);
+                            OnPropertyChanged("completed_elsewhere");
                         }
                     }
         

@@ -1,7 +1,7 @@
 using System;
 using pclibCS.Database.Model;
 using pclibCS.Generated;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace serverModelLib.Model
 {
@@ -27,13 +27,13 @@ namespace serverModelLib.Model
 		//tel_num
 		public string tel_num
 		{
-			get { return _row.tel_num;}
+			get { return GetStringColumnValue(_row.tel_num);}
 			set { if (IsReadOnly) return; UpdateColumn("tel_num", value); OnPropertyChanged("tel_num"); }
 		}
 		//sn_number
 		public string sn_number
 		{
-			get { return _row.sn_number;}
+			get { return GetStringColumnValue(_row.sn_number);}
 			set { if (IsReadOnly) return; UpdateColumn("sn_number", value); OnPropertyChanged("sn_number"); }
 		}
 		//shaft_number
@@ -51,7 +51,7 @@ namespace serverModelLib.Model
 		//note
 		public string note
 		{
-			get { return _row.note;}
+			get { return GetStringColumnValue(_row.note);}
 			set { if (IsReadOnly) return; UpdateColumn("note", value); OnPropertyChanged("note"); }
 		}
 		//call_state
@@ -110,6 +110,25 @@ namespace serverModelLib.Model
 		{
 			get { CheckLazy("_shaft"); return _shaft; }
 			set { if (IsReadOnly) return; _shaft = value;  UpdateColumn("_shaft", value); OnPropertyChanged("shaft"); }
+		}
+
+		//duration
+		public int duration
+		{
+			get { return _row.duration;}
+			set { if (IsReadOnly) return; UpdateColumn("duration", value); OnPropertyChanged("duration"); }
+		}
+		//internal_call
+		public int internal_call
+		{
+			get { return _row.internal_call;}
+			set { if (IsReadOnly) return; UpdateColumn("internal_call", value); OnPropertyChanged("internal_call"); }
+		}
+		//completed_elsewhere
+		public int completed_elsewhere
+		{
+			get { return _row.completed_elsewhere;}
+			set { if (IsReadOnly) return; UpdateColumn("completed_elsewhere", value); OnPropertyChanged("completed_elsewhere"); }
 		}
 
 		#region EntityBase Requirements

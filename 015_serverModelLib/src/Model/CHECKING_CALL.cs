@@ -1,7 +1,6 @@
 using System;
 using pclibCS.Database.Model;
-using pclibCS.Database.Sql;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace serverModelLib.Model
 {
@@ -54,7 +53,7 @@ namespace serverModelLib.Model
         
                     public string tel_num
                     {
-                        get { return _row.tel_num; }
+                        get { return GetStringColumnValue(_row.tel_num); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -66,7 +65,7 @@ namespace serverModelLib.Model
         
                     public string lift_id
                     {
-                        get { return _row.lift_id; }
+                        get { return GetStringColumnValue(_row.lift_id); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -141,7 +140,7 @@ namespace serverModelLib.Model
         
                     public string result_string
                     {
-                        get { return _row.result_string; }
+                        get { return GetStringColumnValue(_row.result_string); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -153,7 +152,7 @@ namespace serverModelLib.Model
         
                     public string note
                     {
-                        get { return _row.note; }
+                        get { return GetStringColumnValue(_row.note); }
                         set
                         {
                             if (IsReadOnly) return;

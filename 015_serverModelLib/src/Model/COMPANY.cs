@@ -1,5 +1,5 @@
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 
 namespace serverModelLib.Model {
@@ -9,7 +9,7 @@ namespace serverModelLib.Model {
   public class COMPANY : EntityBase<GenDbCOMPANY, COMPANY> {
 
     public string name {
-      get { return _row.name; }
+      get { return GetStringColumnValue(_row.name); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("name", value);

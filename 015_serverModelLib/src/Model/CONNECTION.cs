@@ -2,7 +2,7 @@ using System;
 using NLog;
 using pclibCS.Database;
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 namespace serverModelLib.Model
 {
@@ -94,7 +94,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.ip_addr;
+				return GetStringColumnValue(_row.ip_addr);
 			}
 			set
 			{

@@ -2,12 +2,8 @@ using System;
 
 using pclibCS;
 using pclibCS.Database.Model;
-using pclibCS.Database.Data;
-using pclibCS.Database.Data.Impl;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
-using serverModelLib.Util.Query;
-using serverModelLib.Util.Update;
 
 namespace serverModelLib.Model
 {

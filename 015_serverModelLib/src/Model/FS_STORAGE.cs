@@ -1,7 +1,7 @@
 using System;
 using pclibCS.Database.Model;
 using pclibCS.Generated;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace serverModelLib.Model
 {
@@ -13,7 +13,7 @@ namespace serverModelLib.Model
 		//name
 		public string name
 		{
-			get { return _row.name;}
+			get { return GetStringColumnValue(_row.name);}
 			set { if (IsReadOnly) return; UpdateColumn("name", value); OnPropertyChanged("name"); }
 		}
 		//type
@@ -25,13 +25,13 @@ namespace serverModelLib.Model
 		//root
 		public string root
 		{
-			get { return _row.root;}
+			get { return GetStringColumnValue(_row.root);}
 			set { if (IsReadOnly) return; UpdateColumn("root", value); OnPropertyChanged("root"); }
 		}
 		//path
 		public string path
 		{
-			get { return _row.path;}
+			get { return GetStringColumnValue(_row.path);}
 			set { if (IsReadOnly) return; UpdateColumn("path", value); OnPropertyChanged("path"); }
 		}
 		//maximum_size

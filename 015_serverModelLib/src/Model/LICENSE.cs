@@ -2,7 +2,7 @@ using System;
 using NLog;
 using pclibCS.Database;
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 namespace serverModelLib.Model
 {
@@ -91,7 +91,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.features;
+				return GetStringColumnValue(_row.features);
 			}
 			set
 			{
@@ -107,7 +107,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.product;
+				return GetStringColumnValue(_row.product);
 			}
 			set
 			{
@@ -123,7 +123,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.os;
+				return GetStringColumnValue(_row.os);
 			}
 			set
 			{
@@ -139,7 +139,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.name;
+				return GetStringColumnValue(_row.name);
 			}
 			set
 			{
@@ -155,7 +155,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.company;
+				return GetStringColumnValue(_row.company);
 			}
 			set
 			{
@@ -171,7 +171,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.mail;
+				return GetStringColumnValue(_row.mail);
 			}
 			set
 			{
@@ -187,7 +187,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.server_id;
+				return GetStringColumnValue(_row.server_id);
 			}
 			set
 			{

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 
 namespace serverModelLib.Model {
@@ -13,7 +13,7 @@ namespace serverModelLib.Model {
   public class LIFT : EntityBase<GenDbLIFT, LIFT> {
 
     public string name {
-      get { return _row.name; }
+      get { return GetStringColumnValue(_row.name); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("name", value);
@@ -22,7 +22,7 @@ namespace serverModelLib.Model {
     }
 
     public string password {
-      get { return _row.password; }
+      get { return GetStringColumnValue(_row.password); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("password", value);
@@ -31,7 +31,7 @@ namespace serverModelLib.Model {
     }
 
     public string lift_id {
-      get { return _row.lift_id; }
+      get { return GetStringColumnValue(_row.lift_id); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("lift_id", value);
@@ -40,7 +40,7 @@ namespace serverModelLib.Model {
     }
 
     public string ip_address {
-      get { return _row.ip_address; }
+      get { return GetStringColumnValue(_row.ip_address); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("ip_address", value);
@@ -49,7 +49,7 @@ namespace serverModelLib.Model {
     }
 
     public string description {
-      get { return _row.description; }
+      get { return GetStringColumnValue(_row.description); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("description", value);
@@ -58,7 +58,7 @@ namespace serverModelLib.Model {
     }
 
     public string address {
-      get { return _row.address; }
+      get { return GetStringColumnValue(_row.address); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("address", value);
@@ -67,7 +67,7 @@ namespace serverModelLib.Model {
     }
 
     public string geocode {
-      get { return _row.geocode; }
+      get { return GetStringColumnValue(_row.geocode); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("geocode", value);
@@ -76,7 +76,7 @@ namespace serverModelLib.Model {
     }
 
     public string local_plan {
-      get { return _row.local_plan; }
+      get { return GetStringColumnValue(_row.local_plan); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("local_plan", value);
@@ -195,7 +195,7 @@ namespace serverModelLib.Model {
     }
 
     public string sn_num {
-      get { return _row.sn_num; }
+      get { return GetStringColumnValue(_row.sn_num); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("sn_num", value);
@@ -209,6 +209,76 @@ namespace serverModelLib.Model {
         if (IsReadOnly) { return; }
         UpdateColumn("download_cam_image", value);
         OnPropertyChanged("download_cam_image");
+      }
+    }
+
+    public int rescue_active {
+      get { return _row.rescue_active; }
+      set {
+        if (IsReadOnly) { return; }
+        UpdateColumn("rescue_active", value);
+        OnPropertyChanged("rescue_active");
+      }
+    }
+
+    public int rescue_enabled {
+      get { return _row.rescue_enabled; }
+      set {
+        if (IsReadOnly) { return; }
+        UpdateColumn("rescue_enabled", value);
+        OnPropertyChanged("rescue_enabled");
+      }
+    }
+
+    [ManyToOne("last_rescue_action_error_call", 
+      FetchType=FetchType.EAGER)]
+    private ERROR_CALL _last_rescue_action_error_call;
+    public ERROR_CALL last_rescue_action_error_call {
+      get { CheckLazy("_last_rescue_action_error_call"); return _last_rescue_action_error_call; }
+      set { 
+        if (IsReadOnly) { return; }
+        _last_rescue_action_error_call = value; 
+        UpdateColumn("_last_rescue_action_error_call", value); 
+        OnPropertyChanged("last_rescue_action_error_call");
+      }
+    }
+
+    [ManyToOne("last_battery_failed_error_call", 
+      FetchType=FetchType.EAGER)]
+    private ERROR_CALL _last_battery_failed_error_call;
+    public ERROR_CALL last_battery_failed_error_call {
+      get { CheckLazy("_last_battery_failed_error_call"); return _last_battery_failed_error_call; }
+      set { 
+        if (IsReadOnly) { return; }
+        _last_battery_failed_error_call = value; 
+        UpdateColumn("_last_battery_failed_error_call", value); 
+        OnPropertyChanged("last_battery_failed_error_call");
+      }
+    }
+
+    [ManyToOne("last_stucked_button_error_call", 
+      FetchType=FetchType.EAGER)]
+    private ERROR_CALL _last_stucked_button_error_call;
+    public ERROR_CALL last_stucked_button_error_call {
+      get { CheckLazy("_last_stucked_button_error_call"); return _last_stucked_button_error_call; }
+      set { 
+        if (IsReadOnly) { return; }
+        _last_stucked_button_error_call = value; 
+        UpdateColumn("_last_stucked_button_error_call", value); 
+        OnPropertyChanged("last_stucked_button_error_call");
+      }
+    }
+
+    [ManyToOne("last_audio_error_call", 
+      FetchType=FetchType.EAGER)]
+    private ERROR_CALL _last_audio_error_call;
+    public ERROR_CALL last_audio_error_call {
+      get { CheckLazy("_last_audio_error_call"); return _last_audio_error_call; }
+      set { 
+        if (IsReadOnly) { return; }
+        _last_audio_error_call = value; 
+        UpdateColumn("_last_audio_error_call", value); 
+        OnPropertyChanged("last_audio_error_call");
       }
     }
 

@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using pclibCS.Database.Model;
-using pclibCS.Database.Sql;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace serverModelLib.Model
 {
@@ -52,7 +51,7 @@ namespace serverModelLib.Model
 
                     public string name
                     {
-                        get { return _row.name; }
+                        get { return GetStringColumnValue(_row.name); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -109,7 +108,7 @@ namespace serverModelLib.Model
         
                     public string lift_address
                     {
-                        get { return _row.lift_address; }
+                        get { return GetStringColumnValue(_row.lift_address); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -167,7 +166,7 @@ namespace serverModelLib.Model
         
                     public string tel_num_checking_call_resp_type
                     {
-                        get { return _row.tel_num_checking_call_resp_type; }
+                        get { return GetStringColumnValue(_row.tel_num_checking_call_resp_type); }
                         set
                         {
                             if (IsReadOnly) return;

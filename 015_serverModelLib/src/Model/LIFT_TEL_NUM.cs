@@ -1,7 +1,7 @@
 using System;
 using pclibCS.Database.Model;
 using pclibCS.Generated;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace serverModelLib.Model
 {
@@ -13,7 +13,7 @@ namespace serverModelLib.Model
 		//tel_num
 		public string tel_num
 		{
-			get { return _row.tel_num;}
+			get { return GetStringColumnValue(_row.tel_num);}
 			set { if (IsReadOnly) return; UpdateColumn("tel_num", value); OnPropertyChanged("tel_num"); }
 		}
 		//checking_call_periodicity
@@ -25,7 +25,7 @@ namespace serverModelLib.Model
 		//lift_checking_call_resp_type
 		public string lift_checking_call_resp_type
 		{
-			get { return _row.lift_checking_call_resp_type;}
+			get { return GetStringColumnValue(_row.lift_checking_call_resp_type);}
 			set { if (IsReadOnly) return; UpdateColumn("lift_checking_call_resp_type", value); OnPropertyChanged("lift_checking_call_resp_type"); }
 		}
 		//last_checking_call

@@ -1,7 +1,6 @@
 using System;
 using pclibCS.Database.Model;
-using pclibCS.Database.Sql;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace serverModelLib.Model
 {
@@ -85,7 +84,7 @@ namespace serverModelLib.Model
         
                     public string outgoing_calls_message_format
                     {
-                        get { return _row.outgoing_calls_message_format; }
+                        get { return GetStringColumnValue(_row.outgoing_calls_message_format); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -133,7 +132,7 @@ namespace serverModelLib.Model
         
                     public string outgoing_calls_message_dest
                     {
-                        get { return _row.outgoing_calls_message_dest; }
+                        get { return GetStringColumnValue(_row.outgoing_calls_message_dest); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -193,7 +192,7 @@ namespace serverModelLib.Model
         
                     public string certificate
                     {
-                        get { return _row.certificate; }
+                        get { return GetStringColumnValue(_row.certificate); }
                         set
                         {
                             if (IsReadOnly) return;

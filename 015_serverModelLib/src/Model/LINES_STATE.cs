@@ -2,7 +2,7 @@ using System;
 using NLog;
 using pclibCS.Database;
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 namespace serverModelLib.Model
 {
@@ -106,7 +106,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.state_string;
+				return GetStringColumnValue(_row.state_string);
 			}
 			set
 			{
@@ -170,7 +170,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.certificate;
+				return GetStringColumnValue(_row.certificate);
 			}
 			set
 			{

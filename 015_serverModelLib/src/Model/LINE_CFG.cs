@@ -1,7 +1,6 @@
 using System;
 using pclibCS.Database.Model;
-using pclibCS.Database.Sql;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace serverModelLib.Model
 {
@@ -85,7 +84,7 @@ namespace serverModelLib.Model
         
                     public string domain
                     {
-                        get { return _row.domain; }
+                        get { return GetStringColumnValue(_row.domain); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -97,7 +96,7 @@ namespace serverModelLib.Model
         
                     public string username
                     {
-                        get { return _row.username; }
+                        get { return GetStringColumnValue(_row.username); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -109,7 +108,7 @@ namespace serverModelLib.Model
         
                     public string password
                     {
-                        get { return _row.password; }
+                        get { return GetStringColumnValue(_row.password); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -133,7 +132,7 @@ namespace serverModelLib.Model
         
                     public string server
                     {
-                        get { return _row.server; }
+                        get { return GetStringColumnValue(_row.server); }
                         set
                         {
                             if (IsReadOnly) return;
@@ -145,7 +144,7 @@ namespace serverModelLib.Model
         
                     public string registrar
                     {
-                        get { return _row.registrar; }
+                        get { return GetStringColumnValue(_row.registrar); }
                         set
                         {
                             if (IsReadOnly) return;

@@ -2,7 +2,7 @@ using System;
 using NLog;
 using pclibCS.Database;
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 namespace serverModelLib.Model
 {
@@ -117,7 +117,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.domain;
+				return GetStringColumnValue(_row.domain);
 			}
 			set
 			{
@@ -133,7 +133,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.username;
+				return GetStringColumnValue(_row.username);
 			}
 			set
 			{
@@ -149,7 +149,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.password;
+				return GetStringColumnValue(_row.password);
 			}
 			set
 			{
@@ -185,7 +185,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.reg_state_string;
+				return GetStringColumnValue(_row.reg_state_string);
 			}
 			set
 			{
@@ -233,7 +233,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.server;
+				return GetStringColumnValue(_row.server);
 			}
 			set
 			{
@@ -249,7 +249,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.registrar;
+				return GetStringColumnValue(_row.registrar);
 			}
 			set
 			{

@@ -1,7 +1,7 @@
 using System;
 using pclibCS.Database.Model;
 using pclibCS.Generated;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace serverModelLib.Model
 {
@@ -13,13 +13,13 @@ namespace serverModelLib.Model
 		//called_num
 		public string called_num
 		{
-			get { return _row.called_num;}
+			get { return GetStringColumnValue(_row.called_num);}
 			set { if (IsReadOnly) return; UpdateColumn("called_num", value); OnPropertyChanged("called_num"); }
 		}
 		//note
 		public string note
 		{
-			get { return _row.note;}
+			get { return GetStringColumnValue(_row.note);}
 			set { if (IsReadOnly) return; UpdateColumn("note", value); OnPropertyChanged("note"); }
 		}
 		//time_stamp
@@ -65,6 +65,19 @@ namespace serverModelLib.Model
 			// The field is assigned before UpdateColumn so the getter returns the new lift
 			// straight away.
 			set { if (IsReadOnly) return; _called_lift = value;  UpdateColumn("_called_lift", value); OnPropertyChanged("called_lift"); }
+		}
+
+		//duration
+		public int duration
+		{
+			get { return _row.duration;}
+			set { if (IsReadOnly) return; UpdateColumn("duration", value); OnPropertyChanged("duration"); }
+		}
+		//internal_call
+		public int internal_call
+		{
+			get { return _row.internal_call;}
+			set { if (IsReadOnly) return; UpdateColumn("internal_call", value); OnPropertyChanged("internal_call"); }
 		}
 
 		#region EntityBase Requirements

@@ -1,5 +1,5 @@
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 
 namespace serverModelLib.Model {
@@ -10,7 +10,7 @@ namespace serverModelLib.Model {
   public class PARAM : EntityBase<GenDbPARAM, PARAM> {
 
     public string name {
-      get { return _row.name; }
+      get { return GetStringColumnValue(_row.name); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("name", value);
@@ -19,7 +19,7 @@ namespace serverModelLib.Model {
     }
 
     public string value {
-      get { return _row.value; }
+      get { return GetStringColumnValue(_row.value); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("value", value);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using pclibCS.Database.Model;
 using pclibCS.Generated;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace serverModelLib.Model
 {
@@ -15,13 +15,13 @@ namespace serverModelLib.Model
 		//name
 		public string name
 		{
-			get { return _row.name;}
+			get { return GetStringColumnValue(_row.name);}
 			set { if (IsReadOnly) return; UpdateColumn("name", value); OnPropertyChanged("name"); }
 		}
 		//file_name
 		public string file_name
 		{
-			get { return _row.file_name;}
+			get { return GetStringColumnValue(_row.file_name);}
 			set { if (IsReadOnly) return; UpdateColumn("file_name", value); OnPropertyChanged("file_name"); }
 		}
 		//lift_groups

@@ -2,7 +2,7 @@ using System;
 using NLog;
 using pclibCS.Database;
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 namespace serverModelLib.Model
 {
@@ -33,7 +33,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.description;
+				return GetStringColumnValue(_row.description);
 			}
 			set
 			{
@@ -49,7 +49,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.address;
+				return GetStringColumnValue(_row.address);
 			}
 			set
 			{
@@ -65,7 +65,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.geocode;
+				return GetStringColumnValue(_row.geocode);
 			}
 			set
 			{
@@ -81,7 +81,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.local_plan;
+				return GetStringColumnValue(_row.local_plan);
 			}
 			set
 			{

@@ -2,7 +2,7 @@ using System;
 using NLog;
 using pclibCS.Database;
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 namespace serverModelLib.Model
 {
@@ -12,51 +12,51 @@ namespace serverModelLib.Model
 	public class SMTP_CLIENT : EntityBase<GenDbSMTP_CLIENT, SMTP_CLIENT>
     {
 		
-		public GenSMTP_CLIENT_TYPE type
+		public GenSMTP_AUTH_TYPE auth_type
 		{
 			get
 			{
-				return _row.type;
+				return _row.auth_type;
 			}
 			set
 			{
 			    // Writes are dropped silently when the entity is read-only.
 			    if (IsReadOnly)
 			        return;
-				UpdateColumn("type", value);
-				OnPropertyChanged("type");
+				UpdateColumn("auth_type", value);
+				OnPropertyChanged("auth_type");
 			}
 		}
 
 
-		public int build_in
+		public int port
 		{
 			get
 			{
-				return _row.build_in;
+				return _row.port;
 			}
 			set
 			{
 			    if (IsReadOnly)
 			        return;
-				UpdateColumn("build_in", value);
-				OnPropertyChanged("build_in");
+				UpdateColumn("port", value);
+				OnPropertyChanged("port");
 			}
 		}
 
 
-		public string server
+		public string smtp_server
 		{
 			get
 			{
-				return _row.server;
+				return GetStringColumnValue(_row.smtp_server);
 			}
 			set
 			{
 			    if (IsReadOnly)
 			        return;
-				UpdateColumn("server", value);
-				OnPropertyChanged("server");
+				UpdateColumn("smtp_server", value);
+				OnPropertyChanged("smtp_server");
 			}
 		}
 
@@ -65,7 +65,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.username;
+				return GetStringColumnValue(_row.username);
 			}
 			set
 			{
@@ -81,7 +81,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.password;
+				return GetStringColumnValue(_row.password);
 			}
 			set
 			{
@@ -97,7 +97,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.from_url;
+				return GetStringColumnValue(_row.from_url);
 			}
 			set
 			{

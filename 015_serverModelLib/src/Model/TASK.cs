@@ -2,7 +2,7 @@ using System;
 using NLog;
 using pclibCS.Database;
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 namespace serverModelLib.Model
 {
@@ -36,7 +36,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.name;
+				return GetStringColumnValue(_row.name);
 			}
 			set
 			{
@@ -116,7 +116,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.strpar1;
+				return GetStringColumnValue(_row.strpar1);
 			}
 			set
 			{
@@ -132,7 +132,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.strpar2;
+				return GetStringColumnValue(_row.strpar2);
 			}
 			set
 			{
@@ -148,7 +148,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.strpar3;
+				return GetStringColumnValue(_row.strpar3);
 			}
 			set
 			{
@@ -164,7 +164,7 @@ namespace serverModelLib.Model
 		{
 			get
 			{
-				return _row.strpar4;
+				return GetStringColumnValue(_row.strpar4);
 			}
 			set
 			{

@@ -2,7 +2,7 @@ using System;
 using NLog;
 using pclibCS.Database;
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 namespace serverModelLib.Model
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 
 namespace serverModelLib.Model {
@@ -13,7 +13,7 @@ namespace serverModelLib.Model {
   public class USER : EntityBase<GenDbUSER, USER> {
 
     public string username {
-      get { return _row.username; }
+      get { return GetStringColumnValue(_row.username); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("username", value);
@@ -22,7 +22,7 @@ namespace serverModelLib.Model {
     }
 
     public string password {
-      get { return _row.password; }
+      get { return GetStringColumnValue(_row.password); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("password", value);
@@ -31,7 +31,7 @@ namespace serverModelLib.Model {
     }
 
     public string firstname {
-      get { return _row.firstname; }
+      get { return GetStringColumnValue(_row.firstname); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("firstname", value);
@@ -40,7 +40,7 @@ namespace serverModelLib.Model {
     }
 
     public string surname {
-      get { return _row.surname; }
+      get { return GetStringColumnValue(_row.surname); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("surname", value);
@@ -49,7 +49,7 @@ namespace serverModelLib.Model {
     }
 
     public string tel_num {
-      get { return _row.tel_num; }
+      get { return GetStringColumnValue(_row.tel_num); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("tel_num", value);
@@ -58,7 +58,7 @@ namespace serverModelLib.Model {
     }
 
     public string email {
-      get { return _row.email; }
+      get { return GetStringColumnValue(_row.email); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("email", value);
@@ -67,7 +67,7 @@ namespace serverModelLib.Model {
     }
 
     public string description {
-      get { return _row.description; }
+      get { return GetStringColumnValue(_row.description); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("description", value);
@@ -107,7 +107,7 @@ namespace serverModelLib.Model {
     }
 
     public string company {
-      get { return _row.company; }
+      get { return GetStringColumnValue(_row.company); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("company", value);
@@ -160,7 +160,7 @@ namespace serverModelLib.Model {
     }
 
     public string sip_domain {
-      get { return _row.sip_domain; }
+      get { return GetStringColumnValue(_row.sip_domain); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("sip_domain", value);
@@ -169,7 +169,7 @@ namespace serverModelLib.Model {
     }
 
     public string sip_username {
-      get { return _row.sip_username; }
+      get { return GetStringColumnValue(_row.sip_username); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("sip_username", value);
@@ -178,7 +178,7 @@ namespace serverModelLib.Model {
     }
 
     public string sip_password {
-      get { return _row.sip_password; }
+      get { return GetStringColumnValue(_row.sip_password); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("sip_password", value);
@@ -187,7 +187,7 @@ namespace serverModelLib.Model {
     }
 
     public string sip_server {
-      get { return _row.sip_server; }
+      get { return GetStringColumnValue(_row.sip_server); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("sip_server", value);
@@ -196,7 +196,7 @@ namespace serverModelLib.Model {
     }
 
     public string sip_registrar {
-      get { return _row.sip_registrar; }
+      get { return GetStringColumnValue(_row.sip_registrar); }
       set {
         if (IsReadOnly) { return; }
         UpdateColumn("sip_registrar", value);
@@ -246,6 +246,15 @@ namespace serverModelLib.Model {
         if (IsReadOnly) { return; }
         UpdateColumn("sip_port", value);
         OnPropertyChanged("sip_port");
+      }
+    }
+
+    public int sip_use_local {
+      get { return _row.sip_use_local; }
+      set {
+        if (IsReadOnly) { return; }
+        UpdateColumn("sip_use_local", value);
+        OnPropertyChanged("sip_use_local");
       }
     }
 

@@ -1,5 +1,5 @@
 using pclibCS.Database.Model;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 
 namespace serverModelLib.Model {

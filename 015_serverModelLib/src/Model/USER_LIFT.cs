@@ -1,7 +1,7 @@
 using System;
 using pclibCS.Database.Model;
 using pclibCS.Generated;
-using pclibCS.Generated.GeneratedTables;
+using static pclibCS.Generated.GeneratedTables;
 
 namespace serverModelLib.Model
 {
