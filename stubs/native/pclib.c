@@ -66,13 +66,13 @@ enum { E_NOT_AUTH = 10, E_FILE_NOT_FOUND = 12, E_CANNOT_OPEN, E_CNF_GET_ITEM = 1
 static const uint32_t row_sizes[] = {
     208,  /* PARAM */
     20,   /* STATE_TABLE */
-    1250, /* USER */
+    1350, /* USER */
     232,  /* ROLE */
     112,  /* COMPANY */
     20,   /* USER_CHANNEL_TYPE */
     20,   /* USER_TRIGGER_TYPE */
     24,   /* NOTIFICATION */
-    870,  /* LIFT */
+    878,  /* LIFT */
     24,   /* USER_LIFT */
     348,  /* LIFT_GROUP */
     136,  /* CONNECTION */
@@ -83,7 +83,7 @@ static const uint32_t row_sizes[] = {
     4660, /* LINE_STATE */
     528,  /* CHECKING_CALL_PROCESSOR */
     436,  /* CHECKING_CALL */
-    864,  /* ALARM_CALL */
+    868,  /* ALARM_CALL */
     128,  /* FS_ROOT */
     738,  /* FS_STORAGE */
     216,  /* PLAN */
@@ -98,7 +98,7 @@ static const uint32_t row_sizes[] = {
     864,  /* ALARM_CALL_LAST */
     732,  /* LICENSE */
     24,   /* LIFT_GROUP_PLAN */
-    8452, /* REPORT */
+    8460, /* REPORT */
     324,  /* REPORT_EMAIL_DESTINATION */
     24,   /* REPORT_USER_DESTINATION */
     1636, /* TASK_STATE */

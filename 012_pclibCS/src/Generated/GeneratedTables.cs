@@ -904,6 +904,13 @@ namespace pclibCS.Generated
 			//! [sip] if nonzero, use Lines cfg sip settings to obtain all unset/empty attributes (sip_domain, sip_username, etc.)
 			[Constraint(GenCONSTRAINT.NONE)]
 			public Int32 sip_use_local = 0; 
+			//! [sip] user's sip authentication name
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = (50 * 2))]
+			[StringMinLength(0)]
+			[StringMaxLength(49)]
+			[StringMask(@"^[\x00-\x7F]*$")]
+			[Constraint(GenCONSTRAINT.NONE)]
+			public byte[] sip_authname; 
 			
 			/// <summary>
 			/// Resets sip_rtp_port to 0 so the user uses the Line rtp port.
@@ -1031,6 +1038,12 @@ namespace pclibCS.Generated
 			/// </summary>
 			[Constraint(GenCONSTRAINT.NONE)]
 			public UInt32 timestamp = 0; 
+			//! show the lift's local plan in the communicator
+			[Constraint(GenCONSTRAINT.NONE)]
+			public Int32 show_plan_communicator = 0; 
+			//! show the lift's map in the communicator
+			[Constraint(GenCONSTRAINT.NONE)]
+			public Int32 show_map_communicator = 0; 
 			
 			internal override void SetDefaults()
 			{
@@ -1422,6 +1435,9 @@ namespace pclibCS.Generated
 			//! 1 nonzero if intercom call has been terminated by other end
 			[Constraint(GenCONSTRAINT.NONE)]
 			public Int32 completed_elsewhere = 0; 
+			//! 1 if the alarm call was dispatched by the server
+			[Constraint(GenCONSTRAINT.NONE)]
+			public Int32 dispatched_by_server = 0; 
 			
 			/// <summary>
 			/// The defaults method for this row leaves it unchanged.
@@ -2316,6 +2332,12 @@ namespace pclibCS.Generated
 			//! Timestamp of the last modification
 			[Constraint(GenCONSTRAINT.NONE)]
 			public UInt32 timestamp = 0; 
+			//! Instantaneous reports of the alarm calls
+			[Constraint(GenCONSTRAINT.NONE)]
+			public Int32 is_instant_report_alarm_calls_active = 0; 
+			//! Instantaneous reports of the checking calls
+			[Constraint(GenCONSTRAINT.NONE)]
+			public Int32 is_instant_report_check_calls_active = 0; 
 			
 			/// <summary>
 			/// The defaults method for this row leaves it unchanged.

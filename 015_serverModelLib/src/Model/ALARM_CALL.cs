@@ -284,5 +284,17 @@ namespace serverModelLib.Model
                         }
                     }
         
+                    public int dispatched_by_server
+                    {
+                        get { return _row.dispatched_by_server; }
+                        set
+                        {
+                            if (IsReadOnly) return;
+
+                            UpdateColumn("dispatched_by_server", value);
+                            OnPropertyChanged("dispatched_by_server");
+                        }
+                    }
+        
     }
 }

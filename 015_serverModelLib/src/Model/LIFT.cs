@@ -230,6 +230,24 @@ namespace serverModelLib.Model {
       }
     }
 
+    public int show_plan_communicator {
+      get { return _row.show_plan_communicator; }
+      set {
+        if (IsReadOnly) { return; }
+        UpdateColumn("show_plan_communicator", value);
+        OnPropertyChanged("show_plan_communicator");
+      }
+    }
+
+    public int show_map_communicator {
+      get { return _row.show_map_communicator; }
+      set {
+        if (IsReadOnly) { return; }
+        UpdateColumn("show_map_communicator", value);
+        OnPropertyChanged("show_map_communicator");
+      }
+    }
+
     [ManyToOne("last_rescue_action_error_call", 
       FetchType=FetchType.EAGER)]
     private ERROR_CALL _last_rescue_action_error_call;

@@ -272,6 +272,34 @@ namespace serverModelLib.Model
             }
         }
 
+        public int is_instant_report_alarm_calls_active
+        {
+            get
+            {
+                return _row.is_instant_report_alarm_calls_active;
+            }
+            set
+            {
+                if (IsReadOnly) return;
+                UpdateColumn("is_instant_report_alarm_calls_active", value);
+                OnPropertyChanged("is_instant_report_alarm_calls_active");
+            }
+        }
+
+        public int is_instant_report_check_calls_active
+        {
+            get
+            {
+                return _row.is_instant_report_check_calls_active;
+            }
+            set
+            {
+                if (IsReadOnly) return;
+                UpdateColumn("is_instant_report_check_calls_active", value);
+                OnPropertyChanged("is_instant_report_check_calls_active");
+            }
+        }
+
         public string instant_body_text
         {
             get

@@ -258,6 +258,15 @@ namespace serverModelLib.Model {
       }
     }
 
+    public string sip_authname {
+      get { return GetStringColumnValue(_row.sip_authname); }
+      set {
+        if (IsReadOnly) { return; }
+        UpdateColumn("sip_authname", value);
+        OnPropertyChanged("sip_authname");
+      }
+    }
+
     private ReadOnlyObservableCollection<LIFT_GROUP> _lift_groups_ro;
      [ManyToMany(typeof(LIFT_GROUP_USER), "user_id", "lift_group_id", "_users", 
       FetchType=FetchType.EAGER)]
