@@ -51,6 +51,73 @@ namespace luaLibCS {
       return ret == ELnRet.LN_RET_OK;
     }
 
+    /// <summary>
+    /// Size of the message buffer the two-script Compile gives the compiler.
+    /// </summary>
+    private const int ERR_LEN = 1024;
+
+    /// <summary>
+    /// Compiles the IO module settings and then the notification settings, each into its own output
+    /// file. On failure errString gets the compiler's message when it gave one and is left as it was
+    /// otherwise; on success it is left as it was.
+    /// </summary>
+    public static bool Compile(string ioXmlFileName, string ioOutputFileName,
+      string notifXmlFileName, string notifOutputFileName, ref string errString) {
+      string err = null;
+      if (Compile(ioXmlFileName, ioOutputFileName, ref err, ERR_LEN)
+        && Compile(notifXmlFileName, notifOutputFileName, ref err, ERR_LEN)) {
+        return true;
+      }
+      if (!string.IsNullOrEmpty(err)) {
+        errString = err;
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// The script version this compiler writes; a unit's scripts of a higher version are not
+    /// supported.
+    /// </summary>
+    public static int GetScriptVersion() {
+      return Generated.Defs.SCRIPT_VERSION;
+    }
+
+    /// <summary>
+    /// Every notification the scripts know, with the script version that brought it in.
+    /// </summary>
+    public static NotifDef[] GetNotifications() {
+      return Generated.Defs.Notifications;
+    }
+
+    /// <summary>
+    /// One notification: its code (a Generated.Enums.NotificationType value), name and the script
+    /// version that brought it in.
+    /// </summary>
+    public class NotifDef {
+      public int code;
+      public string name;
+      public int version;
+
+      public NotifDef(Generated.Enums.NotificationType type, int version) {
+        this.code = (int)type;
+        this.name = type.ToString();
+        this.version = version;
+      }
+    }
+
+    /// <summary>
+    /// One behaviour (action) the scripts can run, with the script version that brought it in.
+    /// </summary>
+    public class ActionDef {
+      public string name;
+      public int version;
+
+      public ActionDef(string name, int version) {
+        this.name = name;
+        this.version = version;
+      }
+    }
+
 
     private static class EntryPoints {
 

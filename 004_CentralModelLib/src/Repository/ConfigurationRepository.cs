@@ -18,7 +18,6 @@ using System.Windows;
 
 using System.Collections;
 using System.ComponentModel;
-using AppLib.Cfg.PEG;
 using System.Linq;
 using SharedStrings;
 
@@ -26,6 +25,14 @@ namespace CentralModelLib.Repository
 {
     public class ConfigurationRepository : RepositoryBase
     {
+        /// <summary>
+        /// Outcome of the initial load that a result's Info can carry.
+        /// </summary>
+        public enum DB_STATUS
+        {
+            INITIALLOAD_VALID_CFG_BUT_ERROR,
+        }
+
         public const string DATE_FORMAT = "dd.MM.yyyy";
         public const string TIME_FORMAT = "HH:mm:ss";
         public const string DATETIME_FORMAT = DATE_FORMAT + " " + TIME_FORMAT;
@@ -394,7 +401,7 @@ namespace CentralModelLib.Repository
                         var ev = new RepositoryResultEventArgs
                         {
                             Success = false,
-                            DisconnectedByHost = seq.Transactions[0].ErrorSource == TransactionErrorSourceType.IO,
+                            DisconnectedByHost = seq.Transactions[0].ErrorSource == TransactionErrorSourceType.DisconnectedByHost,
                             Info = "cannot download settings"
                         };
                         OnRepoChanged(ev);
@@ -602,7 +609,7 @@ namespace CentralModelLib.Repository
                         var evErr = new RepositoryResultEventArgs
                         {
                             Success = false,
-                            DisconnectedByHost = source == TransactionErrorSourceType.IO,
+                            DisconnectedByHost = source == TransactionErrorSourceType.DisconnectedByHost,
                             Info = SharedStrings.Resources.CannotComputeCrc
                         };
                         if (reportChanges) OnRepoChanged(evErr);

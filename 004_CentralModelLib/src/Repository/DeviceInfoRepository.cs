@@ -4,7 +4,6 @@ using pclibCS.Protocol.Transactions;
 using System.Xml.Linq;
 using pclibCS.External;
 using System.IO;
-using AppLib.LnApp;
 using AppLib;
 using SharedStrings;
 
@@ -67,7 +66,7 @@ namespace CentralModelLib.Repository
 			// The done callback reads the results by position: 0 is hwinfo.xml, 1 is the clock and
 			// 2 is the settings schema CRC. Changing the order of the Add calls breaks those
 			// indexes.
-			Sequence tr = new Sequence( useTargetTunnel: true, allTransDone: LoadedFromDeviceDone );
+			Sequence tr = new Sequence( allTransDone: LoadedFromDeviceDone );
 			tr.TargetId = base.TargetId;
 			tr.Tunnel = TargetTunnel;
 
@@ -257,7 +256,7 @@ namespace CentralModelLib.Repository
 				_deviceInfo.ExtDataUnitHwVersion = centralUnitElement.Attribute( HW_VERSION ).Value;
 				// An unparsable type leaves 0, the same value used when the module is absent.
 				int.TryParse( centralUnitElement.Attribute( TYPE ).Value, out type );
-				_deviceInfo.ExtDataUnitType = type;
+				_deviceInfo.ExtDataUnitType = (DataUnits)type;
 				OnPropertyChanged( "ExtDataUnitHwVersion" );
 			}
 			else
@@ -298,7 +297,7 @@ namespace CentralModelLib.Repository
 
 			// Completion is reported per transaction, and the sequence holds only the one
 			// SendFile, so Done fires exactly once.
-			Sequence tr = new Sequence( useTargetTunnel: true, allTransDone: coll => {}, tranDone: (tran, error, source) => 
+			Sequence tr = new Sequence( allTransDone: coll => {}, tranDone: (tran, error, source) => 
 				{
 					// The file at fullPath is deleted whether the send succeeded or failed.
 					tmpFileHelper.Delete();
@@ -323,7 +322,7 @@ namespace CentralModelLib.Repository
 
 			// Shares the clock parsing rules of LoadedFromDeviceDone: Unix seconds, with the value
 			// cleared when the file is missing.
-			Sequence seq = new Sequence( useTargetTunnel: true, allTransDone: col => 
+			Sequence seq = new Sequence( allTransDone: col => 
 				{
 					if ( !col.Success )
 					{
@@ -377,7 +376,7 @@ namespace CentralModelLib.Repository
 		{
 			SetDoneAction( doneAction );
 
-			Sequence seq = new Sequence( useTargetTunnel: true, allTransDone: col =>
+			Sequence seq = new Sequence( allTransDone: col =>
 			{
 				if ( !col.Success )
 				{
@@ -390,7 +389,7 @@ namespace CentralModelLib.Repository
 
 				// The login context switches to the new password only after the device accepted
 				// it. Both password fields are then cleared.
-				LnMain.LoginContext.Password = _deviceInfo.NewPassword;
+				LnApp.LnMain.LoginContext.Password = _deviceInfo.NewPassword;
 				_deviceInfo.NewPassword = "";
 				_deviceInfo.CurrentPassword = "";
 
@@ -422,7 +421,7 @@ namespace CentralModelLib.Repository
 		{
 			SetDoneAction( doneAction );
 
-			Sequence seq = new Sequence( useTargetTunnel: true, allTransDone: col =>
+			Sequence seq = new Sequence( allTransDone: col =>
 			{
 				if ( !col.Success )
 				{

@@ -13,7 +13,7 @@ namespace CentralModelLib.Repository
     /// Holds the notification settings for one device and keeps them aligned with the notification
     /// types and behaviours that a given firmware script version supports.
     /// </summary>
-    public class NotificationsRepository : INotificationsRepository
+    public class LiftIPNotificationsRepository : INotificationsRepository
     {
         public NotificationsSettings NotificationsConfiguration { get; private set; }
         public int NewNotifications()

@@ -132,7 +132,7 @@ namespace CentralModelLib.Repository
             RepositoryResultEventArgs e = new RepositoryResultEventArgs()
             {
                 Success = !seq.Transactions[0].Error,
-                DisconnectedByHost = (seq.Transactions[0].ErrorSource == TransactionErrorSourceType.Child),
+                DisconnectedByHost = (seq.Transactions[0].ErrorSource == TransactionErrorSourceType.DisconnectedByHost),
                 Info = "Realtime data was not loaded."
             };
 

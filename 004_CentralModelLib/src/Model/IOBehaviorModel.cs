@@ -1,0 +1,19 @@
+namespace CentralModelLib.Model
+{
+    /// <summary>
+    /// One behaviour of an action or a notification; Type names it, as NotificationModel's
+    /// BehaviourTypes list them.
+    /// </summary>
+    public class IOBehaviorModel
+    {
+        public string Type { get; set; }
+
+        /// <summary>
+        /// Names of the behaviours that the given script version supports.
+        /// </summary>
+        public static string[] GetBehaviors(int scriptVersion)
+        {
+            return NotificationModel.GetBehaviors(scriptVersion);
+        }
+    }
+}
