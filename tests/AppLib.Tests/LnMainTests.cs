@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
@@ -7,6 +6,7 @@ using System.Threading.Tasks;
 using pclibCS;
 using pclibCS.Connect;
 using pclibCS.External;
+using Tests.Shared;
 using Xunit;
 
 namespace AppLib.Tests
@@ -18,36 +18,18 @@ namespace AppLib.Tests
     public class LnMainTests : IDisposable
     {
         private readonly string _remote = Path.Combine(Path.GetTempPath(), "applib-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
-        private readonly Dispatcher _dispatcher;
+        private readonly TestDispatcher _queue = new TestDispatcher();
         private readonly LnMain _main;
         private readonly List<string> _events = new List<string>();
 
-        private class Dispatcher : ILnDispatcher
-        {
-            public BlockingCollection<Action> Queue;
-
-            public void BeginInvoke(object sender, Delegate run, params object[] args)
-            {
-                Queue.Add(() => run.DynamicInvoke(args));
-            }
-        }
-
-        private class Timers : ILnTimerFactory
-        {
-            public ILnTimer Create() { return new WpfNotDispatchedTimer(); }
-            public ILnTimer CreateNotDispatched() { return new WpfNotDispatchedTimer(); }
-        }
 
         public LnMainTests()
         {
-            new Thread(() => { foreach (var action in _queue.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
-            _dispatcher = new Dispatcher { Queue = _queue };
             Directory.CreateDirectory(_remote);
             Environment.SetEnvironmentVariable("PCLIB_REMOTE_ROOT", _remote);
             Environment.SetEnvironmentVariable("PCLIB_HOST_DROP_FILE", _remote + ".drop");
             Externals.Init(new ELnPcLogCfg { p_logs_dir = _remote + "/" }, new ELnPclibStartInfo { p_app_name = "tests" });
-            _main = new LnMain(new Timers()) { LocalClientDescription = "SERVICE_TOOL" };
+            _main = new LnMain(new TestTimers()) { LocalClientDescription = "SERVICE_TOOL" };
             _main.ConnectingStarted += () => _events.Add("started");
             _main.DisconnectedByHost += () => _events.Add("host");
             _main.DisconnectedByUser += () => _events.Add("user");
@@ -66,7 +48,7 @@ namespace AppLib.Tests
             var done = new TaskCompletionSource<Tuple<LnMain.MainState, string>>();
             LnMain.ConnectingCompletedHandler handler = (state, error) => done.TrySetResult(Tuple.Create(state, error));
             _main.ConnectingCompleted += handler;
-            _queue.Add(action);
+            _queue.Post(action);
             Assert.True(done.Task.Wait(10000), "ConnectingCompleted not raised");
             _main.ConnectingCompleted -= handler;
             return done.Task.Result;
@@ -75,7 +57,7 @@ namespace AppLib.Tests
         private void OnDispatcher(Action action)
         {
             var done = new ManualResetEventSlim();
-            _queue.Add(() => { action(); done.Set(); });
+            _queue.Post(() => { action(); done.Set(); });
             Assert.True(done.Wait(10000));
         }
 
@@ -85,7 +67,7 @@ namespace AppLib.Tests
             bool busyWhileConnecting = false;
             var result = Complete(() =>
             {
-                _main.Connect(ELnDpClientType.user, _dispatcher);
+                _main.Connect(ELnDpClientType.user, _queue);
                 busyWhileConnecting = _main.IsConnecting && _main.IsBusy;
             });
 
@@ -106,7 +88,7 @@ namespace AppLib.Tests
         [Fact]
         public void HostDroppingTheLink_RaisesDisconnectedByHost()
         {
-            Assert.Equal(LnMain.MainState.Idle, Complete(() => _main.Connect(ELnDpClientType.user, _dispatcher)).Item1);
+            Assert.Equal(LnMain.MainState.Idle, Complete(() => _main.Connect(ELnDpClientType.user, _queue)).Item1);
             var dropped = new ManualResetEventSlim();
             _main.DisconnectedByHost += () => dropped.Set();
 
@@ -124,7 +106,7 @@ namespace AppLib.Tests
             Environment.SetEnvironmentVariable("PCLIB_PASSWORD", "4321");
             try
             {
-                var result = Complete(() => _main.Connect(ELnDpClientType.user, _dispatcher));
+                var result = Complete(() => _main.Connect(ELnDpClientType.user, _queue));
 
                 Assert.Equal(LnMain.MainState.ERROR_AUTH_FAIL, result.Item1);
                 Assert.False(_main.IsConnected);
@@ -140,7 +122,7 @@ namespace AppLib.Tests
         {
             var result = Complete(() =>
             {
-                _main.Connect(ELnDpClientType.user, _dispatcher);
+                _main.Connect(ELnDpClientType.user, _queue);
                 _main.InterruptConnection();
             });
 
@@ -156,7 +138,7 @@ namespace AppLib.Tests
             {
                 OnDispatcher(() => _main.Disconnect());
             }
-            _queue.CompleteAdding();
+            _queue.Dispose();
             Directory.Delete(_remote, true);
         }
     }

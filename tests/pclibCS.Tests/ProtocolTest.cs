@@ -1,11 +1,11 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using pclibCS;
 using pclibCS.External;
 using pclibCS.Protocol;
+using Tests.Shared;
 using Xunit;
 
 namespace pclibCS.Tests
@@ -19,35 +19,19 @@ namespace pclibCS.Tests
     {
         protected readonly string Remote = Path.Combine(Path.GetTempPath(), "pclib-tests-" + Guid.NewGuid().ToString("N"));
         protected readonly DpProtocol Protocol;
-        private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+        private readonly TestDispatcher _queue = new TestDispatcher();
 
-        private class Dispatcher : ILnDispatcher
-        {
-            public BlockingCollection<Action> Queue;
-
-            public void BeginInvoke(object sender, Delegate run, params object[] args)
-            {
-                Queue.Add(() => run.DynamicInvoke(args));
-            }
-        }
-
-        private class Timers : ILnTimerFactory
-        {
-            public ILnTimer Create() { return new WpfNotDispatchedTimer(); }
-            public ILnTimer CreateNotDispatched() { return new WpfNotDispatchedTimer(); }
-        }
 
         protected string DropFile { get { return Remote + ".drop"; } }
 
         protected ProtocolTest()
         {
-            new Thread(() => { foreach (var action in _queue.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
             Directory.CreateDirectory(Remote);
             Environment.SetEnvironmentVariable("PCLIB_REMOTE_ROOT", Remote);
             Environment.SetEnvironmentVariable("PCLIB_HOST_DROP_FILE", DropFile);
-            Protocol = DpProtocol.CreateInstance(new Timers());
+            Protocol = DpProtocol.CreateInstance(new TestTimers());
             var settings = new ELnDpConnectionSettings { type = ELnDpConnectionType.CLIENT, address = "localhost", port = 4000 };
-            Assert.True(Protocol.Start(settings, 1000, 5000, new Dispatcher { Queue = _queue }));
+            Assert.True(Protocol.Start(settings, 1000, 5000, _queue));
         }
 
         /// <summary>
@@ -56,7 +40,7 @@ namespace pclibCS.Tests
         protected T Run<T>(Action<Action<T>> start)
         {
             var result = new TaskCompletionSource<T>();
-            _queue.Add(() => start(result.SetResult));
+            _queue.Post(() => start(result.SetResult));
             Assert.True(result.Task.Wait(10000), "timed out");
             return result.Task.Result;
         }
@@ -81,7 +65,7 @@ namespace pclibCS.Tests
         public virtual void Dispose()
         {
             Run<bool>(done => { Protocol.Stop(); done(true); });
-            _queue.CompleteAdding();
+            _queue.Dispose();
             Directory.Delete(Remote, true);
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -12,6 +11,7 @@ using pclibCS.Database.Model;
 using pclibCS.External;
 using pclibCS.Protocol;
 using serverModelLib.Model;
+using Tests.Shared;
 using Xunit;
 using static pclibCS.Generated.GeneratedTables;
 
@@ -26,32 +26,14 @@ namespace serverModelLib.Tests
     public class ServerModelTests : IDisposable
     {
         private static int _names;
-        private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
-        private readonly Dispatcher _dispatcher;
+        private readonly TestDispatcher _queue = new TestDispatcher();
         private readonly LnMain _main;
         private readonly ServerModel _model;
 
-        private class Dispatcher : ILnDispatcher
-        {
-            public BlockingCollection<Action> Queue;
-
-            public void BeginInvoke(object sender, Delegate run, params object[] args)
-            {
-                Queue.Add(() => run.DynamicInvoke(args));
-            }
-        }
-
-        private class Timers : ILnTimerFactory
-        {
-            public ILnTimer Create() { return new WpfNotDispatchedTimer(); }
-            public ILnTimer CreateNotDispatched() { return new WpfNotDispatchedTimer(); }
-        }
 
         public ServerModelTests()
         {
-            new Thread(() => { foreach (var action in _queue.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
-            _dispatcher = new Dispatcher { Queue = _queue };
-            _main = new LnMain(new Timers());
+            _main = new LnMain(new TestTimers());
             _main.UseDatabase(new ModelMapper());
             _main.LoginContext.Address = "localhost";
             _main.LoginContext.Port = 7008;
@@ -69,7 +51,7 @@ namespace serverModelLib.Tests
                 LnMain.ConnectingCompletedHandler handler = null;
                 handler = (s, e) => { _main.ConnectingCompleted -= handler; done(s); };
                 _main.ConnectingCompleted += handler;
-                _main.Connect(ELnDpClientType.communicator, _dispatcher);
+                _main.Connect(ELnDpClientType.communicator, _queue);
             });
             Assert.Equal(LnMain.MainState.CONNECTED, state);
             On(() => DpProtocol.GetInstance().DbVersionMatched());
@@ -88,13 +70,13 @@ namespace serverModelLib.Tests
         public void Dispose()
         {
             On(() => _main.Disconnect());
-            _queue.CompleteAdding();
+            _queue.Dispose();
         }
 
         private T Run<T>(Action<Action<T>> start)
         {
             var result = new TaskCompletionSource<T>();
-            _queue.Add(() =>
+            _queue.Post(() =>
             {
                 try { start(r => result.TrySetResult(r)); }
                 catch (Exception e) { result.TrySetException(e); }
@@ -338,7 +320,7 @@ namespace serverModelLib.Tests
             var cache = DbCache.GetInstance();
 
             Run<bool>(done => cache.UndoAll(() => done(true),
-                (row, last) => _dispatcher.BeginInvoke(this, new Action<object, bool>(cache.UndoTables), row, last)));
+                (row, last) => _queue.BeginInvoke(this, new Action<object, bool>(cache.UndoTables), row, last)));
 
             Assert.Equal("", On(() => lift.description));
             Assert.DoesNotContain(added, On(() => Repo<LIFT>().Items.ToList()));
