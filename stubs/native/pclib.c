@@ -25,7 +25,17 @@
  *   with LN_DP_ERR_CODE_NOT_AUTH.
  * - compute_hash writes SHA-256 in hex into the caller's buffer; calc_crc32 is the zlib CRC-32.
  * - is_valid_signed_file always refuses (the licence check stays in force); firmware upgrade
- *   packages are refused for the same reason. No USB devices are found and no device log is held.
+ *   packages are refused for the same reason. No USB devices are found.
+ * - The unit's log is the text file log/ln_log.log under PCLIB_REMOTE_ROOT, one record a line:
+ *   "<unix seconds> <level 0-4> <group id> <message>" (level as ELnLogLevel, message to the end
+ *   of the line). ln_pclib_download_log copies it to the local file it is given while connected
+ *   (LN_RET_NAVAIL when the unit has none, LN_RET_ERR when not connected or not written);
+ *   ln_pclib_decode_log_from_file reads such a file into ELnLogMsg records, which
+ *   ln_pclib_free_log releases: blank lines are skipped, any other line that is no record, or an
+ *   unreadable file, answers LN_RET_ERR. The messages are plain text, so the format-string file
+ *   is not needed to decode; ln_pclib_get_fmtstr_data reads from it only the log group names,
+ *   one a line, line n (from 0) naming group id n, and gives no message formats.
+ *   The in-memory log (ln_pclib_get_log_in_mem) is always empty.
  */
 #include <dirent.h>
 #include <errno.h>
@@ -913,7 +923,11 @@ int ln_pclib_usb_enumerator_enumerate(void **devices, int *count)
     return LN_FALSE;
 }
 
-/* No device log is kept: the in-memory log is empty and there is nothing to download. */
+/* ---- exports: the unit's log ---- */
+
+typedef struct { uint32_t time; int32_t level; uint32_t group_id; char *msg; } log_msg_t; /* ELnLogMsg */
+
+/* The unit keeps its log in a file only: the in-memory log is empty. */
 int ln_pclib_get_log_in_mem(void **data, uint32_t *len)
 {
     *data = NULL;
@@ -921,40 +935,95 @@ int ln_pclib_get_log_in_mem(void **data, uint32_t *len)
     return LN_RET_OK;
 }
 
+/* Copies the unit's log file to the local file loc. */
 int ln_pclib_download_log(const char *loc)
 {
-    (void)loc;
-    return LN_RET_NAVAIL;
-}
-
-int ln_pclib_decode_log_from_file(const char *ini_file_name, const char *loc, void **data, uint32_t *len)
-{
-    (void)ini_file_name;
-    (void)loc;
-    *data = NULL;
-    *len = 0;
-    return LN_RET_ERR;
+    char from[4096], buf[65536];
+    size_t n;
+    if (ln_pclib_get_state() != CONNECTED)
+        return LN_RET_ERR;
+    snprintf(from, sizeof from, "%s/log/ln_log.log", remote_root());
+    FILE *in = fopen(from, "rb");
+    if (!in)
+        return LN_RET_NAVAIL;
+    FILE *out = loc ? fopen(loc, "wb") : NULL;
+    int ok = out != NULL;
+    while (ok && (n = fread(buf, 1, sizeof buf, in)) > 0)
+        ok = fwrite(buf, 1, n, out) == n;
+    fclose(in);
+    if (out && fclose(out))
+        ok = 0;
+    return ok ? LN_RET_OK : LN_RET_ERR;
 }
 
 void ln_pclib_free_log(void *data, uint32_t len)
 {
-    (void)len;
+    for (uint32_t i = 0; data && i < len; i++)
+        free(((log_msg_t *)data)[i].msg);
     free(data);
 }
 
+/* Reads a log file into an array of records; a line that is neither a record nor blank fails it. */
+int ln_pclib_decode_log_from_file(const char *ini_file_name, const char *loc, void **data, uint32_t *len)
+{
+    FILE *f = loc ? fopen(loc, "r") : NULL;
+    char *line = NULL;
+    size_t cap = 0;
+    log_msg_t *msgs = NULL, m;
+    int at, ok = f != NULL;
+    (void)ini_file_name;
+    *len = 0;
+    while (ok && getline(&line, &cap, f) != -1) {
+        line[strcspn(line, "\r\n")] = 0;
+        if (sscanf(line, "%u %d %u %n", &m.time, &m.level, &m.group_id, &at) < 3) {
+            ok = !line[strspn(line, " \t")];
+            continue;
+        }
+        m.msg = strdup(line + at);
+        msgs = realloc(msgs, (*len + 1) * sizeof *msgs);
+        msgs[(*len)++] = m;
+    }
+    free(line);
+    if (f)
+        fclose(f);
+    if (!ok) {
+        ln_pclib_free_log(msgs, *len);
+        msgs = NULL;
+        *len = 0;
+    }
+    *data = msgs;
+    return ok ? LN_RET_OK : LN_RET_ERR;
+}
+
+/* The group names of the format-string file, one a line; no message formats are given. */
 int ln_pclib_get_fmtstr_data(const char *file_name, void **groups, void **msgs_types, void **msgs,
                              int *groups_max, int *msgs_max)
 {
-    (void)file_name;
+    FILE *f = file_name ? fopen(file_name, "r") : NULL;
+    char *line = NULL, **names = malloc(sizeof *names);
+    size_t cap = 0;
     *groups = *msgs_types = *msgs = NULL;
     *groups_max = *msgs_max = 0;
-    return LN_RET_ERR;
+    if (!f) {
+        free(names);
+        return LN_RET_ERR;
+    }
+    while (getline(&line, &cap, f) != -1) {
+        line[strcspn(line, "\r\n")] = 0;
+        names = realloc(names, (*groups_max + 1) * sizeof *names);
+        names[(*groups_max)++] = strdup(line);
+    }
+    free(line);
+    fclose(f);
+    *groups = names;
+    return LN_RET_OK;
 }
 
 void ln_pclib_free_fmtstr_data(void *groups, void *msgs_types, void *msgs, int groups_max, int msgs_max)
 {
-    (void)groups_max;
     (void)msgs_max;
+    for (int i = 0; groups && i < groups_max; i++)
+        free(((char **)groups)[i]);
     free(groups);
     free(msgs_types);
     free(msgs);

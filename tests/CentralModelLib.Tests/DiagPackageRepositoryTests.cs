@@ -35,11 +35,12 @@ namespace CentralModelLib.Tests
             using (var archive = ZipFile.OpenRead(zip))
             {
                 var names = archive.Entries.Select(e => e.FullName).ToArray();
-                Assert.Equal(new[] { "/proc/hwinfo.xml", "/proc/monitor" }, names.Take(2));
-                // The log is packed when pclib can download it; without it the package reports failure.
-                Assert.Equal(result ? new[] { "/log/ln_log.log" } : new string[0], names.Skip(2));
+                Assert.True(result);
+                Assert.Equal(new[] { "/proc/hwinfo.xml", "/proc/monitor", "/log/ln_log.log" }, names);
                 using (var reader = new StreamReader(archive.Entries[0].Open()))
                     Assert.Equal(DeviceInfoRepositoryTests.HwInfo, reader.ReadToEnd());
+                using (var reader = new StreamReader(archive.Entries[2].Open()))
+                    Assert.Equal(LnLogsRepositoryTests.Log, reader.ReadToEnd());
             }
             File.Delete(zip);
         }

@@ -21,7 +21,7 @@ namespace CentralModelLib.Tests
             _unit = unit;
         }
 
-        [Fact(Skip = "the pclib stand-in holds no unit log yet (ln_pclib_download_log, ln_pclib_decode_log_from_file)")]
+        [Fact]
         public void TheUnitsLogIsDownloadedDecodedSavedAndOpenedAgain()
         {
             _unit.Write("/log/ln_log.log", Log);
@@ -45,7 +45,14 @@ namespace CentralModelLib.Tests
             Assert.True(opened.LoadFromFile(file));
             Assert.True(opened.Opened);
             Assert.Equal(2, opened.Logs.Count);
+
+            // A file that is no log, and a unit that holds none, load nothing.
+            File.WriteAllText(file, "not a log\n");
+            Assert.False(opened.LoadFromFile(file));
             File.Delete(file);
+            File.Delete(_unit.Local("/log/ln_log.log"));
+            Assert.False(_unit.Wait<bool>(repo.LoadFromDevice));
+            Assert.Equal(2, repo.Logs.Count);
         }
     }
 }

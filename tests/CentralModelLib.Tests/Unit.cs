@@ -1,12 +1,11 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using System.Threading.Tasks;
 using AppLib;
 using pclibCS;
 using pclibCS.External;
+using Tests.Shared;
 using Xunit;
 
 namespace CentralModelLib.Tests
@@ -19,7 +18,7 @@ namespace CentralModelLib.Tests
     public class UnitFixture : IDisposable
     {
         public readonly string Remote = Path.Combine(Path.GetTempPath(), "unit-" + Guid.NewGuid().ToString("N"));
-        public readonly QueueDispatcher Dispatcher = new QueueDispatcher();
+        public readonly TestDispatcher Dispatcher = new TestDispatcher();
         public readonly LnMain LnMain;
 
         public UnitFixture()
@@ -27,7 +26,7 @@ namespace CentralModelLib.Tests
             Directory.CreateDirectory(Remote);
             Environment.SetEnvironmentVariable("PCLIB_REMOTE_ROOT", Remote);
             Externals.Init(new ELnPcLogCfg { p_logs_dir = Remote, max_log_files_count = 1, max_log_files_size = 1000 }, new ELnPclibStartInfo { p_app_name = "tests" });
-            LnMain = new LnMain(new TimerFactory());
+            LnMain = new LnMain(new TestTimers());
             LnMain.LoginContext.Address = "localhost";
             LnMain.LoginContext.Port = 7007;
             LnMain.LoginContext.Username = "service";
@@ -92,48 +91,6 @@ namespace CentralModelLib.Tests
             Directory.Delete(Remote, true);
         }
 
-        public class QueueDispatcher : ILnDispatcher
-        {
-            private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
-            public readonly List<Exception> Errors = new List<Exception>();
-
-            public QueueDispatcher()
-            {
-                new Thread(() =>
-                {
-                    foreach (var action in _queue.GetConsumingEnumerable())
-                    {
-                        try
-                        {
-                            action();
-                        }
-                        catch (Exception e)
-                        {
-                            lock (Errors)
-                                Errors.Add(e);
-                        }
-                    }
-                }) { IsBackground = true }.Start();
-            }
-
-            public void BeginInvoke(object sender, Delegate run, params object[] args)
-            {
-                _queue.Add(() => run.DynamicInvoke(args));
-            }
-        }
-
-        private class TimerFactory : ILnTimerFactory
-        {
-            public ILnTimer Create()
-            {
-                return new WpfNotDispatchedTimer();
-            }
-
-            public ILnTimer CreateNotDispatched()
-            {
-                return new WpfNotDispatchedTimer();
-            }
-        }
     }
 
     [CollectionDefinition("Unit")]

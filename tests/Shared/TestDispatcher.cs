@@ -7,15 +7,30 @@ namespace Tests.Shared
 {
     /// <summary>
     /// One thread that runs what is handed to it in order, standing for a program's UI thread:
-    /// the dispatcher the programs give DpProtocol and LnMain.
+    /// the dispatcher the programs give DpProtocol and LnMain. An action that throws (code that
+    /// ends in WPF, which Mono lacks) is noted in Errors, and the thread goes on.
     /// </summary>
     public class TestDispatcher : ILnDispatcher, IDisposable
     {
         private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+        public readonly ConcurrentQueue<Exception> Errors = new ConcurrentQueue<Exception>();
 
         public TestDispatcher()
         {
-            new Thread(() => { foreach (var action in _queue.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
+            new Thread(() =>
+            {
+                foreach (var action in _queue.GetConsumingEnumerable())
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (Exception e)
+                    {
+                        Errors.Enqueue(e);
+                    }
+                }
+            }) { IsBackground = true }.Start();
         }
 
         public void Post(Action action)
