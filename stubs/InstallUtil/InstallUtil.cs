@@ -1,7 +1,8 @@
 // Stand-in for the installer host (the Windows setup's custom actions, or InstallUtil.exe) that
-// starts the suite's installer classes. Mono's installutil hands them no Context, so no
-// /name=value parameter reaches them, and Mono's Installer.Install, Commit and Uninstall leave
-// the On... steps to the host: this host runs those steps itself.
+// starts the installer classes of 008_DriverSetup and 019_ServiceToolDbHelper, which read
+// /name=value parameters from their Context. Mono's installutil sets no Context on them and
+// refuses such parameters, and Mono's Installer.Install, Commit and Uninstall leave the On...
+// steps to the host: this host runs those steps itself.
 // Usage: mono InstallUtil.exe [/u] [/name=value ...] assembly...
 using System;
 using System.Collections;
@@ -42,16 +43,7 @@ static class InstallUtil
                     }
                     else
                     {
-                        try
-                        {
-                            Run(installer, state, "OnBeforeInstall", "Install", "OnAfterInstall");
-                        }
-                        catch
-                        {
-                            Run(installer, state, "OnBeforeRollback", "Rollback", "OnAfterRollback");
-                            throw;
-                        }
-                        Run(installer, state, "OnCommitting", "Commit", "OnCommitted");
+                        Run(installer, state, "OnBeforeInstall", "Install", "OnAfterInstall", "OnCommitting", "Commit", "OnCommitted");
                     }
                 }
                 catch (TargetInvocationException e)
