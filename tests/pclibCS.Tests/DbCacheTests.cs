@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using pclibCS.Database.Cache;
@@ -69,14 +70,21 @@ namespace pclibCS.Tests
         {
             Protocol.DbVersionMatched();
             var updated = new TaskCompletionSource<GenTableBase>();
-            _mapper.RowUpdated += (row, column) => { if (column == "plan_id") updated.TrySetResult(row); };
+            var columns = new List<string>();
+            _mapper.RowUpdated += (row, column) =>
+            {
+                columns.Add(row.GetType().Name + "." + column);
+                if (column == "plan_id") updated.TrySetResult(row);
+            };
 
             var saved = SavePlanAndLink();
 
-            // The server gave the link the plan's new id; the notification brings it to the cache.
+            // The server gave the link the plan's new id; the notification brings it to the cache,
+            // and reports no other column (the plan is read back too, its name unchanged).
             Assert.True(updated.Task.Wait(10000));
             Assert.Equal(saved.Item2.GetRowId(), updated.Task.Result.id);
             Assert.Equal(saved.Item1.GetRowId(), saved.Item2.Data.plan_id);
+            Assert.Equal(new[] { "GenDbLIFT_GROUP_PLAN.plan_id" }, columns);
         }
 
         public override void Dispose()

@@ -15,8 +15,8 @@ namespace pclibCS.Tests
         {
             var version = new Version();
             Assert.True(RunSequence(null, version).Success);
-            Assert.True(Protocol.IsConnected);
-            Assert.Equal("localhost:4000", Protocol.ConnectionString);
+            // Read on the dispatcher, once the pass that completed the sequence has set the state.
+            Assert.Equal("localhost:4000", Run<string>(done => done(Protocol.IsConnected ? Protocol.ConnectionString : null)));
             Assert.IsType<ELnVersion>(version.Data);
 
             var dropped = new ManualResetEvent(false);

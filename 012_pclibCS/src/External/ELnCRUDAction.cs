@@ -6,8 +6,8 @@ namespace pclibCS.External
 {
     /// <summary>
     /// One action of a cnf save, marshalled as { int32 action_type; int32 table_id; void* row; }
-    /// (natural alignment). row points to the GenDb row, whose struct_len gives its size. Row is a
-    /// property, so only RowPtr is marshalled.
+    /// (natural alignment). row points to the GenDb row, whose struct_len gives its size. Row's
+    /// backing field follows as a fourth, null pointer (DbSave clears Row while marshalling).
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     public class ELnCRUDAction

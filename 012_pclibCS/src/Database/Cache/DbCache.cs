@@ -917,7 +917,7 @@ namespace pclibCS.Database.Cache
                             {
                                 object newValue = field.GetValue(row);
                                 object oldValue = field.GetValue(Generated.GetInstance().Tables[table_id][row.id]);
-                                if (!object.Equals(newValue, oldValue))
+                                if (!System.Collections.StructuralComparisons.StructuralEqualityComparer.Equals(newValue, oldValue))
                                 {
                                     // The cached instance is changed in place instead of being
                                     // replaced. Mappers and queued actions hold references to that

@@ -13,7 +13,7 @@ namespace pclibCS.Database.Cache.Attributes
 
         public ConstraintAttribute(GenCONSTRAINT constraint)
         {
-            GenCONSTRAINT constraintEnum = constraint;
+            GenCONSTRAINT constraintEnum = (GenCONSTRAINT)constraint;
             // Only the bit with value 4 is read and other bits are ignored, e.g. 6 gives unique
             // and 3 does not.
             IsUnique = ((int)constraintEnum & 4) > 0;
