@@ -70,7 +70,7 @@ namespace AppLib
         /// <summary>
         /// Error text of ConnectingCompleted when the peer refuses the login for its licence.
         /// </summary>
-        public const string LicenseError = "license";
+        private const string LicenseError = "license";
 
         private readonly DpProtocol _protocol;
         private ILnDispatcher _dispatcher;

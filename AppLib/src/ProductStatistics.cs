@@ -12,7 +12,7 @@ namespace AppLib
         /// <summary>
         /// Statistics server written by SerializeServerUrl.
         /// </summary>
-        public static string ServerUrl = "http://localhost/statistics";
+        private const string ServerUrl = "http://localhost/statistics";
 
         public static string GetConfigFilePath(string folder)
         {

@@ -63,11 +63,6 @@ namespace AppLib
     {
         private bool _running;
 
-        public SynchCommand(Action<object> execute, string name = null)
-            : base(execute, name)
-        {
-        }
-
         public SynchCommand(Action<object> execute, Func<object, bool> canExecute, string name = null)
             : base(execute, canExecute, name)
         {

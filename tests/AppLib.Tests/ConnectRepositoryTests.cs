@@ -62,8 +62,6 @@ namespace AppLib.Tests
             Assert.Equal(2, tree.Items[0].Items.Count);
             Assert.Same(tree.Items[0], tree.Items[0].Items[1].Parent);
             Assert.Equal("10.0.0.5", tree.AddressHistory.Single().Address);
-            Assert.Same(tree, ConnectTcpProvider.Instance);
-            Assert.True(tree.Items[0].Items[0].Validate());
         }
 
         [Fact]

@@ -132,6 +132,21 @@ namespace AppLib.Tests
             Assert.False(_main.IsConnecting);
         }
 
+        [Fact]
+        public void AsyncFuncs_KeepLnMainBusyUntilEachIsDone()
+        {
+            _main.AsyncFuncStart("load");
+            _main.AsyncFuncStart("save");
+            _main.AsyncFuncDone();
+            Assert.True(_main.IsBusy);
+
+            _main.AsyncFuncDone();
+            _main.AsyncFuncDone();
+            Assert.False(_main.IsBusy);
+            _main.AsyncFuncStart("load");
+            Assert.True(_main.IsBusy);
+        }
+
         public void Dispose()
         {
             if (_main.IsConnected)

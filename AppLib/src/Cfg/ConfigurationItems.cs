@@ -30,11 +30,6 @@ namespace AppLib.Cfg
 
         public string Caption { get; private set; }
         public long Value { get; private set; }
-
-        public override string ToString()
-        {
-            return Caption;
-        }
     }
 
     /// <summary>
