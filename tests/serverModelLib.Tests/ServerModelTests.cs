@@ -120,28 +120,28 @@ namespace serverModelLib.Tests
             Assert.True(Run<bool>(done => _main.DbSave(done)));
         }
 
-        private LIFT NewLift(string name)
+        /// <summary>
+        /// A new entity, set and saved through its repository on the dispatcher thread.
+        /// </summary>
+        private T NewEntity<T>(Action<T> set) where T : IEntityBase
         {
             return On(() =>
             {
-                var lift = Repo<LIFT>().New();
-                lift.name = name;
-                lift.password = "2n";
-                Assert.True(Repo<LIFT>().Save(lift));
-                return lift;
+                var entity = Repo<T>().New();
+                set(entity);
+                Assert.True(Repo<T>().Save(entity));
+                return entity;
             });
+        }
+
+        private LIFT NewLift(string name)
+        {
+            return NewEntity<LIFT>(lift => { lift.name = name; lift.password = "2n"; });
         }
 
         private USER NewUser(string name)
         {
-            return On(() =>
-            {
-                var user = Repo<USER>().New();
-                user.username = name;
-                user.password = "secret";
-                Assert.True(Repo<USER>().Save(user));
-                return user;
-            });
+            return NewEntity<USER>(user => { user.username = name; user.password = "secret"; });
         }
 
         private Sequence RunSequence(Transaction transaction)
@@ -258,14 +258,8 @@ namespace serverModelLib.Tests
             string groupName = NewName(), userName = NewName(), liftName = NewName();
             var lift = NewLift(liftName);
             var user = NewUser(userName);
-            On(() =>
-            {
-                var group = Repo<LIFT_GROUP>().New();
-                group.name = groupName;
-                Assert.True(Repo<LIFT_GROUP>().Save(group));
-                lift.lift_group = group;
-                lift.users.Add(user);
-            });
+            var group = NewEntity<LIFT_GROUP>(g => g.name = groupName);
+            On(() => { lift.lift_group = group; lift.users.Add(user); });
             Assert.Contains(lift, On(() => user.lifts.ToList()));
             DbSave();
 
@@ -289,14 +283,8 @@ namespace serverModelLib.Tests
         {
             var liftName = NewName();
             var lift = NewLift(liftName);
-            On(() =>
-            {
-                var error = Repo<ERROR_CALL>().New();
-                error.lift = lift;
-                error.note = "no audio";
-                Assert.True(Repo<ERROR_CALL>().Save(error));
-                lift.last_audio_error_call = error;
-            });
+            var error = NewEntity<ERROR_CALL>(e => { e.lift = lift; e.note = "no audio"; });
+            On(() => lift.last_audio_error_call = error);
             DbSave();
 
             // The lift waits for its error call, which waits for the lift.
@@ -311,20 +299,42 @@ namespace serverModelLib.Tests
         }
 
         [Fact]
-        public void UndoAll_RestoresTheEntitiesFromTheCache()
+        public void UndoAll_RestoresTheEntitiesAndDropsTheRefusedOnes()
         {
             var lift = NewLift(NewName());
             DbSave();
             On(() => lift.description = "not saved");
             var added = NewLift(NewName());
+            // As the server view models join the model: an entity whose save was refused is kept,
+            // offers an undo-all, and is deleted when the undo-all runs.
+            IEntityManager manager = _model;
+            var refused = new List<USER>();
+            On(() =>
+            {
+                manager.RegisterCanUndoAllFunc(() => refused.Count > 0);
+                manager.UndoAllOccured += () => { refused.ForEach(Repo<USER>().Delete); refused.Clear(); };
+                var user = Repo<USER>().New();
+                user.username = "sixteen_chars_xx";
+                Assert.False(Repo<USER>().Save(user));
+                refused.Add(user);
+            });
+            Assert.True(On(() => manager.CanUndoAll()));
             var cache = DbCache.GetInstance();
 
-            Run<bool>(done => cache.UndoAll(() => done(true),
-                (row, last) => _queue.BeginInvoke(this, new Action<object, bool>(cache.UndoTables), row, last)));
+            Run<bool>(done =>
+            {
+                // The model's listeners drop the refused entities first: once the cache has
+                // undone its queue, it counts no pending new rows left to cancel.
+                manager.UndoAll();
+                cache.UndoAll(() => done(true),
+                    (row, last) => _queue.BeginInvoke(this, new Action<object, bool>(cache.UndoTables), row, last));
+            });
 
             Assert.Equal("", On(() => lift.description));
             Assert.DoesNotContain(added, On(() => Repo<LIFT>().Items.ToList()));
+            Assert.False(On(() => manager.CanUndoAll()));
             Assert.False(cache.DbDirty());
+            Assert.True(cache.DbAllChangesAreOk());
         }
 
         [Fact]

@@ -37,11 +37,6 @@ namespace serverModelLib.Model
 
 		public static Type RowType = typeof(GenDbMAP);
 
-		internal MAP(ServerModel model, ModelMapper mapper) : base(model, mapper)
-		{
-			bindEvents();
-		}
-
 		internal MAP(ServerModel model, ModelMapper mapper, GenDbMAP row) : base(model, mapper, row)
 		{
 			bindEvents();
