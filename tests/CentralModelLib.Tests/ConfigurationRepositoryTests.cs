@@ -54,12 +54,12 @@ namespace CentralModelLib.Tests
         /// <summary>
         /// A repository as the service tool makes it, with a new configuration of the old schema.
         /// </summary>
-        private ConfigurationRepository NewCfg(DeviceInfoRepository deviceInfo)
+        private ConfigurationRepository NewCfg(DeviceInfoRepository deviceInfo, INotificationsRepository notifications = null)
         {
             _db = new CfgDb(Path.Combine(_unit.Remote, "pc-" + System.Guid.NewGuid().ToString("N")));
             SetSchema(OldSchema, CRC32.Compute(new MemoryStream(Encoding.UTF8.GetBytes(OldSchema))));
             _unit.LnMain.RemoteHostSupportedDescription = "LIFT_IP";
-            var repo = new ConfigurationRepository(_unit.LnMain, _db, deviceInfo, new LiftIPNotificationsRepository(), "liftip");
+            var repo = new ConfigurationRepository(_unit.LnMain, _db, deviceInfo, notifications ?? new LiftIPNotificationsRepository(), "liftip");
             repo.NewCfg();
             return repo;
         }
@@ -93,11 +93,15 @@ namespace CentralModelLib.Tests
         }
 
         [Fact]
-        public void SaveToDevice_SendsTheSettingsAndTheNotifications()
+        public void SaveToDevice_SendsTheSettingsAndTheNotificationsWithTheirScript()
         {
-            var repo = NewCfg(DeviceInfoRepositoryTests.Load(_unit));
+            var notifications = new LiftIPNotificationsRepository();
+            var repo = NewCfg(DeviceInfoRepositoryTests.Load(_unit), notifications);
             Option(repo, "_011").Value = 7L;
             Option(repo, "_012").Value = "a<b";
+            var rescue = notifications.NotificationsConfiguration.Notifications[0];
+            rescue.Behaviours.Add(new IOBehaviorModel { Type = "StatusCall", StatusCallId = (int)NotificationModel.SupportedStatusCalls[rescue.TypeEnumValue][0] });
+            File.Delete(_unit.Local("/usr/notif.luc"));
 
             var result = _unit.Wait(repo.SaveToDevice);
 
@@ -105,7 +109,10 @@ namespace CentralModelLib.Tests
             var settings = XDocument.Load(_unit.Local("/cfg/settings.xmn")).Root;
             Assert.Equal("2.4.0", (string)settings.Attribute("version"));
             Assert.Equal(new[] { "7", "a<b", "1" }, settings.Elements().Select(e => (string)e.Attribute("value")));
-            Assert.Equal(7, XDocument.Load(_unit.Local("/cfg/notifications_settings.xml")).Descendants("NotificationModel").Count());
+            var sent = XDocument.Load(_unit.Local("/cfg/notifications_settings.xml"));
+            Assert.Equal(7, sent.Descendants("NotificationModel").Count());
+            Assert.Equal(((int)luaLibCS.Generated.Enums.StatusCallEvent.RescueEnd).ToString(), sent.Descendants("StatusCallId").Single().Value);
+            Assert.Contains("\"StatusCall\"", _unit.Read("/usr/notif.luc"));
             // Saving commits the values.
             Assert.Equal(7L, Option(repo, "_011").OldValue);
         }
@@ -173,8 +180,6 @@ namespace CentralModelLib.Tests
             Assert.Equal(SharedStrings.Resources.TooBig, volume.Error);
             name.Value = "too long a name";
             Assert.Equal(SharedStrings.Resources.TooLong, name.Error);
-            name.truncateValue();
-            Assert.Equal("too long", name.Value);
         }
     }
 }

@@ -21,7 +21,9 @@ namespace CentralModelLib.Model
         public List<IOBehaviorModel> Behaviours { get; set; }
 
         /// <summary>
-        /// Behaviours the scripts can run, with the script version that brought each in.
+        /// Behaviours the scripts can run, with the script version that brought each in: the three
+        /// of BehaviorType first, then the two that only resources name; versions 0 to 3, as the
+        /// behaviour filter of the notification view model describes.
         /// </summary>
         public static readonly External.ActionDef[] BehaviourTypes = new External.ActionDef[]
         {
@@ -34,7 +36,8 @@ namespace CentralModelLib.Model
 
         /// <summary>
         /// Status call events a notification's status call can report, by notification code, the
-        /// first being the default. A program adds the codes of its own unit.
+        /// first being the default: each notification has its own event. A program adds the codes
+        /// of its own unit.
         /// </summary>
         public static readonly Dictionary<int, StatusCallEvent[]> SupportedStatusCalls = new Dictionary<int, StatusCallEvent[]>
         {

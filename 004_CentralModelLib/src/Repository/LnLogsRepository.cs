@@ -24,7 +24,9 @@ namespace CentralModelLib.Repository
     public class LnLogsRepository : RepositoryBase
     {
         /// <summary>
-        /// Format strings that decode the unit's log (group names and messages).
+        /// Format strings that decode the unit's log (group names and messages), named after
+        /// pclib's fmtstr calls and their ini file argument. The tree does not place the file: it
+        /// is looked for beside the program.
         /// </summary>
         public static readonly string FmtStrFileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "fmtstr.ini");
 

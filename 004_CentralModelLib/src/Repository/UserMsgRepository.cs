@@ -15,7 +15,8 @@ namespace CentralModelLib.Repository
     /// <summary>
     /// The unit's voice messages: MESSAGES_COUNT slots m0, m1, ... kept as wave files in a local
     /// folder, read from and written to the unit's /usr/msg folder, or copied from and to a folder
-    /// of the user's.
+    /// of the user's. The slot names are those the message view maps its rows to; the tree fixes
+    /// neither their number nor the unit's folder.
     /// </summary>
     public class UserMsgRepository : RepositoryBase
     {
@@ -87,21 +88,26 @@ namespace CentralModelLib.Repository
         }
 
         /// <summary>
-        /// Sends every message that is not empty.
+        /// Replaces the unit's messages with the slots that are not empty.
         /// </summary>
         public override void SaveToDevice(EventHandler<RepositoryResultEventArgs> doneAction)
         {
             SetDoneAction(doneAction);
-            var msgs = Messages.Where(m => File.Exists(m.Path)).ToList();
-            if (msgs.Count == 0)
+            ListDevice(names =>
             {
-                Done(new RepositoryResultEventArgs { Success = true });
-                return;
-            }
-            var seq = NewSequence(false, coll => Done(new RepositoryResultEventArgs { Success = coll.Success }));
-            foreach (var msg in msgs)
-                seq.Add(new SendFile(REMOTE_DIR + msg.Name + EXTENSION, msg.Path));
-            seq.Start();
+                var msgs = Messages.Where(m => File.Exists(m.Path)).ToList();
+                if (names == null || names.Length + msgs.Count == 0)
+                {
+                    Done(new RepositoryResultEventArgs { Success = names != null });
+                    return;
+                }
+                var seq = NewSequence(false, coll => Done(new RepositoryResultEventArgs { Success = coll.Success }));
+                foreach (var name in names.Except(msgs.Select(m => m.Name)))
+                    seq.Add(new FileRemove(REMOTE_DIR + name + EXTENSION));
+                foreach (var msg in msgs)
+                    seq.Add(new SendFile(REMOTE_DIR + msg.Name + EXTENSION, msg.Path));
+                seq.Start();
+            });
         }
 
         /// <summary>
@@ -140,10 +146,19 @@ namespace CentralModelLib.Repository
             return true;
         }
 
+        /// <summary>
+        /// Replaces the folder's message files with the slots that are not empty.
+        /// </summary>
         public override bool SaveToFile(string folder)
         {
-            foreach (var msg in Messages.Where(m => File.Exists(m.Path)))
-                File.Copy(msg.Path, Path.Combine(folder, msg.Name + EXTENSION), true);
+            foreach (var msg in Messages)
+            {
+                string file = Path.Combine(folder, msg.Name + EXTENSION);
+                if (File.Exists(msg.Path))
+                    File.Copy(msg.Path, file, true);
+                else
+                    File.Delete(file);
+            }
             return true;
         }
 

@@ -11,7 +11,8 @@ namespace CentralModelLib.Model.RealTime
     public class RealTimeData : INotifyPropertyChanged
     {
         /// <summary>
-        /// Bits of SYS_ERROR_FLAGS on a LiftIP unit.
+        /// Bits of SYS_ERROR_FLAGS on a LiftIP unit. Only the order of the view's error table
+        /// places them: bit n is its entry n.
         /// </summary>
         public enum SYS_ERROR_FLAGS_LIP
         {
