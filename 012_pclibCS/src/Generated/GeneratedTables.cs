@@ -2968,6 +2968,10 @@ namespace pclibCS.Generated
 			DB_CPC_ANTENNA,
 			DB_CPC_KONE,
 			DB_P100,
+			DB_CPC_ANTENNA_EXT,
+			DB_CUSTOM,
+			DB_ALARM_TELNUM,
+			DB_THREE_ALARM_CALL,
 		}
 		public enum GenALARM_CALL_STATE
 		{
@@ -2976,6 +2980,7 @@ namespace pclibCS.Generated
 			DB_ANSWERED,
 			DB_TRANSFERRED,
 			DB_UNKNOWN,
+			DB_COMPLETED_ELSEWHERE,
 		}
 		public enum GenAUDIO_UNIT_POSITION
 		{
@@ -3017,6 +3022,9 @@ namespace pclibCS.Generated
 			DB_DISABLED,
 			DB_OPTIONAL,
 			DB_MANDATORY,
+			DB_FIRST_AVIALABLE,
+			DB_AUTO,
+			DB_FIXED,
 		}
 		public enum GenCP_TRANSPORT_TYPE
 		{
@@ -3055,6 +3063,7 @@ namespace pclibCS.Generated
 			DB_UNKNOWN,
 			DB_AUTHORIZED,
 			DB_UNAUTHORIZED,
+			DB_LOCAL,
 		}
 		public enum GenLIFT_TYPE
 		{
