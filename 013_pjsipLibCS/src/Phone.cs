@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Threading;
 using pclibCS;
 using pclibCS.External;
-using pjsipLibCS.External;
+using static pjsipLibCS.External;
 
 namespace pjsipLibCS
 {
@@ -108,7 +108,7 @@ namespace pjsipLibCS
             // them on a later Start drops the old ones, which works only because Start refuses
             // while active.
             retVal = EntryPoints.Start(localPort, maximumSimultaneousCalls, userAgent, transportType, rtpType,
-                rtpPort, certFile, enableLocalAccount ? ELnBool.True : ELnBool.False, ELnBool.True,
+                rtpPort, certFile, enableLocalAccount ? ELnBool.LN_TRUE : ELnBool.LN_FALSE, ELnBool.LN_TRUE,
                 Marshal.GetFunctionPointerForDelegate(in_del = PhoneOnAcceptIncomingCall),
                 Marshal.GetFunctionPointerForDelegate(start_del = PhoneOnCallStarted),
                 Marshal.GetFunctionPointerForDelegate(dtmf_del = PhoneOnIncomingDtmf),
@@ -230,7 +230,7 @@ namespace pjsipLibCS
             _active = false;
             ELnRet res = EntryPoints.Stop();
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         /// <summary>
@@ -258,7 +258,7 @@ namespace pjsipLibCS
                 ref lineId
             );
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace pjsipLibCS
                 ref callId
             );
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool SendDTMF(int callId, char digit)
@@ -284,7 +284,7 @@ namespace pjsipLibCS
 
             ELnRet res = EntryPoints.SendDtmf(callId, digit);
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool SendDTMFDigits(int callId, int gapMs, string digits, SendDtmfDelayedDel done)
@@ -294,7 +294,7 @@ namespace pjsipLibCS
             var res = EntryPoints.SendDtmfDigits(callId, digits, gapMs,
                 done == null ? IntPtr.Zero : Marshal.GetFunctionPointerForDelegate(_done = done.Invoke));
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool SendDTMFDigitsDelayed(int callId, int gapMs, int delayMs, string digits,
@@ -305,7 +305,7 @@ namespace pjsipLibCS
             var res = EntryPoints.SendDtmfDigitsDelayed(callId, digits, gapMs, delayMs,
                 done == null ? IntPtr.Zero : Marshal.GetFunctionPointerForDelegate(_done = done.Invoke));
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool SendDTMFDelayed(int callId, char digit, int delayInMs, SendDtmfDelayedDel done)
@@ -315,7 +315,7 @@ namespace pjsipLibCS
             var res = EntryPoints.SendDtmfDelayed(callId, delayInMs, digit,
                 done == null ? IntPtr.Zero : Marshal.GetFunctionPointerForDelegate(_done = done.Invoke));
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool HangupCall(int callId)
@@ -324,16 +324,16 @@ namespace pjsipLibCS
 
             ELnRet res = EntryPoints.HangupCall(callId);
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool AnswerCall(int callId, bool answer)
         {
             if (!_active) return false;
 
-            ELnRet res = EntryPoints.AnswerCall(callId, answer ? ELnBool.True : ELnBool.False);
+            ELnRet res = EntryPoints.AnswerCall(callId, answer ? ELnBool.LN_TRUE : ELnBool.LN_FALSE);
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool TransferCall(int callId, string uri)
@@ -342,7 +342,7 @@ namespace pjsipLibCS
 
             ELnRet res = EntryPoints.TransferCall(callId, uri);
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         /// <summary>
@@ -354,7 +354,7 @@ namespace pjsipLibCS
 
             ELnRet res = EntryPoints.CallIsBusy(callId);
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool UnregisterLine(int lineId)
@@ -363,7 +363,7 @@ namespace pjsipLibCS
 
             ELnRet res = EntryPoints.UnregisterLine(lineId);
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool SetAudioDevices(int inputDevice, int playbackDevice)
@@ -372,7 +372,7 @@ namespace pjsipLibCS
 
             ELnRet res = EntryPoints.SetAudioDevices(inputDevice, playbackDevice);
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool GetAudioDevices(ref int inputDevice, ref int playbackDevice)
@@ -381,7 +381,7 @@ namespace pjsipLibCS
 
             ELnRet res = EntryPoints.GetAudioDevices(ref inputDevice, ref playbackDevice);
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool RefreshAudioDevices(ref uint dev_count)
@@ -390,7 +390,7 @@ namespace pjsipLibCS
 
             ELnRet res = EntryPoints.RefreshAudioDevices(ref dev_count);
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool LookupAudioDevice(string driver_name, string device_name, ref int device_id)
@@ -399,7 +399,7 @@ namespace pjsipLibCS
 
             ELnRet res = EntryPoints.LookupAudioDevice(driver_name, device_name, ref device_id);
 
-            return res == ELnRet.OK;
+            return res == ELnRet.LN_RET_OK;
         }
 
         public static bool GetAudioLines(ref AudioDevice[] devices)
@@ -414,7 +414,7 @@ namespace pjsipLibCS
             // The native array is copied into managed structs before FreePP releases it, so
             // nothing points into freed memory afterwards. If the call fails, devices is left
             // untouched.
-            if (EntryPoints.GetAudioLines(ref ptr, ref cnt) == ELnRet.OK)
+            if (EntryPoints.GetAudioLines(ref ptr, ref cnt) == ELnRet.LN_RET_OK)
             {
                 var ss = Utils.StructArrayFromIntPtr<AudioDeviceStr>(ptr, cnt);
                 EntryPoints.FreePP(ref ptr);
@@ -436,7 +436,7 @@ namespace pjsipLibCS
 
             var ptr = IntPtr.Zero;
 
-            if (EntryPoints.MakeUri(domain, phoneNumber, ref ptr, tls ? ELnBool.True : ELnBool.False) == ELnRet.OK)
+            if (EntryPoints.MakeUri(domain, phoneNumber, ref ptr, tls ? ELnBool.LN_TRUE : ELnBool.LN_FALSE) == ELnRet.LN_RET_OK)
             {
                 // The string is copied out before the native buffer is freed. uri is changed only
                 // when the call succeeds.
@@ -478,7 +478,7 @@ namespace pjsipLibCS
             // loudness more gently. 0 gives 0, 255 gives 1, and DefVolume 170 gives (e^0.667 - 1)
             // / (e - 1), about 0.55.
             var volVal = (float) ((Math.Exp(_speakerVolume / 255f) - 1) / (Math.E - 1));
-            return EntryPoints.SetSpeakerVolume(volVal) == ELnRet.OK;
+            return EntryPoints.SetSpeakerVolume(volVal) == ELnRet.LN_RET_OK;
         }
 
         public static bool SetMicVolume(int volume)
@@ -495,14 +495,14 @@ namespace pjsipLibCS
             }
 
             var volVal = (float) ((Math.Exp(_micVolume / 255f) - 1) / (Math.E - 1));
-            return EntryPoints.SetMicVolume(volVal) == ELnRet.OK;
+            return EntryPoints.SetMicVolume(volVal) == ELnRet.LN_RET_OK;
         }
 
         public static bool UnmuteMic(int callId)
         {
             if (!_active) return false;
 
-            return EntryPoints.UnmuteMic(callId) == ELnRet.OK;
+            return EntryPoints.UnmuteMic(callId) == ELnRet.LN_RET_OK;
         }
 
         /// <summary>
@@ -510,7 +510,7 @@ namespace pjsipLibCS
         /// </summary>
         public static bool SetRingingDevice(int deviceId)
         {
-            return EntryPoints.SetRingingDevice(deviceId) == ELnRet.OK;
+            return EntryPoints.SetRingingDevice(deviceId) == ELnRet.LN_RET_OK;
         }
 
         /// <summary>
@@ -525,7 +525,7 @@ namespace pjsipLibCS
         {
             if (!_active) return false;
 
-            return EntryPoints.SendSMS(lineId, uri, text) == ELnRet.OK;
+            return EntryPoints.SendSMS(lineId, uri, text) == ELnRet.LN_RET_OK;
         }
 
         public static void SetVideoWindowPosition(int x, int y)
@@ -558,7 +558,7 @@ namespace pjsipLibCS
             int xx = 0, yy = 0;
             bool result = false;
 
-            if (EntryPoints.GetVideoWindowPosition(callId, out xx, out yy) == ELnRet.OK)
+            if (EntryPoints.GetVideoWindowPosition(callId, out xx, out yy) == ELnRet.LN_RET_OK)
             {
                 x = xx;
                 y = yy;
@@ -580,7 +580,7 @@ namespace pjsipLibCS
 
             // Native code returns pointer-sized values. ToInt32 throws OverflowException in a
             // 64-bit process if a value does not fit in an int.
-            if (EntryPoints.GetVideoWindowSize(callId, out w, out h) == ELnRet.OK)
+            if (EntryPoints.GetVideoWindowSize(callId, out w, out h) == ELnRet.LN_RET_OK)
             {
                 width = w.ToInt32();
                 height = h.ToInt32();
