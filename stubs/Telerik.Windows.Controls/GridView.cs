@@ -16,6 +16,12 @@ namespace Telerik.Windows.Controls
     {
         private readonly FilterDescriptorCollection filterDescriptors = new FilterDescriptorCollection();
 
+        static RadGridView()
+        {
+            // Like the Telerik grid, no empty row for new items unless asked for.
+            CanUserAddRowsProperty.OverrideMetadata(typeof(RadGridView), new FrameworkPropertyMetadata(false));
+        }
+
         public RadGridView()
         {
             filterDescriptors.CollectionChanged += FilterDescriptors_CollectionChanged;
@@ -41,10 +47,24 @@ namespace Telerik.Windows.Controls
         }
     }
 
-    /// <summary>A grid column with a text cell and the control that filters it.</summary>
+    /// <summary>
+    /// A grid column with the control that filters it. Its cell shows CellTemplate applied to the
+    /// row's item when one is set, else the text of the column's binding.
+    /// </summary>
     public partial class GridViewColumn : DataGridTextColumn
     {
         public IFilteringControl FilteringControl { get; set; }
+
+        public DataTemplate CellTemplate { get; set; }
+
+        protected override FrameworkElement GenerateElement(DataGridCell cell, object dataItem)
+        {
+            if (CellTemplate == null)
+                return base.GenerateElement(cell, dataItem);
+            var presenter = new ContentPresenter { ContentTemplate = CellTemplate };
+            presenter.SetBinding(ContentPresenter.ContentProperty, new Binding());
+            return presenter;
+        }
     }
 
     public partial class GridViewDataColumn : GridViewColumn
