@@ -142,7 +142,7 @@ namespace pjsipLibCS
 
             // Dispatcher.Invoke throws on a null delegate, so the dispatched callbacks other than
             // onIncomingDtmf must be set before Start.
-            _dispatcher.Invoke(_callbacks.onAcceptIncomingCall, lineId, callId, pClip);
+            Dispatch(_callbacks.onAcceptIncomingCall, lineId, callId, pClip);
         }
 
         private static void PhoneOnCallStarted(int lineId, int callId, string pClip)
@@ -152,7 +152,7 @@ namespace pjsipLibCS
             if (_callbacks.onCallStartedNotDispatched != null)
                 _callbacks.onCallStartedNotDispatched(lineId, callId, pClip);
 
-            _dispatcher.Invoke(_callbacks.onCallStarted, lineId, callId, pClip);
+            Dispatch(_callbacks.onCallStarted, lineId, callId, pClip);
         }
 
         private static void PhoneOnCallEnds(int lineId, int call_id, bool completed_elsewhere)
@@ -162,7 +162,7 @@ namespace pjsipLibCS
             if (_callbacks.onCallEndsNotDispatched != null)
                 _callbacks.onCallEndsNotDispatched(lineId, call_id, completed_elsewhere);
 
-            _dispatcher.Invoke(_callbacks.onCallEnded, lineId, call_id, completed_elsewhere);
+            Dispatch(_callbacks.onCallEnded, lineId, call_id, completed_elsewhere);
         }
 
         private static void PhoneOnIncomingDtmf(int lineId, int call_id, char digit)
@@ -174,7 +174,7 @@ namespace pjsipLibCS
 
             // onIncomingDtmf is the only dispatched callback here that is optional.
             if (_callbacks.onIncomingDtmf != null)
-                _dispatcher.Invoke(_callbacks.onIncomingDtmf, lineId, call_id, digit);
+                Dispatch(_callbacks.onIncomingDtmf, lineId, call_id, digit);
         }
 
         private static void PhoneOnLineRegistered(int lineId, string reg_state, int reg_code, ELnBool result)
@@ -184,7 +184,7 @@ namespace pjsipLibCS
             if (_callbacks.onLineRegisteredNotDispatched != null)
                 _callbacks.onLineRegisteredNotDispatched(lineId, reg_state, reg_code, result);
 
-            _dispatcher.Invoke(_callbacks.onLineRegistered, lineId, reg_state, reg_code, result);
+            Dispatch(_callbacks.onLineRegistered, lineId, reg_state, reg_code, result);
         }
 
         private static void PhoneOnWasNotAccepted(int lineId,
@@ -196,7 +196,7 @@ namespace pjsipLibCS
             if (_callbacks.onCallWasNotAcceptedNotDispatched != null)
                 _callbacks.onCallWasNotAcceptedNotDispatched(lineId, call_id, completed_elsewhere);
 
-            _dispatcher.Invoke(_callbacks.onCallWasNotAccepted, lineId, call_id, completed_elsewhere);
+            Dispatch(_callbacks.onCallWasNotAccepted, lineId, call_id, completed_elsewhere);
         }
 
         private static void PhoneOnIncomingMessage(int callId, string from, string to, string text)
@@ -206,7 +206,7 @@ namespace pjsipLibCS
             if (_callbacks.onIncomingMessageNotDispatched != null)
                 _callbacks.onIncomingMessageNotDispatched(callId, from, to, text);
 
-            _dispatcher.Invoke(_callbacks.onIncomingMessage, callId, from, to, text);
+            Dispatch(_callbacks.onIncomingMessage, callId, from, to, text);
         }
 
         private static void PhoneOnIncomingVideoWindowShown(int callId, IntPtr window_handle)
@@ -216,7 +216,19 @@ namespace pjsipLibCS
             if (_callbacks.onIncomingVideoWindowShownNotDispatched != null)
                 _callbacks.onIncomingVideoWindowShownNotDispatched(callId, window_handle);
 
-            _dispatcher.Invoke(_callbacks.onIncomingVideoWindowShown, callId, window_handle);
+            Dispatch(_callbacks.onIncomingVideoWindowShown, callId, window_handle);
+        }
+
+        /// <summary>
+        /// Runs a handler through the dispatcher given to Start and waits for it. With no
+        /// dispatcher (Mono's cannot Invoke from another thread) it runs on the library thread.
+        /// </summary>
+        private static void Dispatch(Delegate handler, params object[] args)
+        {
+            if (_dispatcher == null)
+                handler.DynamicInvoke(args);
+            else
+                _dispatcher.Invoke(handler, args);
         }
 
         #endregion CALLBACKS
