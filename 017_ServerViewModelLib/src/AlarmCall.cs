@@ -4,7 +4,6 @@ using System.Reflection;
 using AppLib;
 using static pclibCS.Generated.GeneratedTables;
 using serverModelLib.Model;
-using serverModelLib.Model.ServerModelProvider;
 using SharedStrings;
 
 namespace ServerViewModelLib

@@ -159,7 +159,7 @@ namespace ServerViewModelLib
                 {
                     // SingleOrDefault throws if two list entries wrap the same entity; the
                     // duplicate check on add is what keeps this to at most one.
-                    AlarmCall ent = _calls.SingleOrDefault(x => x.AlarmCallEntity.Equals(call));
+                    AlarmCall ent = _calls.SingleOrDefault(x => call.Equals(x.AlarmCallEntity.alarmCallBackupEntity));
                     if (ent != null)
                         _calls.Remove(ent);
                 }

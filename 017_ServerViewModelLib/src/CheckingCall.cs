@@ -110,7 +110,7 @@ namespace ServerViewModelLib
                 // Only a result of exactly 1 counts as success here, while Result treats any
                 // non-zero value as success. A result of 2 therefore gives Result true but a
                 // failed or not-received Type.
-                if (_checkingCallEntity.type == GenCHECKING_CALL_TYPE.CPC_CALL_TYPE_CALLED)
+                if (_checkingCallEntity.type == GenCHECKING_CALL_TYPE.DB_INCOMING)
                 {
                     if (_checkingCallEntity.result == 1)
                         return CheckingCallViewStateEnum.ReceivedCall;

@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using AppLib;
 using GalaSoft.MvvmLight.Messaging;
 using pclibCS;
-using ServerModelLib.Configuration;
 using serverModelLib.Model;
 using PARAM = serverModelLib.Model.PARAM;
 using serverModelLib;

@@ -274,11 +274,11 @@ namespace ServerViewModelLib
         get
             {
             // States other than start and end show as an empty text.
-            if (_errorCallEntity.call_state == GenERROR_CALL_STATE.EERROR_END)
+            if (_errorCallEntity.call_state == GenERROR_CALL_STATE.DB_END)
               {
               return Resources.ErrorCallsEnd;
               }
-            if (_errorCallEntity.call_state == GenERROR_CALL_STATE.EERROR_START)
+            if (_errorCallEntity.call_state == GenERROR_CALL_STATE.DB_START)
               {
               return Resources.ErrorCallsStart;
               }
@@ -294,25 +294,25 @@ namespace ServerViewModelLib
         get 
             {
             // Elevator calls always show one state, whatever their call state or solution time.
-            if (_errorCallEntity.type == GenERROR_CALL_TYPE.EERROR_ELEVATOR)
+            if (_errorCallEntity.type == GenERROR_CALL_TYPE.DB_RESCUE_ACTION)
               {
               return ViewStateEnum.ErrorCallElOperateNew;
               }
 
-            if (_errorCallEntity.call_state == GenERROR_CALL_STATE.EERROR_START)
+            if (_errorCallEntity.call_state == GenERROR_CALL_STATE.DB_START)
               {
               
               switch (_errorCallEntity.type)
                 {
-                case GenERROR_CALL_TYPE.EERROR_AUDIO:
+                case GenERROR_CALL_TYPE.DB_AUDIO_ERROR:
                   {
                   return ViewStateEnum.ErrorCallAudioStart;
                   }
-                case GenERROR_CALL_TYPE.EERROR_LIFT:
+                case GenERROR_CALL_TYPE.DB_BATTERY_FAILURE:
                   {
                   return ViewStateEnum.ErrorCallLiftStart;
                   }
-                case GenERROR_CALL_TYPE.EERROR_BUTTON_STUCK:
+                case GenERROR_CALL_TYPE.DB_STUCKED_BUTTON:
                   {
                   return ViewStateEnum.ErrorCallButtonStuckStart;
                   }
@@ -333,15 +333,15 @@ namespace ServerViewModelLib
                 
                 switch (_errorCallEntity.type)
                   {
-                  case GenERROR_CALL_TYPE.EERROR_AUDIO:
+                  case GenERROR_CALL_TYPE.DB_AUDIO_ERROR:
                     {
                     return ViewStateEnum.ErrorCallAudioNew;                    
                     }
-                  case GenERROR_CALL_TYPE.EERROR_LIFT:
+                  case GenERROR_CALL_TYPE.DB_BATTERY_FAILURE:
                     {
                     return ViewStateEnum.ErrorCallLiftNew;                    
                     }
-                  case GenERROR_CALL_TYPE.EERROR_BUTTON_STUCK:
+                  case GenERROR_CALL_TYPE.DB_STUCKED_BUTTON:
                     {
                     return ViewStateEnum.ErrorCallButtonStuckNew;
                     }
@@ -355,15 +355,15 @@ namespace ServerViewModelLib
                 {
                 switch (_errorCallEntity.type)
                   {
-                  case GenERROR_CALL_TYPE.EERROR_AUDIO:
+                  case GenERROR_CALL_TYPE.DB_AUDIO_ERROR:
                     {
                     return ViewStateEnum.ErrorCallAudioSolved;
                     }
-                  case GenERROR_CALL_TYPE.EERROR_LIFT:
+                  case GenERROR_CALL_TYPE.DB_BATTERY_FAILURE:
                     {
                     return ViewStateEnum.ErrorCallLiftSolved;
                     }
-                  case GenERROR_CALL_TYPE.EERROR_BUTTON_STUCK:
+                  case GenERROR_CALL_TYPE.DB_STUCKED_BUTTON:
                     {
                     return ViewStateEnum.ErrorCallButtonStuckSolved;
                     }
@@ -388,19 +388,19 @@ namespace ServerViewModelLib
         {
         switch (_errorCallEntity.type)
           {
-          case GenERROR_CALL_TYPE.EERROR_ELEVATOR:
+          case GenERROR_CALL_TYPE.DB_RESCUE_ACTION:
             {
             return Resources.NotificationType_SYS_RESCUE_END;
             }
-          case GenERROR_CALL_TYPE.EERROR_AUDIO:
+          case GenERROR_CALL_TYPE.DB_AUDIO_ERROR:
             {
             return Resources.NotificationType_SYS_AUDIO_ERROR;
             }
-          case GenERROR_CALL_TYPE.EERROR_LIFT:
+          case GenERROR_CALL_TYPE.DB_BATTERY_FAILURE:
             {
             return Resources.NotificationType_SYS_BATTERY_REPLACE;
             }
-          case GenERROR_CALL_TYPE.EERROR_BUTTON_STUCK:
+          case GenERROR_CALL_TYPE.DB_STUCKED_BUTTON:
             {
             return Resources.NotificationType_SYS_BUTTON_STUCK;
             }

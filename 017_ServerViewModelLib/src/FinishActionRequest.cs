@@ -1,8 +1,6 @@
 using model = serverModelLib.Model;
-using modelEnums = serverModelLib.Model.Enumerations;
 
 using serverModelLib.Model;
-using serverModelLib.Model.Enumerations;
 
 namespace ServerViewModelLib
 {

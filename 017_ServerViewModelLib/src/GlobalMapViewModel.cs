@@ -1,7 +1,6 @@
 using AppLib;
 using CentralModelLib;
 using serverModelLib;
-using serverModelLib.Manager;
 using serverModelLib.Model;
 using SharedStrings;
 using System;
@@ -138,7 +137,7 @@ namespace ServerViewModelLib
 			if (!Filter.CheckCallAll || Filter.CheckCallDays != 0)
 			{
 				//Ellenorzo hivas
-				var checkingCalls = EntityManagerProxy.Manager.GetRepository<CHECKING_CALL_LAST>().Items;
+				IEnumerable<CHECKING_CALL_LAST> checkingCalls = EntityManagerProxy.Manager.GetRepository<CHECKING_CALL_LAST>().Items;
 
 				if (Filter.CheckCallSucc)
 				{
@@ -164,15 +163,15 @@ namespace ServerViewModelLib
 			if (!Filter.AlarmCallAll || Filter.AlarmCallDays != 0)
 			{
 				//Riaszto hivas
-				var alarmCalls = EntityManagerProxy.Manager.GetRepository<ALARM_CALL_LAST>().Items;
+				IEnumerable<ALARM_CALL_LAST> alarmCalls = EntityManagerProxy.Manager.GetRepository<ALARM_CALL_LAST>().Items;
 
 				if (Filter.AlarmCallSucc)
 				{
-					alarmCalls = alarmCalls.AsParallel().Where(x => x.call_state != pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.Fail);
+					alarmCalls = alarmCalls.AsParallel().Where(x => x.call_state != pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.DB_MISSED);
 				}
 				if (Filter.AlarmCallUnSucc)
 				{
-					alarmCalls = alarmCalls.AsParallel().Where(x => x.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.Fail);
+					alarmCalls = alarmCalls.AsParallel().Where(x => x.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.DB_MISSED);
 				}
 				if (Filter.AlarmCallDays != 0)
 				{

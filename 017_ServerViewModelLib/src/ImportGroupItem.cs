@@ -1,5 +1,4 @@
 using model = serverModelLib.Model;
-using serverModelLib.Model.Enumerations;
 using AppLib;
 using System;
 using System.Linq;

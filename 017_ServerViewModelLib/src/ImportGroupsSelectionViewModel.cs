@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using serverModelLib.Model;
-using serverModelLib.Model_Objects;
 using SharedStrings;
 
 namespace ServerViewModelLib

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SharedStrings;
 using serverModelLib.Model;
-using serverModelLib.Model_Objects;
 using AppLib;
 
 namespace ServerViewModelLib

@@ -69,6 +69,8 @@ namespace ServerViewModelLib
 
         public static LICENSE LicenseEntity { get;  private set; }
 
+        public LicenseType Type { get; set; }
+
         /// <summary>
         /// If EntityManagerProxy.Manager is null when Instance is first read, no repository is
         /// hooked and every count stays zero.

@@ -12,6 +12,7 @@ using serverModelLib;
 using pclibCS.Protocol;
 using System.Windows.Threading;
 using serverModelLib.Model;
+using Model = serverModelLib.Model;
 using System.Windows;
 using System.Windows.Input;
 using AppLib;
@@ -423,7 +424,7 @@ namespace ServerViewModelLib
         /// </summary>
         private void InitLiftByType(GenLIFT_TYPE genLIFT_TYPE)
         {
-            if (genLIFT_TYPE == pclibCS.Generated.GeneratedTables.GenLIFT_TYPE.LIFT_DB_P100)
+            if (genLIFT_TYPE == pclibCS.Generated.GeneratedTables.GenLIFT_TYPE.DB_2N_HELIOS)
             {
                 if (_linesCfg == null)
                     _linesCfg = _linesCfgColl.FirstOrDefault();
@@ -483,14 +484,14 @@ namespace ServerViewModelLib
         /// </summary>
         private void SetLiftByType(GenLIFT_TYPE type, bool create)
         {
-            if (type == GenLIFT_TYPE.LIFT_DB_P100 && create == true)
+            if (type == GenLIFT_TYPE.DB_2N_HELIOS && create == true)
             {
                 InitLiftByType(type);
 
                 if (_liftTask == null)
                 {
                     _liftTask = EntityManagerProxy.Manager.GetRepository<Model.TASK>().New();
-                    _liftTask.type = GenTASK_TYPE.TASK_REMAIN_ALIVE;
+                    _liftTask.type = GenTASK_TYPE.DB_ACTIVE_CHECKING_CALL;
                     _liftTask.strpar1 = _telNum.TelNum;
                     // When no attempt count was entered (0), the line configuration's
                     // outgoing_calls_repeat_cnt is used, which requires _linesCfg to have been
@@ -506,7 +507,7 @@ namespace ServerViewModelLib
                 if (_liftScheduler == null)
                 {
                     _liftScheduler = EntityManagerProxy.Manager.GetRepository<Model.SCHEDULER>().New();
-                    _liftScheduler.type = GenSCHEDULER_TYPE.SCH_ONCE_PER_NHOURS;
+                    _liftScheduler.type = GenSCHEDULER_TYPE.DB_HOURLY;
                     // Time and interval come from the values held while no scheduler existed.
                     // Example: first_run 08:00 with periodicity 6 runs about every 6 hours from
                     // then.
@@ -842,12 +843,12 @@ namespace ServerViewModelLib
 
                     // Leaving LIFT_DB_P100 switches checking calls off, which deletes the task and
                     // scheduler.
-                    if (value != GenLIFT_TYPE.LIFT_DB_P100 && _activeCheckingCalls)
+                    if (value != GenLIFT_TYPE.DB_2N_HELIOS && _activeCheckingCalls)
                         ActiveCheckingCalls = false;
 
                     // Switching to LIFT_DB_P100 with checking calls active and periodicity 0 sets
                     // it to 1 hour.
-                    if (value == GenLIFT_TYPE.LIFT_DB_P100 && _liftEntity.tel_num.checking_call_periodicity == 0 && ActiveCheckingCalls)
+                    if (value == GenLIFT_TYPE.DB_2N_HELIOS && _liftEntity.tel_num.checking_call_periodicity == 0 && ActiveCheckingCalls)
                     {
                         _liftEntity.tel_num.checking_call_periodicity = 1;
                     }
@@ -1034,7 +1035,7 @@ namespace ServerViewModelLib
                     _activeCheckingCalls = value;
                     // An active P100 lift never keeps a periodicity of 0. It is raised to 1 hour
                     // so the scheduler gets a non-zero interval.
-                    if (_liftEntity.lift_type == GenLIFT_TYPE.LIFT_DB_P100 && _liftEntity.tel_num.checking_call_periodicity == 0 && _activeCheckingCalls)
+                    if (_liftEntity.lift_type == GenLIFT_TYPE.DB_2N_HELIOS && _liftEntity.tel_num.checking_call_periodicity == 0 && _activeCheckingCalls)
                     {
                         _liftEntity.tel_num.checking_call_periodicity = 1;
                     }

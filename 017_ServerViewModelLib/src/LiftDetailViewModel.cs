@@ -259,9 +259,9 @@ namespace ServerViewModelLib {
             if (alarmCall == null || Lift == null) return false;
 
             // Same matching rule as CheckingCallFilter, but keyed on the alarm evaluation type.
-            if (Lift.TelNum.AlarmCallRespType == GenALARM_CALL_EVALUATE_TYPE.ALARM_CALL_EVALUATE_HELIOS_INTERCOM ||
-                Lift.TelNum.AlarmCallRespType == GenALARM_CALL_EVALUATE_TYPE.ALARM_CALL_EVALUATE_ANTENNA ||
-                Lift.TelNum.AlarmCallRespType == GenALARM_CALL_EVALUATE_TYPE.ALARM_CALL_EVALUATE_GENERIC_KONE) {
+            if (Lift.TelNum.AlarmCallRespType == GenALARM_CALL_EVALUATE_TYPE.DB_P100 ||
+                Lift.TelNum.AlarmCallRespType == GenALARM_CALL_EVALUATE_TYPE.DB_CPC_ANTENNA ||
+                Lift.TelNum.AlarmCallRespType == GenALARM_CALL_EVALUATE_TYPE.DB_CPC_KONE) {
                 // hovory z lift telefonu
                 if (alarmCall.Lift != null && (alarmCall.Lift).Equals(Lift.LiftEntity)) {
                     return true;
@@ -429,7 +429,7 @@ namespace ServerViewModelLib {
         }
 
         private void ConfirmLiftAuthorization() {
-            Lift.AuthType = GenLIFT_AUTHORIZATION_TYPE.LIFT_AUTHORIZATION_CONFIRMED;
+            Lift.AuthType = GenLIFT_AUTHORIZATION_TYPE.DB_AUTHORIZED;
         }
 
         private bool CanShowLiftOnMap() {
@@ -599,11 +599,11 @@ namespace ServerViewModelLib {
         public IEnumerable<GenALARM_CALL_EVALUATE_TYPE> LiftAlarmCallResponseType {
             get {
                 return new[] {
-                    GenALARM_CALL_EVALUATE_TYPE.ALARM_CALL_EVALUATE_NONE,
-                    GenALARM_CALL_EVALUATE_TYPE.ALARM_CALL_EVALUATE_HELIOS,
-                    GenALARM_CALL_EVALUATE_TYPE.ALARM_CALL_EVALUATE_ANTENNA,
-                    GenALARM_CALL_EVALUATE_TYPE.ALARM_CALL_EVALUATE_HELIOS_INTERCOM,
-                    GenALARM_CALL_EVALUATE_TYPE.ALARM_CALL_EVALUATE_GENERIC_KONE
+                    GenALARM_CALL_EVALUATE_TYPE.DB_NORMAL_CALL,
+                    GenALARM_CALL_EVALUATE_TYPE.DB_ONE,
+                    GenALARM_CALL_EVALUATE_TYPE.DB_CPC_ANTENNA,
+                    GenALARM_CALL_EVALUATE_TYPE.DB_P100,
+                    GenALARM_CALL_EVALUATE_TYPE.DB_CPC_KONE
                 };
             }
         }
@@ -933,11 +933,11 @@ namespace ServerViewModelLib {
         // metoda pro formulare v zavisloti od typu liftu
         private void SetLiftFields(GenLIFT_TYPE genLIFT_TYPE) {
             switch (genLIFT_TYPE) {
-                case GenLIFT_TYPE.LIFT_HELIOS_INTERCOM:
+                case GenLIFT_TYPE.DB_2N_HELIOS:
                     IsHeliosIntercomActive = true;
                     IsIPAddressActive = false;
                     break;
-                case GenLIFT_TYPE.LIFT_ANTENNA:
+                case GenLIFT_TYPE.DB_2N_LIFTIP:
                     IsHeliosIntercomActive = false;
                     IsIPAddressActive = true;
                     break;
@@ -1102,6 +1102,61 @@ namespace ServerViewModelLib {
                     SharedStrings.Resources.ExportErrorMessage,
                     ex.Message);
                 Debug.WriteLine(ex.Message);
+            }
+        }
+
+        /// Writes error calls as ";" separated lines, header first, and offers the file for saving;
+        /// a non-empty name is added to the suggested file name.
+        public static void ExportErrorCalls(IEnumerable<ErrorCall> sourceData, string name) {
+            List<string> lines = new List<string>();
+            foreach (var item in sourceData) {
+                if (lines.Count == 0) {
+                    lines.Add(string.Join(";", new[] {
+                        SharedStrings.Resources.ExportErrorCallsCallType,
+                        SharedStrings.Resources.ExportCheckingCallsCallState,
+                        SharedStrings.Resources.ExportCheckingCallsTimeStamp,
+                        SharedStrings.Resources.ExportCheckingCallsContactNum,
+                        SharedStrings.Resources.ExportCheckingCallsLiftID,
+                        SharedStrings.Resources.ExportCheckingCallsIntercom,
+                        SharedStrings.Resources.ExportCheckingCallsAddress,
+                        SharedStrings.Resources.ExportErrorCallsSolver,
+                        SharedStrings.Resources.ExportErrorCallsSolutionTime,
+                        SharedStrings.Resources.ExportAlarmCallsNote
+                    }));
+                }
+                lines.Add(string.Join(";", new[] {
+                    item.TypeHint,
+                    item.CallState,
+                    item.TimeStamp.ToString("g"),
+                    item.TelNum,
+                    item.LiftId,
+                    item.Lift != null ? item.Lift.name : null,
+                    item.Lift != null ? item.Lift.address : null,
+                    item.Solver != null ? item.Solver.username : null,
+                    item.SolutionTime != DateTime.MinValue ? item.SolutionTime.ToString("g") : null,
+                    item.Note
+                }));
+            }
+            try {
+                string outputFile = Path.GetTempFileName();
+                File.WriteAllLines(outputFile, lines, Encoding.Default);
+                SaveFileDialog dlg = new SaveFileDialog();
+                dlg.FileName = string.IsNullOrEmpty(name)
+                    ? string.Format("export-{0}-{1}", SharedStrings.Resources.ExportErrorCalls, DateTime.Now.ToString("dd-MM-yyyy"))
+                    : string.Format("export-{0}-{1}-{2}", SharedStrings.Resources.ExportErrorCalls, DateTime.Now.ToString("dd-MM-yyyy"), name);
+                dlg.ValidateNames = true;
+                dlg.OverwritePrompt = true;
+                dlg.Filter = string.Format("{0} (.{1})|*.{2}", "CSV", "csv", "csv");
+                if (dlg.ShowDialog().Value) {
+                    File.Copy(outputFile, dlg.FileName, true);
+                }
+                File.Delete(outputFile);
+            }
+            catch (Exception ex) {
+                new ErrorWindow().ShowDialog(Application.Current.MainWindow,
+                    SharedStrings.Resources.ExportErrorHeader,
+                    SharedStrings.Resources.ExportErrorMessage,
+                    ex.Message);
             }
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using serverModelLib.Model;
-using serverModelLib.Model_Objects;
 using CsvHelper.Configuration;
 using CsvHelper;
 using CsvHelper.TypeConversion;
@@ -16,7 +15,7 @@ namespace ServerViewModelLib
     /// Export-only CsvHelper map for Lift; column order follows the Map calls, and headers are
     /// renamed, so LiftId is written as "IntercomId" and TelNum as "ContactNum".
     /// </summary>
-    public class LiftExportMapping : CsvClassMap<Lift>
+    public class LiftExportMapping : ClassMap<Lift>
     {
         public LiftExportMapping()
         {
@@ -45,7 +44,7 @@ namespace ServerViewModelLib
     /// </summary>
     public class UsersConverter : ITypeConverter
     {
-        public string ConvertToString(TypeConverterOptions options, object value)
+        public string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)
         {
             var users = value as ICollection<USER>;
             if (users != null)
@@ -60,7 +59,7 @@ namespace ServerViewModelLib
             return null;
         }
 
-        public object ConvertFromString(TypeConverterOptions options, string text)
+        public object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData)
         {
             throw new NotImplementedException();
         }
@@ -78,7 +77,7 @@ namespace ServerViewModelLib
 
     public class TelNumConverter : ITypeConverter
     {
-        public string ConvertToString(TypeConverterOptions options, object value)
+        public string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)
         {
             var tel = value as LiftTelNum;
 
@@ -88,7 +87,7 @@ namespace ServerViewModelLib
                 return null;
         }
 
-        public object ConvertFromString(TypeConverterOptions options, string text)
+        public object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData)
         {
             throw new NotImplementedException();
         }
@@ -109,7 +108,7 @@ namespace ServerViewModelLib
     /// </summary>
     public class CheckCallRespTypeConverter : ITypeConverter
     {
-        public string ConvertToString(TypeConverterOptions options, object value)
+        public string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)
         {
             var processor = value as CHECKING_CALL_PROCESSOR;
 
@@ -119,7 +118,7 @@ namespace ServerViewModelLib
                 return null;
         }
 
-        public object ConvertFromString(TypeConverterOptions options, string text)
+        public object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData)
         {
             throw new NotImplementedException();
         }

@@ -1,6 +1,5 @@
 using AppLib;
 using static pclibCS.Generated.GeneratedTables;
-using ServerViewModelLib.Utilities;
 using serverModelLib;
 using serverModelLib.Model;
 using System;

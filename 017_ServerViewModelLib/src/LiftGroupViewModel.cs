@@ -4,10 +4,8 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
-using CentralModelLib.Misc;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
-using pclibCS.Collections.Specialized;
 using pclibCS.Database.Cache;
 using static pclibCS.Generated.GeneratedTables;
 using SharedStrings;
@@ -214,7 +212,7 @@ namespace ServerViewModelLib
                     _selectedLiftType = value;
                     // For a Helios intercom with active checking calls, a periodicity of 0 is
                     // raised to 1. Only exactly 0 is changed.
-                    if (value == GenLIFT_TYPE.HELIOS_INTERCOM && _checkCallPeriodicity == 0 && ActiveCheckingCalls)
+                    if (value == GenLIFT_TYPE.DB_2N_HELIOS && _checkCallPeriodicity == 0 && ActiveCheckingCalls)
                     {
                         CheckCallPeriodicity = 1;
                     }
@@ -276,7 +274,7 @@ namespace ServerViewModelLib
         {
             get
             {
-                if (_selectedLiftType == GenLIFT_TYPE.HELIOS_INTERCOM)
+                if (_selectedLiftType == GenLIFT_TYPE.DB_2N_HELIOS)
                 {
                     return true;
                 }
@@ -297,7 +295,7 @@ namespace ServerViewModelLib
                 {
                     _activeCheckingCalls = value;
                     /* pokud je Helios Intercom - minimální hodnota je 1*/
-                    if (SelectedLiftType == GenLIFT_TYPE.HELIOS_INTERCOM && CheckCallPeriodicity == 0 && _activeCheckingCalls)
+                    if (SelectedLiftType == GenLIFT_TYPE.DB_2N_HELIOS && CheckCallPeriodicity == 0 && _activeCheckingCalls)
                     {
                         CheckCallPeriodicity = 1;
                     }
@@ -503,7 +501,7 @@ namespace ServerViewModelLib
                 lift.tel_num.checking_call_periodicity = _checkCallPeriodicity;
 
                 //if do not want to set heliosintercom type, i need load old type and if it was intercom, delete tasks
-                if (lift.lift_type == GenLIFT_TYPE.HELIOS_INTERCOM && _selectedLiftType != GenLIFT_TYPE.HELIOS_INTERCOM)
+                if (lift.lift_type == GenLIFT_TYPE.DB_2N_HELIOS && _selectedLiftType != GenLIFT_TYPE.DB_2N_HELIOS)
                 {
                     SetTaskAndScheduler(false, lift, 0);
                 }
@@ -511,7 +509,7 @@ namespace ServerViewModelLib
                 lift.lift_type = _selectedLiftType;
 
                 /*pokud je Helios Intercomm - nastavit task a scheduler, v jiném případě odstranit*/
-                if (_selectedLiftType == GenLIFT_TYPE.HELIOS_INTERCOM)
+                if (_selectedLiftType == GenLIFT_TYPE.DB_2N_HELIOS)
                 {
                     if (_activeCheckingCalls)
                     {
@@ -575,10 +573,10 @@ namespace ServerViewModelLib
             }
 
             /*init default assigned lift fields values*/
-            SelectedLiftType = GenLIFT_TYPE.REGULAR_LIFT;
+            SelectedLiftType = GenLIFT_TYPE.DB_UNKNOWN;
             SelectedPlan = null;
             CheckCallPeriodicity = 72;
-            AlarmCallRespType = GenALARM_CALL_EVALUATE_TYPE.NONE;
+            AlarmCallRespType = GenALARM_CALL_EVALUATE_TYPE.DB_NORMAL_CALL;
             // This gives null when no processor with this name exists in the repository.
             CheckCallRespType = (from x in _checkCallRespTypes where x.name == "DB_15" select x).FirstOrDefault();
             ActiveCheckingCalls = false;
@@ -623,7 +621,7 @@ namespace ServerViewModelLib
 
                 task = _taskRepo.New();
 
-                task.type = GenTASK_TYPE.Intercom;
+                task.type = GenTASK_TYPE.DB_ACTIVE_CHECKING_CALL;
                 task.strpar1 = lift.tel_num.tel_num;
                 // The task stores the attempt count, and the scheduler below stores the first run
                 // and the interval in hours.
@@ -633,7 +631,7 @@ namespace ServerViewModelLib
 
                 sch = _schedulerRepo.New();
 
-                sch.type = GenSCHEDULER_TYPE.repeated;
+                sch.type = GenSCHEDULER_TYPE.DB_HOURLY;
                 sch.first_run = ActiveChecCallFirstRun;
                 sch.hours = hours;
                 sch.task = task;

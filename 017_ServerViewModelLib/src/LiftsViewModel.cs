@@ -434,7 +434,7 @@ namespace ServerViewModelLib
             newLiftEntity.tel_num = resp.Data;
             // New lifts get the next free "Intercom" name, an empty intercom id, the default
             // password and dispatcher authorisation.
-            Lift newLift = NewLift(newLiftEntity, true, GetUniqueName(_liftRepo.Items, Resources.Intercom, 1), string.Empty, "2n", GenLIFT_AUTHORIZATION_TYPE.DISP);
+            Lift newLift = NewLift(newLiftEntity, true, GetUniqueName(_liftRepo.Items, Resources.Intercom, 1), string.Empty, "2n", GenLIFT_AUTHORIZATION_TYPE.DB_UNKNOWN);
             _liftsList.Add(newLift);
             AddLiftToHashSet(newLiftEntity, newLift);
 
@@ -573,7 +573,7 @@ namespace ServerViewModelLib
       {
          IsBusyWindow.IsBusyForced = true;
          List<ImportItem> result = new List<ImportItem>();
-         using (CsvReader reader = new CsvReader(stream, new CsvConfiguration() { Delimiter = ";" }))
+         using (CsvReader reader = new CsvReader(stream, new CsvHelper.Configuration.Configuration() { Delimiter = ";" }))
          {
             reader.Configuration.RegisterClassMap<LiftImportMapping>();
             while (reader.Read())
@@ -621,7 +621,7 @@ namespace ServerViewModelLib
                      }
                   }
                   LIFT lift = _liftRepo.New();
-                  lift.lift_auth_type = GenLIFT_AUTHORIZATION_TYPE.DISP;
+                  lift.lift_auth_type = GenLIFT_AUTHORIZATION_TYPE.DB_UNKNOWN;
                   lift.tel_num = liftTelNum;
                   lift.lift_type = type;
                   lift.name = name;
@@ -659,13 +659,13 @@ namespace ServerViewModelLib
                {
                   // A failing row is recorded with its row number, raw text and message, and the
                   // import carries on with the next row.
-                  result.Add(new ImportItem(reader.Row, reader.Parser.RawRecord.Trim(), e.Message));
+                  result.Add(new ImportItem(reader.Context.Row, reader.Context.RawRecord.Trim(), e.Message));
                }
             }
             IsBusyWindow.IsBusyForced = false;
             // Taken as the number of data records read, after subtracting the header and the
             // reader's final advance. It is shown in the report and the info message.
-            int count = reader.Row - 2;
+            int count = reader.Context.Row - 2;
             if (result.Count > 0)
             {
                Messenger.Default.Send(new ShowLiftsImportReportRequest { Data = result, NumberOfAllRecords = count });
@@ -715,7 +715,7 @@ namespace ServerViewModelLib
             {
                using (StreamReader reader = new StreamReader(stream, System.Text.Encoding.Default))
                {
-                  using (var csv = new CsvWriter(writer, new CsvConfiguration() { Delimiter = ";" }))
+                  using (var csv = new CsvWriter(writer, new CsvHelper.Configuration.Configuration() { Delimiter = ";" }))
                   {
                      csv.Configuration.RegisterClassMap<LiftExportMapping>();
                      // The Users column is written only when the export type includes Users.
@@ -724,7 +724,7 @@ namespace ServerViewModelLib
                      {
                         //ищем нужную колонку
                         var classMapping = csv.Configuration.Maps[typeof(Lift)];
-                        var columnClassMap = classMapping.PropertyMaps.Single(x => x.Data.Names.Contains("Users"));
+                        var columnClassMap = classMapping.MemberMaps.Single(x => x.Data.Names.Contains("Users"));
                         // и игнорим её
                         columnClassMap.Data.Ignore = true;
                      }

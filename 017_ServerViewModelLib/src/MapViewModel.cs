@@ -3,16 +3,11 @@ namespace ServerViewModelLib
     using System.Windows;
     using System.Windows.Controls;
     using AppLib;
-    using CentralGlobalVariables;
     using GalaSoft.MvvmLight.Messaging;
     using Google.Maps;
     using static pclibCS.Generated.GeneratedTables;
     using serverModelLib.Model;
-    using serverModelLib.Model.ServerModelProvider;
-    using SharedStyles.CustomUserControls;
     using NLog;
-    using SharedStyles;
-    using SharedStyles.Controls.SideNavigation.Utils;
 
     /// <summary>
     /// Message that carries one plan action as a PlanRequestEnum value.

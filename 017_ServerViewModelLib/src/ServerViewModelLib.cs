@@ -8,14 +8,10 @@ using System.Windows;
 using System.Windows.Data;
 using AppLib;
 using CentralModelLib;
-using CentralModelLib.Extensions;
 using CsvHelper.Configuration;
 using NLog;
 using Google.Maps;
-using Google.Maps.Extensions;
-using pclibCS.Gsm;
 using serverModelLib.Model;
-using ServerViewModelLib.Messages;
 
 namespace ServerViewModelLib
 {

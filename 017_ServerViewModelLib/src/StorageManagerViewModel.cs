@@ -60,12 +60,12 @@ namespace ServerViewModelLib
                 {
                     // Only the first storage of each type is kept; later ones of the same type are
                     // ignored while one is set.
-                    if( item.type == GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_PLANS && Storages.PlansStorage == null )
+                    if( item.type == GenFS_STORAGE_TYPE.DB_LIFT_SCHEMES && Storages.PlansStorage == null )
                     {
                         Storages.PlansStorage = new Storage(item);
                         OnPropertyChanged("PlansStorage");
                     }
-                    if (item.type == GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_FIRMWARE && Storages.FirmwareStorage == null)
+                    if (item.type == GenFS_STORAGE_TYPE.DB_LIFT_FWS && Storages.FirmwareStorage == null)
                     {
                         Storages.FirmwareStorage = new Storage(item);
                         OnPropertyChanged("FirmwareStorage");
@@ -78,12 +78,12 @@ namespace ServerViewModelLib
                 {
                     // Any removed storage of a type clears that slot, even if it was not the one
                     // being held.
-                    if (item.type == GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_PLANS)
+                    if (item.type == GenFS_STORAGE_TYPE.DB_LIFT_SCHEMES)
                     {
                         Storages.PlansStorage = null;
                         OnPropertyChanged("PlansStorage");
                     }
-                    if (item.type == GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_FIRMWARE)
+                    if (item.type == GenFS_STORAGE_TYPE.DB_LIFT_FWS)
                     {
                         Storages.FirmwareStorage = null;
                         OnPropertyChanged("FirmwareStorage");
@@ -103,13 +103,13 @@ namespace ServerViewModelLib
 
             switch (type)
             {
-                case GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_PLANS:
+                case GenFS_STORAGE_TYPE.DB_LIFT_SCHEMES:
                     if (Storages.PlansStorage == null)
                     {
                         // The new entity is saved to the repository only when first created;
                         // moving an existing storage changes Root and Path without saving.
                         Storages.PlansStorage = new Storage(_fsStorageRepo.New());
-                        Storages.PlansStorage.StorageType = GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_PLANS;
+                        Storages.PlansStorage.StorageType = GenFS_STORAGE_TYPE.DB_LIFT_SCHEMES;
                         // Maximum size is 100000000 bytes, about 100 MB, for a new storage.
                         Storages.PlansStorage.MaximumSize = 100000000;
                         Storages.PlansStorage.Root = FindRoot(storageTreeViewItem);
@@ -127,11 +127,11 @@ namespace ServerViewModelLib
                     OnPropertyChanged("PlansStorage");
 
                     break;
-                case GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_FIRMWARE:
+                case GenFS_STORAGE_TYPE.DB_LIFT_FWS:
                     if (Storages.FirmwareStorage == null)
                     {
                         Storages.FirmwareStorage = new Storage(_fsStorageRepo.New());
-                        Storages.FirmwareStorage.StorageType = GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_FIRMWARE;
+                        Storages.FirmwareStorage.StorageType = GenFS_STORAGE_TYPE.DB_LIFT_FWS;
                         Storages.FirmwareStorage.MaximumSize = 100000000;
                         Storages.FirmwareStorage.Root = FindRoot(storageTreeViewItem);
                         Storages.FirmwareStorage.Path = storageTreeViewItem.StoragePath.Replace(Storages.FirmwareStorage.Root, "");
@@ -158,7 +158,7 @@ namespace ServerViewModelLib
         {
             string root = null;
 
-            if (storageTreeViewItem.Type != GenStorage_Type.ST_DRIVE)
+            if (storageTreeViewItem.Type != StorageTreeViewType.Root)
             {
                  root = FindRoot((StorageTreeViewItem)storageTreeViewItem.Parent);
             }

@@ -242,7 +242,7 @@ namespace ServerViewModelLib
                 CreateDir crDir = tran as CreateDir;
                 if (error && crDir != null) {
                     // Single throws unless exactly one pending folder has this path.
-                    StorageTreeViewItem item = this._newItems.Single(x => x.StoragePath.Equals(crDir.RemoteDirectory));
+                    StorageTreeViewItem item = this._newItems.Single(x => x.StoragePath.Equals(crDir.Path));
                     item.HasError = true;
                 }
             }

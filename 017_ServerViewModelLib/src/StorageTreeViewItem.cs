@@ -25,8 +25,8 @@ namespace ServerViewModelLib
         #region Public Properties
 
         /// <summary>
-        /// The full path is built by walking up the parents. Below a STORAGE node the name is
-        /// appended with no separator, so a STORAGE name is expected to end with its own separator;
+        /// The full path is built by walking up the parents. Below a drive (Root) node the name is
+        /// appended with no separator, so a drive name is expected to end with its own separator;
         /// deeper levels add "\\". Every parent must be a StorageTreeViewItem, or the cast throws.
         /// </summary>
         public string StoragePath
@@ -35,7 +35,7 @@ namespace ServerViewModelLib
             {
                 if (Parent != null)
                 {
-                    if (((StorageTreeViewItem)Parent).Type == StorageTreeViewType.STORAGE)
+                    if (((StorageTreeViewItem)Parent).Type == StorageTreeViewType.Root)
                     {
                         return (((StorageTreeViewItem)Parent)).StoragePath + Name;
                     }

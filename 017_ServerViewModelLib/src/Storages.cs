@@ -31,11 +31,11 @@ namespace ServerViewModelLib
                             // Keeps the first storage of each type and ignores later ones while a
                             // slot is filled. Unlike StorageManagerViewModel, it raises no
                             // property change.
-                            if( item.type == pclibCS.Generated.GeneratedTables.GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_PLANS && PlansStorage == null )
+                            if( item.type == pclibCS.Generated.GeneratedTables.GenFS_STORAGE_TYPE.DB_LIFT_SCHEMES && PlansStorage == null )
                             {
                                 PlansStorage = new Storage( item );
                             }
-                            if( item.type == pclibCS.Generated.GeneratedTables.GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_FIRMWARE && FirmwareStorage == null )
+                            if( item.type == pclibCS.Generated.GeneratedTables.GenFS_STORAGE_TYPE.DB_LIFT_FWS && FirmwareStorage == null )
                             {
                                 FirmwareStorage = new Storage( item );
                             }
@@ -46,11 +46,11 @@ namespace ServerViewModelLib
                         foreach( FS_STORAGE item in e.OldItems )
                         {
                             // Removing any storage of a type empties that slot.
-                            if( item.type == pclibCS.Generated.GeneratedTables.GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_PLANS )
+                            if( item.type == pclibCS.Generated.GeneratedTables.GenFS_STORAGE_TYPE.DB_LIFT_SCHEMES )
                             {
                                 PlansStorage = null;
                             }
-                            if( item.type == pclibCS.Generated.GeneratedTables.GenFS_STORAGE_TYPE.FS_STORAGE_TYPE_FIRMWARE )
+                            if( item.type == pclibCS.Generated.GeneratedTables.GenFS_STORAGE_TYPE.DB_LIFT_FWS )
                             {
                                 FirmwareStorage = null;
                             }

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
-using pclibCS.Audio;
 using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 using serverModelLib.Model;
@@ -412,7 +411,7 @@ namespace ServerViewModelLib {
         /// </summary>
         public bool SMSNotifications {
             get {
-                _smsChannel = _channelTypeRepo.Items.SingleOrDefault(x => x.user_id == this._userEntity.Id && x.channel_type_id == GenCHANNEL_TYPE.NC_SMS);
+                _smsChannel = _channelTypeRepo.Items.SingleOrDefault(x => x.user_id == this._userEntity.Id && x.channel_type_id == GenCHANNEL_TYPE.DB_SMS);
                 if (this._smsChannel != null) { return true; }
                 return false;
             }
@@ -420,9 +419,9 @@ namespace ServerViewModelLib {
                 if (value == true) {
                     // Creates a row only when none exists, so switching on twice still leaves one
                     // row.
-                    if (!_channelTypeRepo.Items.Any(x => x.user_id == this._userEntity.Id && x.channel_type_id == GenCHANNEL_TYPE.NC_SMS)) {
+                    if (!_channelTypeRepo.Items.Any(x => x.user_id == this._userEntity.Id && x.channel_type_id == GenCHANNEL_TYPE.DB_SMS)) {
                         _smsChannel = _channelTypeRepo.New();
-                        _smsChannel.channel_type_id = GenCHANNEL_TYPE.NC_SMS;
+                        _smsChannel.channel_type_id = GenCHANNEL_TYPE.DB_SMS;
                         _smsChannel.user_id = this._userEntity.Id;
                         _channelTypeRepo.Save(_smsChannel);
                     }
@@ -442,14 +441,14 @@ namespace ServerViewModelLib {
         /// </summary>
         public bool EmailNotifications {
             get {
-                _emailChannel = _channelTypeRepo.Items.SingleOrDefault(x => x.user_id == this._userEntity.Id && x.channel_type_id == GenCHANNEL_TYPE.NC_EMAIL);
+                _emailChannel = _channelTypeRepo.Items.SingleOrDefault(x => x.user_id == this._userEntity.Id && x.channel_type_id == GenCHANNEL_TYPE.DB_EMAIL);
                 if (this._emailChannel != null) { return true; }
                 return false;
             }
             set {
                 if (value == true) {
                         _emailChannel = _channelTypeRepo.New();
-                        _emailChannel.channel_type_id = GenCHANNEL_TYPE.NC_EMAIL;
+                        _emailChannel.channel_type_id = GenCHANNEL_TYPE.DB_EMAIL;
                         _emailChannel.user_id = this._userEntity.Id;
                         _channelTypeRepo.Save(_emailChannel);
                 } else {
@@ -586,7 +585,7 @@ namespace ServerViewModelLib {
         public GenCP_RTP_TYPE SipRtpType {
             get {
                 if (this._userEntity != null) { return this._userEntity.sip_rtp_type; }
-                return GenCP_RTP_TYPE.NC_CP_RTP_TYPE_UDP;
+                return GenCP_RTP_TYPE.DB_DISABLED;
             }
             set {
                 if (this._userEntity != null) {
@@ -599,7 +598,7 @@ namespace ServerViewModelLib {
         public GenCP_TRANSPORT_TYPE SipTransportType {
             get {
                 if (this._userEntity != null) { return this._userEntity.sip_transport_type; }
-                return GenCP_TRANSPORT_TYPE.NC_CP_TRANSPORT_TYPE_UDP;
+                return GenCP_TRANSPORT_TYPE.DB_UDP;
             }
             set {
                 if (this._userEntity != null) {

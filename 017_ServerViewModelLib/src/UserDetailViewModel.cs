@@ -194,7 +194,7 @@ namespace ServerViewModelLib
             Messenger.Default.Unregister<CreateUserResponse>(this, UpdateUserResponse);
             if (this.User != null)
             {
-                this.User.Lifts.CollectionChanged -= this.UserDetailViewModel_CollectionChanged;
+                ((System.Collections.Specialized.INotifyCollectionChanged)this.User.Lifts).CollectionChanged -= this.UserDetailViewModel_CollectionChanged;
             }
         }
 
@@ -395,12 +395,12 @@ namespace ServerViewModelLib
             // user no longer refresh these views.
             if (this.User != null)
             {
-                this.User.Lifts.CollectionChanged -= this.UserDetailViewModel_CollectionChanged;
+                ((System.Collections.Specialized.INotifyCollectionChanged)this.User.Lifts).CollectionChanged -= this.UserDetailViewModel_CollectionChanged;
             }
             this.User = req.Message;
             // Lift changes of the new user refresh both lift lists, including changes made outside
             // this view model.
-            this.User.Lifts.CollectionChanged += this.UserDetailViewModel_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)this.User.Lifts).CollectionChanged += this.UserDetailViewModel_CollectionChanged;
             InitializeData();
         }
 

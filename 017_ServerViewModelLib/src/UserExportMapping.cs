@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CsvHelper;
 using CsvHelper.Configuration;
 using CsvHelper.TypeConversion;
 using serverModelLib.Model;
@@ -12,7 +13,7 @@ namespace ServerViewModelLib
     /// Column order in the CSV follows the order of the Map calls, so reordering them reorders the
     /// exported columns.
     /// </summary>
-    public class UserExportMapping : CsvClassMap<User>
+    public class UserExportMapping : ClassMap<User>
     {
         public UserExportMapping()
         {
@@ -39,7 +40,7 @@ namespace ServerViewModelLib
     /// </summary>
     public class LiftConverter : ITypeConverter
     {
-        public string ConvertToString(TypeConverterOptions options, object value)
+        public string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)
         {
             ICollection<LIFT> lifts = value as ICollection<LIFT>;
             // Lift names are joined with commas inside one field, e.g. lifts "A1" and "B2" give
@@ -47,7 +48,7 @@ namespace ServerViewModelLib
             return lifts == null ? null : string.Join(",", lifts.Select(x=>x.name));
         }
 
-        public object ConvertFromString(TypeConverterOptions options, string text) {
+        public object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData) {
             throw new NotImplementedException();
         }
 
@@ -60,7 +61,7 @@ namespace ServerViewModelLib
 
     public class RoleConverter : ITypeConverter
     {
-        public string ConvertToString(TypeConverterOptions options, object value)
+        public string ConvertToString(object value, IWriterRow row, MemberMapData memberMapData)
         {
             ROLE role = value as ROLE;
             // Only the role's name is written, so roles sharing a name cannot be told apart in the
@@ -68,7 +69,7 @@ namespace ServerViewModelLib
             return role == null ? null : role.name;
         }
 
-        public object ConvertFromString(TypeConverterOptions options, string text) {
+        public object ConvertFromString(string text, IReaderRow row, MemberMapData memberMapData) {
             throw new NotImplementedException();
         }
 

@@ -7,7 +7,7 @@ namespace ServerViewModelLib
     /// Maps CSV columns to User by header name; the ContactNum column fills TelNum and LoginName
     /// fills Name.
     /// </summary>
-    public class UserImportMapping : CsvClassMap<User>
+    public class UserImportMapping : ClassMap<User>
     {
         #region Constructors
 

@@ -313,7 +313,7 @@ namespace ServerViewModelLib
             IsBusyWindow.IsBusyForced = true;
             List<ImportItem> importData = new List<ImportItem>();
 
-            using (CsvReader reader = new CsvReader(stream, new CsvConfiguration() { Delimiter = ";" }))
+            using (CsvReader reader = new CsvReader(stream, new CsvHelper.Configuration.Configuration() { Delimiter = ";" }))
             {
                 reader.Configuration.RegisterClassMap<UserImportMapping>();
                 while (reader.Read())
@@ -383,13 +383,13 @@ namespace ServerViewModelLib
                     }
                     catch (Exception ex)
                     {
-                        importData.Add(new ImportItem(reader.Row, reader.Parser.RawRecord.Trim(), ex.Message));
+                        importData.Add(new ImportItem(reader.Context.Row, reader.Context.RawRecord.Trim(), ex.Message));
                     }
 
                 }
 
                 IsBusyWindow.IsBusyForced = false;
-                int numberOfAllRecords = reader.Row - 2;
+                int numberOfAllRecords = reader.Context.Row - 2;
                 if (importData.Count > 0)
                 {
                     Messenger.Default.Send(new ShowLiftsImportReportRequest()
@@ -430,21 +430,21 @@ namespace ServerViewModelLib
             using (MemoryStream memoryStream = new MemoryStream())
             using (StreamWriter streamWriter = new StreamWriter(memoryStream))
             using (StreamReader streamReader = new StreamReader(memoryStream))
-            using (CsvWriter csvWriter = new CsvWriter(streamWriter, new CsvConfiguration() { Delimiter = ";" }))
+            using (CsvWriter csvWriter = new CsvWriter(streamWriter, new CsvHelper.Configuration.Configuration() { Delimiter = ";" }))
             {
                 csvWriter.Configuration.RegisterClassMap<UserExportMapping>();
-                CsvClassMap classMap = csvWriter.Configuration.Maps[typeof(User)];
+                ClassMap classMap = csvWriter.Configuration.Maps[typeof(User)];
                 if ((exportType & UserExportType.Sip) != UserExportType.Sip)
                 {
-                    classMap.PropertyMaps.Single(x => x.Data.Names.Contains("SIPServer")).Data.Ignore = true;
-                    classMap.PropertyMaps.Single(x => x.Data.Names.Contains("SIPRegistrar")).Data.Ignore = true;
-                    classMap.PropertyMaps.Single(x => x.Data.Names.Contains("SIPDomain")).Data.Ignore = true;
-                    classMap.PropertyMaps.Single(x => x.Data.Names.Contains("SIPUsername")).Data.Ignore = true;
-                    classMap.PropertyMaps.Single(x => x.Data.Names.Contains("SIPPassword")).Data.Ignore = true;
+                    classMap.MemberMaps.Single(x => x.Data.Names.Contains("SIPServer")).Data.Ignore = true;
+                    classMap.MemberMaps.Single(x => x.Data.Names.Contains("SIPRegistrar")).Data.Ignore = true;
+                    classMap.MemberMaps.Single(x => x.Data.Names.Contains("SIPDomain")).Data.Ignore = true;
+                    classMap.MemberMaps.Single(x => x.Data.Names.Contains("SIPUsername")).Data.Ignore = true;
+                    classMap.MemberMaps.Single(x => x.Data.Names.Contains("SIPPassword")).Data.Ignore = true;
                 }
                 if ((exportType & UserExportType.Lifts) != UserExportType.Lifts)
                 {
-                    CsvPropertyMap map = classMap.PropertyMaps.Single(x => x.Data.Names.Contains("Lifts"));
+                    MemberMap map = classMap.MemberMaps.Single(x => x.Data.Names.Contains("Lifts"));
                     map.Data.Ignore = true;
                 }
                 csvWriter.WriteRecords(exportedItems);

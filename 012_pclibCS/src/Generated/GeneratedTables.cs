@@ -3005,6 +3005,13 @@ namespace pclibCS.Generated
 			DB_OUTGOING,
 		}
 		/// <summary>
+		/// Checking-call result codes that carry parameters, written "CODE(expected,received)".
+		/// </summary>
+		public enum GenCHECKING_COMMON_RESULT_STRING
+		{
+			CPC_EXPECTED_DIFFERENT_CHARACTER,
+		}
+		/// <summary>
 		/// The flag values start at bit 1, so PRIMARY_KEY is 2, UNIQUE is 4, INDEX is 8 and
 		/// AUTOINCREMENT is 16. NONE is 0, and values can be combined with bitwise OR.
 		/// </summary>

@@ -6,13 +6,8 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using AppLib;
 using AppLib.ModalDialogs;
-using CentralViewModelLib.Configuration;
 using static pclibCS.Generated.GeneratedTables;
 using serverModelLib.Model;
-using serverModelLib.msgUnils;
-using serverViewModelLib.MainInterface;
-using serverViewModelLib.msgUnils;
-using serverViewModelLib.NotificationList;
 using SharedStrings;
 using System.Collections.ObjectModel;
 
@@ -82,26 +77,26 @@ namespace ServerViewModelLib.Configuration.Reporting
 				{
 					// oldValue is dereferenced, so the first assignment must happen with
 					// SmtpClient null; the constructor does this before any client is loaded.
-					if (_selectedAuthType.Value == GenSMTP_AUTH_TYPE.cAuthTypeNo)
+					if (_selectedAuthType.Value == GenSMTP_AUTH_TYPE.DB_NONE)
 					{
-						if (((oldValue.Value == GenSMTP_AUTH_TYPE.cAuthTypeTLS) && (SmtpClient.port == 587)) ||
-							((oldValue.Value == GenSMTP_AUTH_TYPE.cAuthTypeSSL) && (SmtpClient.port == 465)))
+						if (((oldValue.Value == GenSMTP_AUTH_TYPE.DB_TLS) && (SmtpClient.port == 587)) ||
+							((oldValue.Value == GenSMTP_AUTH_TYPE.DB_SSL) && (SmtpClient.port == 465)))
 						{
 							SmtpClient.port = 25;
 						}
 					}
-					else if (_selectedAuthType.Value == GenSMTP_AUTH_TYPE.cAuthTypeSSL)
+					else if (_selectedAuthType.Value == GenSMTP_AUTH_TYPE.DB_SSL)
 					{
-						if (((oldValue.Value == GenSMTP_AUTH_TYPE.cAuthTypeNo) && (SmtpClient.port == 25)) ||
-							((oldValue.Value == GenSMTP_AUTH_TYPE.cAuthTypeTLS) && (SmtpClient.port == 587)))
+						if (((oldValue.Value == GenSMTP_AUTH_TYPE.DB_NONE) && (SmtpClient.port == 25)) ||
+							((oldValue.Value == GenSMTP_AUTH_TYPE.DB_TLS) && (SmtpClient.port == 587)))
 						{
 							SmtpClient.port = 465;
 						}
 					}
-					else if (_selectedAuthType.Value == GenSMTP_AUTH_TYPE.cAuthTypeTLS)
+					else if (_selectedAuthType.Value == GenSMTP_AUTH_TYPE.DB_TLS)
 					{
-						if (((oldValue.Value == GenSMTP_AUTH_TYPE.cAuthTypeNo) && (SmtpClient.port == 25)) ||
-							((oldValue.Value == GenSMTP_AUTH_TYPE.cAuthTypeSSL) && (SmtpClient.port == 465)))
+						if (((oldValue.Value == GenSMTP_AUTH_TYPE.DB_NONE) && (SmtpClient.port == 25)) ||
+							((oldValue.Value == GenSMTP_AUTH_TYPE.DB_SSL) && (SmtpClient.port == 465)))
 						{
 							SmtpClient.port = 587;
 						}
@@ -186,7 +181,7 @@ namespace ServerViewModelLib.Configuration.Reporting
 				{
 					_smtpTestTaskState = value;
 					_smtpTestTaskState.PropertyChanged += (_smtpTestTaskState_PropertyChanged);
-					OnPropertyChanged("SmtpTestScheduler");
+					OnPropertyChanged("SmtpTestTaskState");
 					OnPropertyChanged("SmtpTestState");
 					OnPropertyChanged("SmtpTestStateDone");
 				}
@@ -501,7 +496,6 @@ namespace ServerViewModelLib.Configuration.Reporting
 				if (_report == null)
 				{
 					_report = value;
-					_report.PropertyChanged += (_report_PropertyChanged);
 					OnPropertyChanged("Report");
 				}
 			}
@@ -524,6 +518,7 @@ namespace ServerViewModelLib.Configuration.Reporting
 				if ((_reportTask == null) && (value != null))
 				{
 					_reportTask = value;
+					_reportTask.PropertyChanged += (_report_PropertyChanged);
 					OnPropertyChanged("ReportTask");
 				}
 			}
@@ -655,9 +650,9 @@ namespace ServerViewModelLib.Configuration.Reporting
 
 		public ReportingViewModel(Window w)
 		{
-			AuthTypeItems = new ObservableCollection<AuthTypeItem> {new AuthTypeItem { Name = Resources.SmtpServerAuthTypeNone, Value = GenSMTP_AUTH_TYPE.cAuthTypeNo } };
-			AuthTypeItems.Add(new AuthTypeItem { Name = Resources.SmtpServerAuthTypeSSL, Value = GenSMTP_AUTH_TYPE.cAuthTypeSSL });
-			AuthTypeItems.Add(new AuthTypeItem { Name = Resources.SmtpServerAuthTypeTLS, Value = GenSMTP_AUTH_TYPE.cAuthTypeTLS });
+			AuthTypeItems = new ObservableCollection<AuthTypeItem> {new AuthTypeItem { Name = Resources.SmtpServerAuthTypeNone, Value = GenSMTP_AUTH_TYPE.DB_NONE } };
+			AuthTypeItems.Add(new AuthTypeItem { Name = Resources.SmtpServerAuthTypeSSL, Value = GenSMTP_AUTH_TYPE.DB_SSL });
+			AuthTypeItems.Add(new AuthTypeItem { Name = Resources.SmtpServerAuthTypeTLS, Value = GenSMTP_AUTH_TYPE.DB_TLS });
 
 			SelectedAuthType = AuthTypeItems[0];
 
@@ -880,7 +875,7 @@ namespace ServerViewModelLib.Configuration.Reporting
 			{
 				// The report task is found through par3, which holds the report's id. There is
 				// only one test-mail task, found by its type.
-				TASK task = reportTaskColl.FirstOrDefault(x => (x.type == GenTASK_TYPE.cTASK_REPORT && x.par3 == (long)report.Id));
+				TASK task = reportTaskColl.FirstOrDefault(x => (x.type == GenTASK_TYPE.DB_REPORT && x.par3 == (long)report.Id));
 				if (task != null)
 				{
 					SCHEDULER scheduler = reportSchedulerColl.FirstOrDefault(x => x.task == task);
@@ -890,7 +885,7 @@ namespace ServerViewModelLib.Configuration.Reporting
 			}
 
 
-			TASK test_task = reportTaskColl.FirstOrDefault(x => x.type == GenTASK_TYPE.cTASK_SEND_TEST_MAIL);
+			TASK test_task = reportTaskColl.FirstOrDefault(x => x.type == GenTASK_TYPE.DB_TEST_SMTP);
 
 			if (test_task != null)
 			{

@@ -10,7 +10,6 @@ using pclibCS.Database.Cache;
 using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 using serverModelLib.Model;
-using ServerViewModelLib.Configuration.Dashboard.ViewModels;
 using ServerViewModelLib.Configuration.Reporting;
 
 namespace ServerViewModelLib.Configuration.Groups.ViewModels
@@ -133,19 +132,7 @@ namespace ServerViewModelLib.Configuration.Groups.ViewModels
                     RemoveUsers();
                 }
 
-                // Detach from the old report before replacing it, otherwise an old report would
-                // keep raising IsPeriodicReportActive changes into this view model.
-                if (_report != null)
-                {
-                    _report.PropertyChanged -= _report_PropertyChanged;
-                }
-
                 _report = value;
-
-                if (_report != null)
-                {
-                    _report.PropertyChanged += _report_PropertyChanged;
-                }
                 OnPropertyChanged("Report");
                 // ReloadUsers must run after _report is assigned, because it filters destinations
                 // by the Report property and returns early while it is null.
@@ -163,7 +150,17 @@ namespace ServerViewModelLib.Configuration.Groups.ViewModels
             set
             {
                 if (_reportTask == value) return;
+                // Detach from the old task before replacing it, otherwise an old task would
+                // keep raising IsPeriodicReportActive changes into this view model.
+                if (_reportTask != null)
+                {
+                    _reportTask.PropertyChanged -= _report_PropertyChanged;
+                }
                 _reportTask = value;
+                if (_reportTask != null)
+                {
+                    _reportTask.PropertyChanged += _report_PropertyChanged;
+                }
                 OnPropertyChanged("ReportTask");
             }
         }
@@ -1111,7 +1108,7 @@ namespace ServerViewModelLib.Configuration.Groups.ViewModels
             rep.outgoing_calls_filter = OutgoingCallFilterAllConst;
             _reportRepo.Save(rep);
 
-            tsk.type = GenTASK_TYPE.TASK_TYPE_PROCESSING;
+            tsk.type = GenTASK_TYPE.DB_REPORT;
             tsk.par1 = 1;
             tsk.par2 = (int) LiftGroup.LiftGroupEntity.Id;
             tsk.par3 = (int) rep.Id;
@@ -1119,7 +1116,7 @@ namespace ServerViewModelLib.Configuration.Groups.ViewModels
             _taskRepo.Save(tsk);
             
             sched.task = tsk;
-            sched.type = GenSCHEDULER_TYPE.SCHEDULER_TYPE_MONTHLY;
+            sched.type = GenSCHEDULER_TYPE.DB_MONTHLY;
             sched.day32 = 1;
             sched.minutes = 0;
             sched.hours = 1;
