@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Input;
 using AppLib;
 using AppLib.ModalDialogs;
+using Settings = AppLib.Settings;
 using pclibCS.External;
 using pclibCS.Protocol;
 using pclibCS.Protocol.Transactions;
@@ -87,11 +88,11 @@ namespace CentralViewModelLib
                                     var ec = (ELnDpErrorCodes)(sq.Transactions[1].ErrorCode);
                                     switch (ec)
                                     {
-                                        case ELnDpErrorCodes.ERROR_FILE_NOT_FOUND: // file "/proc/camera" not found
+                                        case ELnDpErrorCodes.LN_DP_ERR_CODE_FILE_NOT_FOUND: // file "/proc/camera" not found
                                             sugg = Resources.ServiceToolErrorDownloadingImageDeviceNotFoundSugg;
                                             break;
                                         
-                                        case ELnDpErrorCodes.ERROR_INVALID_PARAMETER: // camera dev file not found
+                                        case ELnDpErrorCodes.LN_DP_ERR_CODE_INVALID_PARAMETER: // camera dev file not found
                                             sugg = Resources.ServiceToolErrorDownloadingImageCameraDoesNotWorkSugg;
                                             break;
                                     }

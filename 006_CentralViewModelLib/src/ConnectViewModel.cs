@@ -771,7 +771,7 @@ namespace CentralViewModelLib
                 {
                     (SelectedTcpTreeItem as TcpTreeDeviceItemViewModel).Password = string.Empty;
                 }
-                LnApp.LnMain.Connect(ELnDpClientType.LightningHMI, new AppLib.Timers.WpfDispatcher(_window.Dispatcher));
+                LnApp.LnMain.Connect(ELnDpClientType.user, new AppLib.Timers.WpfDispatcher(_window.Dispatcher));
                 return;
             }
 
@@ -800,7 +800,7 @@ namespace CentralViewModelLib
             {
                 LnApp.LnMain.LoginContext.Address = @"\\.\" + UsbDevices[0].PortName;
 
-                LnApp.LnMain.Connect(ELnDpClientType.LightningHMI, new AppLib.Timers.WpfDispatcher(_window.Dispatcher));
+                LnApp.LnMain.Connect(ELnDpClientType.user, new AppLib.Timers.WpfDispatcher(_window.Dispatcher));
                 return;
             }
             if (SelectedUsbListItem == null)
@@ -810,7 +810,7 @@ namespace CentralViewModelLib
                 return;
             }
             LnApp.LnMain.LoginContext.Address = SelectedUsbListItem.PortName;
-            LnApp.LnMain.Connect(ELnDpClientType.LightningHMI, new AppLib.Timers.WpfDispatcher(_window.Dispatcher));
+            LnApp.LnMain.Connect(ELnDpClientType.user, new AppLib.Timers.WpfDispatcher(_window.Dispatcher));
         }
 
         /// <summary>

@@ -13,6 +13,8 @@ namespace CentralViewModelLib.DeviceInfo
         /// Layer 1 sits below the 10 used by the unit blocks.
         /// </summary>
         public override int Z { get { return 1; } }        
+        public override double Width { get { return 0; } set { } }
+        public override double Height { get { return 0; } set { } }
         /// <summary>
         /// Only assigning a different collection raises Points here.
         /// </summary>

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using pclibCS.External;
 using AppLib;
 using AppLib.ModalDialogs;
+using Settings = AppLib.Settings;
 using CentralModelLib.Repository;
 
 namespace CentralViewModelLib.DeviceInfo

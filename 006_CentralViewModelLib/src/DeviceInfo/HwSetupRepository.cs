@@ -272,7 +272,8 @@ namespace CentralViewModelLib.DeviceInfo
                 ShaftViewModel shaftVm = new ShaftViewModel()
                 {
                     X = cuVm.X,
-                    Y = cuVm.Y + SHAFT_OFFSET_Y
+                    Y = cuVm.Y + SHAFT_OFFSET_Y,
+                    Number = "1"
                 };
                 HwBlocks.Add(shaftVm);
                 fillShaft(shaft, shaftVm, cuVm.Position + CU_CONN_OFFSET + new Vector(0, cuVm.Height / 2));
@@ -344,7 +345,8 @@ namespace CentralViewModelLib.DeviceInfo
                 ShaftViewModel shaftVm = new ShaftViewModel()
                 {
                     X = splitterVm.X,
-                    Y = splitterVm.Y + SHAFT_OFFSET_Y
+                    Y = splitterVm.Y + SHAFT_OFFSET_Y,
+                    Number = shaftNumber.ToString()
                 };
                 HwBlocks.Add(shaftVm);
                 fillShaft(shaft, shaftVm, splitterVm.Position + CU_CONN_OFFSET + new Vector(0, splitterVm.Height / 2));
@@ -576,19 +578,19 @@ namespace CentralViewModelLib.DeviceInfo
                         switch (state)
                         {
                             case States.Disconnected:
-                                audioUnitVm.State = (AudioUnitState)Enum.Parse(typeof(AudioUnitState), audioUnitVm.State.ToString() + "Disconnected", true);
+                                audioUnitVm.State = (AudioUnitState)Enum.Parse(typeof(AudioUnitState), audioUnitVm.State.ToString().Replace("_", "") + "Disconnected", true);
                                 break;
                             case States.Connected:
-                                audioUnitVm.State = (AudioUnitState)Enum.Parse(typeof(AudioUnitState), audioUnitVm.State.ToString() + "Connected", true);
+                                audioUnitVm.State = (AudioUnitState)Enum.Parse(typeof(AudioUnitState), audioUnitVm.State.ToString().Replace("_", "") + "Connected", true);
                                 break;
                             case States.Upgrading:
-                                audioUnitVm.State = (AudioUnitState)Enum.Parse(typeof(AudioUnitState), audioUnitVm.State.ToString() + "Upgrading", true);
+                                audioUnitVm.State = (AudioUnitState)Enum.Parse(typeof(AudioUnitState), audioUnitVm.State.ToString().Replace("_", "") + "Upgrading", true);
                                 break;
                             case States.Ready:
-                                audioUnitVm.State = (AudioUnitState)Enum.Parse(typeof(AudioUnitState), audioUnitVm.State.ToString() + "Ready", true);
+                                audioUnitVm.State = (AudioUnitState)Enum.Parse(typeof(AudioUnitState), audioUnitVm.State.ToString().Replace("_", "") + "Ready", true);
                                 break;
                             case States.In_Call:
-                                audioUnitVm.State = (AudioUnitState)Enum.Parse(typeof(AudioUnitState), audioUnitVm.State.ToString() + "In_Call", true);
+                                audioUnitVm.State = (AudioUnitState)Enum.Parse(typeof(AudioUnitState), audioUnitVm.State.ToString().Replace("_", "") + "In_Call", true);
                                 break;
                             default:
                                 break;

@@ -42,5 +42,7 @@ namespace pclibCS.External
         LN_DP_ERR_CODE_DEVICE_NOT_FOUND,
         LN_DP_ERR_CODE_BUSY,
         LN_DP_ERR_CODE_ACCESS_DENIED,
+        LN_DP_ERR_CODE_TEST_MODE_NOT_ALLOWED,
+        LN_DP_ERR_CODE_INVALID_PARAMETER,
     }
 }

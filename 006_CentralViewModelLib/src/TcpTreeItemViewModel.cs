@@ -3,13 +3,10 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows;
-using Telerik.Windows.Controls; //telerik in toolset
 using AppLib.Connect;
-using ServiceToolIP;
-using CentralViewModelLib;
 using SharedStrings;
 
-namespace ServiceToolIP
+namespace CentralViewModelLib
 {
     public abstract class TcpTreeItemViewModel : INotifyPropertyChanged, IDataErrorInfo
     {
