@@ -1,7 +1,8 @@
 using AppLib;
 using AppLib.Settings;
+using Settings = AppLib.Settings;
 using Communicator.ConfigAppData;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using NLog;
 using pclibCS;
 using pclibCS.Database.Model;
@@ -179,6 +180,7 @@ namespace Communicator
             try
             {
                 trayIcon = ((TaskbarIcon)FindResource("trayIcon"));
+                trayIcon.ForceCreate();
             }
             catch { logger.Error("TrayIcon cannot be created"); }
 

@@ -12,7 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using L8Version;
 using AppLib;
 using AppLib.ModalDialogs;
@@ -296,7 +296,7 @@ namespace Communicator
                     value.sip_username,
                     value.sip_authname,
                     value.sip_password,
-                    (UInt32)value.sip_reg_timeout,
+                    value.sip_reg_timeout,
                     ref _lineId))
             {
                 if (!is_local)
@@ -384,15 +384,15 @@ namespace Communicator
 
             switch (audioDeviceType)
             {
-                case AudioDeviceType.RecordDevice:
+                case AudioDeviceType.Recording:
                     repositoryDeviceName = audioSettings.RecordName;
                     devices = RecordDevices;
                     break;
-                case AudioDeviceType.PlaybackDevice:
+                case AudioDeviceType.Voice:
                     repositoryDeviceName = audioSettings.PlaybackName;
                     devices = PlaybackDevices;
                     break;
-                case AudioDeviceType.PlaybackRingingDevice:
+                case AudioDeviceType.Ringing:
                     repositoryDeviceName = audioSettings.PlaybackRingingName;
                     devices = PlaybackDevices;
                     break;
@@ -409,7 +409,7 @@ namespace Communicator
             {
                 // GetSelectedAudioDevice returns null when the stored name is not in the list, so
                 // .Name is read from a null result in that case.
-                AudioDevice dev = PlaybackDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.PlaybackDevice).Name);
+                AudioDevice dev = PlaybackDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.Voice).Name);
 
                 if (dev == null)
                 {
@@ -426,7 +426,7 @@ namespace Communicator
             {
                 String value = String.Empty;
 
-                AudioDevice dev = GetSelectedAudioDevice(AudioDeviceType.PlaybackDevice);
+                AudioDevice dev = GetSelectedAudioDevice(AudioDeviceType.Voice);
 
                 // When the stored name is not among the current devices, "Wave mapper" is chosen
                 // and written back through the setter. When even that is missing, an empty string
@@ -463,12 +463,12 @@ namespace Communicator
                 // When the chosen playback device fails, both playback and record fall back to the
                 // "Wave mapper" default and are applied again. The record index is then refreshed
                 // as well.
-                if (_setAudioDeviceEnabled && !SetPhoneAudioDevices(AudioDeviceType.PlaybackDevice))
+                if (_setAudioDeviceEnabled && !SetPhoneAudioDevices(AudioDeviceType.Voice))
                 {
                     _repository.AudioRepository.AudioSettings.PlaybackName = _defaultOutputAudioDeviceName;
                     _repository.AudioRepository.AudioSettings.RecordName = _defaultInputAudioDeviceName;
 
-                    SetPhoneAudioDevices(AudioDeviceType.PlaybackDevice);   // recall set for default device
+                    SetPhoneAudioDevices(AudioDeviceType.Voice);   // recall set for default device
                     errorPropertyName = "SelectedRecordDevIndex";
                 }
 
@@ -480,7 +480,7 @@ namespace Communicator
         {
             get
             {
-                AudioDevice dev = PlaybackDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.PlaybackRingingDevice).Name);
+                AudioDevice dev = PlaybackDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.Ringing).Name);
 
                 if (dev == null)
                 {
@@ -497,7 +497,7 @@ namespace Communicator
             {
                 String value = String.Empty;
 
-                AudioDevice dev = GetSelectedAudioDevice(AudioDeviceType.PlaybackRingingDevice);
+                AudioDevice dev = GetSelectedAudioDevice(AudioDeviceType.Ringing);
 
                 // Same fallback to "Wave mapper" as for the playback device, but for the ringing
                 // device.
@@ -535,10 +535,10 @@ namespace Communicator
                     ContactsVm.RingingDevTest = false;
                     // The ringing test is stopped before the device changes. When the device
                     // fails, only the ringing device falls back to "Wave mapper".
-                    if (!SetPhoneAudioDevices(AudioDeviceType.PlaybackRingingDevice))
+                    if (!SetPhoneAudioDevices(AudioDeviceType.Ringing))
                     {
                         _repository.AudioRepository.AudioSettings.PlaybackRingingName = _defaultOutputAudioDeviceName;
-                        SetPhoneAudioDevices(AudioDeviceType.PlaybackRingingDevice);   // recall set for default device
+                        SetPhoneAudioDevices(AudioDeviceType.Ringing);   // recall set for default device
                     }
                 }
 
@@ -571,7 +571,7 @@ namespace Communicator
         {
             get
             {
-                AudioDevice dev = RecordDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.RecordDevice).Name);
+                AudioDevice dev = RecordDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.Recording).Name);
 
                 if (dev == null)
                 {
@@ -588,7 +588,7 @@ namespace Communicator
             {
                 String value = String.Empty;
 
-                AudioDevice dev = GetSelectedAudioDevice(AudioDeviceType.RecordDevice);
+                AudioDevice dev = GetSelectedAudioDevice(AudioDeviceType.Recording);
 
                 // Same fallback to "Wave mapper" for the record device.
                 if (dev == null)
@@ -623,12 +623,12 @@ namespace Communicator
 
                 // Mirror of the playback setter: a failed record device resets both directions to
                 // "Wave mapper", and the playback index is refreshed too.
-                if (_setAudioDeviceEnabled && !SetPhoneAudioDevices(AudioDeviceType.RecordDevice))
+                if (_setAudioDeviceEnabled && !SetPhoneAudioDevices(AudioDeviceType.Recording))
                 {
                     _repository.AudioRepository.AudioSettings.RecordName = _defaultInputAudioDeviceName;
                     _repository.AudioRepository.AudioSettings.PlaybackName = _defaultOutputAudioDeviceName;
 
-                    SetPhoneAudioDevices(AudioDeviceType.RecordDevice);   // recall set for default device
+                    SetPhoneAudioDevices(AudioDeviceType.Recording);   // recall set for default device
                     errorPropertyName = "SelectedPlaybackDevIndex";
                 }
 
@@ -983,13 +983,13 @@ namespace Communicator
             // an error, and the call state is put back as if no call was placed.
             if (_registered)
             {
-                pjsipLibCS.Phone.MakeURI(isIP ? null : LoggedUser.sip_server, CallVm.PhoneNr, ref call_uri, LoggedUser.sip_transport_type == pclibCS.Generated.GeneratedTables.GenCP_TRANSPORT_TYPE.TLS);
+                pjsipLibCS.Phone.MakeURI(isIP ? null : LoggedUser.sip_server, CallVm.PhoneNr, ref call_uri, LoggedUser.sip_transport_type == pclibCS.Generated.GeneratedTables.GenCP_TRANSPORT_TYPE.DB_TLS);
             }
             else
             {
                 if (isIP)
                 {
-                    pjsipLibCS.Phone.MakeURI(null, CallVm.PhoneNr, ref call_uri, LoggedUser.sip_transport_type == pclibCS.Generated.GeneratedTables.GenCP_TRANSPORT_TYPE.TLS);
+                    pjsipLibCS.Phone.MakeURI(null, CallVm.PhoneNr, ref call_uri, LoggedUser.sip_transport_type == pclibCS.Generated.GeneratedTables.GenCP_TRANSPORT_TYPE.DB_TLS);
                 }
                 else
                 {
@@ -1016,7 +1016,7 @@ namespace Communicator
             _outgoingCall.time_stamp = getRemoteTime();
             _outgoingCall.user = LoggedUser;
             _outgoingCall.called_num = CallVm.PhoneNr;
-            _outgoingCall.call_state = GenALARM_CALL_STATE.STATE_CGNAB;
+            _outgoingCall.call_state = GenALARM_CALL_STATE.DB_MISSED;
             CallVm.Data = _outgoingCall;
 
             EntityMgr.GetRepository<OUTGOING_CALL>().Save(_outgoingCall);
@@ -1046,11 +1046,11 @@ namespace Communicator
                 LoggedUser.sip_server,
                 username,
                 ref tran_uri,
-                LoggedUser.sip_transport_type == pclibCS.Generated.GeneratedTables.GenCP_TRANSPORT_TYPE.TLS);
+                LoggedUser.sip_transport_type == pclibCS.Generated.GeneratedTables.GenCP_TRANSPORT_TYPE.DB_TLS);
 
             if (pjsipLibCS.Phone.TransferCall(_callId, tran_uri))
             {
-                call.call_state = GenALARM_CALL_STATE.STATE_PRESMEROVANO;
+                call.call_state = GenALARM_CALL_STATE.DB_TRANSFERRED;
             }
             else
             {
@@ -1152,9 +1152,9 @@ namespace Communicator
                 // The custom end-of-call tone exchange applies only when the lift (the caller for
                 // an incoming call, the called lift for an outgoing one) is set to CUSTOM, and
                 // only when the processor wants to run at call end.
-                if (_incoming && callingTelNum?.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.CUSTOM
+                if (_incoming && callingTelNum?.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.DB_CUSTOM
                     || 
-                    outgoingCallLift != null && outgoingCallLift.tel_num.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.CUSTOM)
+                    outgoingCallLift != null && outgoingCallLift.tel_num.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.DB_CUSTOM)
                 {
                     handler = new CUSTOMProcessor(this, !_incoming, CUSTOMProcessor.CallState.EndCall);
                     if (handler.StartOnCallEnd)
@@ -1188,7 +1188,7 @@ namespace Communicator
         {
             LnApp.LnMain.LoginContext.Address = data.Address;
             LnApp.LnMain.LoginContext.Port = (uint)data.Port;
-            LnApp.LnMain.LoginContext.Type = LnConnectType.LNCONNECT_AC;
+            LnApp.LnMain.LoginContext.Type = LnConnectType.Tcp;
             LnApp.LnMain.LoginContext.Password = data.Password;
             LnApp.LnMain.LoginContext.Username = data.UserName;
             if (!data.IsSavePassword)
@@ -1197,7 +1197,7 @@ namespace Communicator
             }
             _connectData = data;
             
-            LnApp.LnMain.Connect(pclibCS.External.ELnDpClientType.DP_CLIENT_COMMUNICATOR, new AppLib.Timers.WpfDispatcher(this._window.Dispatcher));
+            LnApp.LnMain.Connect(pclibCS.External.ELnDpClientType.communicator, new AppLib.Timers.WpfDispatcher(this._window.Dispatcher));
         }
 
         public void SaveDb()
@@ -1300,7 +1300,7 @@ namespace Communicator
 
             if (CallVm.DataVm != null)
             {
-                call.call_state = GenALARM_CALL_STATE.STATE_CGNAB;
+                call.call_state = GenALARM_CALL_STATE.DB_MISSED;
             }
             if (callingUser != null)
             {
@@ -1383,7 +1383,7 @@ namespace Communicator
             SolveSpeaker();
             StartMeasureCallLength();
 
-            Utils.BringWindowIntoFront(_window);
+            AppLib.Utils.BringWindowIntoFront(_window);
 
             if (_incoming)
             {
@@ -1405,13 +1405,13 @@ namespace Communicator
 
                     switch (callingTelNum.lift_alarm_call_resp_type)
                     {
-                        case GenALARM_CALL_EVALUATE_TYPE.NONE:
+                        case GenALARM_CALL_EVALUATE_TYPE.DB_NORMAL_CALL:
                             SolveMic(callId);
                             break;
                         // The caller is sent the tone '1' after dtmfConstants.StartSleepMs. Only
                         // after it has been sent is the mic unmuted and the lift handled; the
                         // extra 100 ms sleep happens on the dispatcher.
-                        case GenALARM_CALL_EVALUATE_TYPE.CUSTOM_1S_DELAY:
+                        case GenALARM_CALL_EVALUATE_TYPE.DB_ONE:
                             var _delayedTimer = new DispatcherTimer();
                             _delayedTimer.Interval = new TimeSpan(0, 0, 0, 0, 100);
                             SendDtmfDelayedDel del = (id) =>
@@ -1430,17 +1430,17 @@ namespace Communicator
                             };
                             _delayedTimer.IsEnabled = true;
                             break;
-                        case GenALARM_CALL_EVALUATE_TYPE.CPC_ANTENNA:
-                        case GenALARM_CALL_EVALUATE_TYPE.CPC_RADIAX:
+                        case GenALARM_CALL_EVALUATE_TYPE.DB_CPC_ANTENNA:
+                        case GenALARM_CALL_EVALUATE_TYPE.DB_CPC_ANTENNA_EXT:
                             handler = new CPCAntennaProcessor(this);
                             break;
-                        case GenALARM_CALL_EVALUATE_TYPE.CPC_KONE:
+                        case GenALARM_CALL_EVALUATE_TYPE.DB_CPC_KONE:
                             handler = new CPCKoneProcessor(this);
                             break;
-                        case GenALARM_CALL_EVALUATE_TYPE.P100:
+                        case GenALARM_CALL_EVALUATE_TYPE.DB_P100:
                             handler = new P100Processor(this);
                             break;
-                        case GenALARM_CALL_EVALUATE_TYPE.CUSTOM:
+                        case GenALARM_CALL_EVALUATE_TYPE.DB_CUSTOM:
                             handler = new CUSTOMProcessor(this, false, CUSTOMProcessor.CallState.BeginCall);
                             break;
                     }
@@ -1463,7 +1463,7 @@ namespace Communicator
                     {
                         // CUSTOM_1S_DELAY runs HandleLiftAfterCallStart from its tone callback, so
                         // it is skipped here.
-                        if (callingTelNum.lift_alarm_call_resp_type != GenALARM_CALL_EVALUATE_TYPE.CUSTOM_1S_DELAY)
+                        if (callingTelNum.lift_alarm_call_resp_type != GenALARM_CALL_EVALUATE_TYPE.DB_ONE)
                         {
                             HandleLiftAfterCallStart();
                         }
@@ -1474,7 +1474,7 @@ namespace Communicator
                     SolveMic(callId);
                 }
 
-                call.call_state = GenALARM_CALL_STATE.STATE_CGA;
+                call.call_state = GenALARM_CALL_STATE.DB_ANSWERED;
 
                 if (call_last != null)
                 {
@@ -1483,18 +1483,18 @@ namespace Communicator
             }
             else
             {
-                _outgoingCall.call_state = GenALARM_CALL_STATE.STATE_CGA;
+                _outgoingCall.call_state = GenALARM_CALL_STATE.DB_ANSWERED;
                 // Calling back a missed alarm marks that alarm as answered and removes it from the
                 // missed count.
-                if (callBack != null && callBack.call_state == GenALARM_CALL_STATE.STATE_CGNAB)
+                if (callBack != null && callBack.call_state == GenALARM_CALL_STATE.DB_MISSED)
                 {
-                    callBack.call_state = GenALARM_CALL_STATE.STATE_NPODD;
+                    callBack.call_state = GenALARM_CALL_STATE.DB_DISPATCHED;
                     MissedCalls--;
                 }
 
                 if (_outgoingCall.called_lift != null)
                 {
-                    if (_outgoingCall.called_lift.tel_num.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.CUSTOM)
+                    if (_outgoingCall.called_lift.tel_num.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.DB_CUSTOM)
                     {
                         handler = new CUSTOMProcessor(this, true, CUSTOMProcessor.CallState.BeginCall);
                     }
@@ -1590,7 +1590,7 @@ namespace Communicator
                 {
                     if (handler.DtmfData != null)
                     {
-                        int snNumOffset = call.lift_tel_num.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.CPC_RADIAX ? cCPConstants.SerialNrOffsetExt : 0;
+                        int snNumOffset = call.lift_tel_num.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.DB_CPC_ANTENNA_EXT ? cCPConstants.SerialNrOffsetExt : 0;
                         // The serial number is the tone data from snNumOffset up to the first "A",
                         // or to the end when there is no "A". For CPC_RADIAX calls the offset is
                         // SerialNrOffsetExt; for all other types it is 0.
@@ -1637,7 +1637,7 @@ namespace Communicator
             }
 
             callBack = null;
-            if (call != null && call.call_state == GenALARM_CALL_STATE.STATE_PRESMEROVANO)
+            if (call != null && call.call_state == GenALARM_CALL_STATE.DB_TRANSFERRED)
             {
                 CallStatePr = CallState.Transferred;
             }
@@ -1700,7 +1700,7 @@ namespace Communicator
             if (call != null & completedElsewhere)
             {
                 CallStatePr = CallState.CompletedElsewhere;
-                call.call_state = GenALARM_CALL_STATE.STATE_CGA;
+                call.call_state = GenALARM_CALL_STATE.DB_ANSWERED;
                 call.completed_elsewhere = 1;
                 CallVm.Note = SharedStrings.Resources.CallCompletedElsewhereNote;
                 call.note = SharedStrings.Resources.CallCompletedElsewhereNote;
@@ -1746,10 +1746,10 @@ namespace Communicator
         {
             // pjsip calls this on each registration attempt. _registered follows the latest
             // result; _registrationState decides what happens next.
-            _registered = (result == pclibCS.External.ELnBool.LB_TRUE);
+            _registered = (result == pclibCS.External.ELnBool.LN_TRUE);
             if (LoggedUser != null)
             {
-                if (result == pclibCS.External.ELnBool.LB_FALSE)
+                if (result == pclibCS.External.ELnBool.LN_FALSE)
                 {
                     _registrationState = RegisterState.Unregistered;
                     // For a server line, a failed registration shows an error and disconnects once
@@ -2019,7 +2019,7 @@ namespace Communicator
             entity.name = GetStringFromRight(pclip, 15);
             entity.tel_num = telNumEntity;
             entity.password = "2n";
-            entity.lift_auth_type = GenLIFT_AUTHORIZATION_TYPE.LIFT_AUTHORIZATION_TYPE_LOCAL;
+            entity.lift_auth_type = GenLIFT_AUTHORIZATION_TYPE.DB_LOCAL;
             entity.rescue_active = 1;
             repo.Save(entity);
 
@@ -2119,7 +2119,7 @@ namespace Communicator
             // OnIncomingCall may later change it to STATE_CGNAB.
             if (callingLift == null || callingUser == null)
             {
-                call.call_state = GenALARM_CALL_STATE.STATE_IN;
+                call.call_state = GenALARM_CALL_STATE.DB_UNKNOWN;
             }
             call.shaft_number = -1;
 
@@ -2236,11 +2236,11 @@ namespace Communicator
         {
             switch (type)
             {
-                case GenCP_TRANSPORT_TYPE.UDP:
+                case GenCP_TRANSPORT_TYPE.DB_UDP:
                     return pjsipLibCS.External.TransportType.UDP;
-                case GenCP_TRANSPORT_TYPE.TCP:
+                case GenCP_TRANSPORT_TYPE.DB_TCP:
                     return pjsipLibCS.External.TransportType.TCP;
-                case GenCP_TRANSPORT_TYPE.TLS:
+                case GenCP_TRANSPORT_TYPE.DB_TLS:
                     return pjsipLibCS.External.TransportType.TLS;
             }
             return pjsipLibCS.External.TransportType.UDP;
@@ -2250,11 +2250,11 @@ namespace Communicator
         {
             switch (type)
             {
-                case GenCP_RTP_TYPE.FIRST_AVIALABLE:
+                case GenCP_RTP_TYPE.DB_FIRST_AVIALABLE:
                     return pjsipLibCS.External.RtpType.FirstAvialable;
-                case GenCP_RTP_TYPE.AUTO:
+                case GenCP_RTP_TYPE.DB_AUTO:
                     return pjsipLibCS.External.RtpType.Auto;
-                case GenCP_RTP_TYPE.FIXED:
+                case GenCP_RTP_TYPE.DB_FIXED:
                     return pjsipLibCS.External.RtpType.Fixed;
             }
             return pjsipLibCS.External.RtpType.Fixed;
@@ -2417,12 +2417,12 @@ namespace Communicator
         {
             var result = true;
             // Both parts are applied for All. The result is false if either one fails.
-            if (audioDevType == AudioDeviceType.All || audioDevType == AudioDeviceType.PlaybackRingingDevice)
+            if (audioDevType == AudioDeviceType.All || audioDevType == AudioDeviceType.Ringing)
             {
                 result &= SetPhoneRingingDevice();
             }
 
-            if (audioDevType == AudioDeviceType.All || audioDevType == AudioDeviceType.PlaybackDevice || audioDevType == AudioDeviceType.RecordDevice)
+            if (audioDevType == AudioDeviceType.All || audioDevType == AudioDeviceType.Voice || audioDevType == AudioDeviceType.Recording)
             {
                 result &= SetPhoneVoiceDevices();
             }
@@ -2431,7 +2431,7 @@ namespace Communicator
 
         private bool SetPhoneRingingDevice()
         {
-            var ringing = GetSelectedAudioDevice(AudioDeviceType.PlaybackRingingDevice);
+            var ringing = GetSelectedAudioDevice(AudioDeviceType.Ringing);
 
             // When no ringing device is selected, index 0 is passed.
             int ringingDevIdx = ringing == null ? 0 : ringing.Idx;
@@ -2455,10 +2455,10 @@ namespace Communicator
         private bool SetPhoneVoiceDevices()
         {
             var result = true;
-            var rec = GetSelectedAudioDevice(AudioDeviceType.RecordDevice);
+            var rec = GetSelectedAudioDevice(AudioDeviceType.Recording);
             // A device that is missing from the lists maps to index 0.
             int recIdx = rec == null ? 0 : rec.Idx;
-            var play = GetSelectedAudioDevice(AudioDeviceType.PlaybackDevice);
+            var play = GetSelectedAudioDevice(AudioDeviceType.Voice);
             int playIdx = play == null ? 0 : play.Idx;
 
             var details = $" (rec:{recIdx}, play:{playIdx}) R:\"{rec?.Name}\" P:\"{play?.Name}\"";
@@ -2852,7 +2852,7 @@ namespace Communicator
 
         private void _lnMain_ConnectingStarted()
         {
-            IsInterruptButtonVisible =  _lnMain.LoginContext.Type == LnConnectType.LNCONNECT_AC;
+            IsInterruptButtonVisible =  _lnMain.LoginContext.Type == LnConnectType.Tcp;
         }
 
 
@@ -2950,7 +2950,7 @@ namespace Communicator
             // The first two letters of the culture in title case, for example "cs-CZ" gives "Cs",
             // choose the help language.
             string language = new CultureInfo("en-US", false).TextInfo.ToTitleCase(_repository.MainWindow.CultureInfo.Substring(0, 2));
-            bool res = Utils.ShowHelp("Communicator", language, "help");
+            bool res = AppLib.Utils.ShowHelp("Communicator", language, "help");
             if (!res)
             {
                 ErrorWindow wnd = new ErrorWindow();

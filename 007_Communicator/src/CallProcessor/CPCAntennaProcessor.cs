@@ -47,7 +47,7 @@ namespace Communicator.CallProcessor
             string serialNumber = DtmfData;
             if (DtmfData != null)
             {
-                var offset = callEvaluteType == GeneratedTables.GenALARM_CALL_EVALUATE_TYPE.CPCEXT ? Constants.SerialNrOffsetExt : 0;
+                var offset = callEvaluteType == GeneratedTables.GenALARM_CALL_EVALUATE_TYPE.DB_CPC_ANTENNA_EXT ? Constants.SerialNrOffsetExt : 0;
 
                 serialNumber = DtmfData.Contains('A') ? DtmfData.Substring(offset, DtmfData.IndexOf('A') - offset) : DtmfData.Substring(offset);
             }

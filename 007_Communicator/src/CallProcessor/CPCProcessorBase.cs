@@ -72,8 +72,8 @@ namespace Communicator.CallProcessor
         {
             CONSTANTS = GetCPCConstants();
             CONSTANTS_ANTENNA = GetCPCAntennaConstants();
-            // The timeouts come from Constants, which is virtual; here the constructor still reads
-            // the base set, because CONSTANTS_ANTENNA is only assigned in this same constructor.
+            // The timeouts come from Constants, which is virtual: both sets are assigned above, so
+            // an antenna processor reads the antenna set here.
             CHAR_TIMEOUT = TimeSpan.FromSeconds(Constants.CharTimeout);
             CMD_TIMEOUT = TimeSpan.FromSeconds(Constants.CmdTimeout);
         }

@@ -39,7 +39,7 @@ namespace Communicator.CallProcessor
             get { return (int)(CONSTANTS.CharDelay * 1000); }
         }
 
-        public P100Processor(MainWindowViewModel mv)
+        public P100Processor(IPhoneClient mv)
             : base(mv, "P100 handler thread")
         {
             CONSTANTS = GetP100Constants();

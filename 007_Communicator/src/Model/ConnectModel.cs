@@ -1,4 +1,4 @@
-using Communicator.SharedStrings;
+using SharedStrings;
 
 using System;
 using System.ComponentModel;
@@ -66,13 +66,13 @@ namespace Communicator.Model {
                     if (!String.IsNullOrEmpty(UserName))
                         return null;
                     else
-                        return Communicator.SharedStrings.Resources.ConnectViewInvalidName;
+                        return global::SharedStrings.Resources.ConnectViewInvalidName;
                 }
                 else if (columnName == "Address") {
                     if (!String.IsNullOrEmpty(Address))
                         return null;
                     else
-                        return Communicator.SharedStrings.Resources.ConnectViewInvalidName;
+                        return global::SharedStrings.Resources.ConnectViewInvalidName;
                 }
                 return null;
             }

@@ -55,7 +55,7 @@ namespace Communicator.Repository {
         public bool LoadFromFile() {
             // The code below assumes deserialization always leaves audioSettings non-null, even
             // when success is false.
-            bool success = Serializer.Deserialize<AudioSettingsModel>(fileName, out audioSettings);
+            bool success = Serializer.Deserialize<AudioSettingsModel>(fileName, ref audioSettings);
             
             // Volumes are kept in the range 0 to 255. A value outside it, for example 300, is
             // reset to 170, which matches the model default.

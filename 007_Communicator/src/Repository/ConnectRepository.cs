@@ -1,6 +1,6 @@
 using AppLib;
 using Communicator.Model;
-using Communicator.SharedStrings;
+using SharedStrings;
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -66,7 +66,7 @@ namespace Communicator.Repository {
         /// </summary>
         /// <returns>False pri chybe, true jinak</returns>
         public bool LoadFromFile() {
-            bool success = Serializer.Deserialize<ConnectModel>(fileName, out connect);
+            bool success = Serializer.Deserialize<ConnectModel>(fileName, ref connect);
             // Any stored value that cannot be decrypted becomes an empty string, for example one
             // saved by another Windows user or in another format.
             connect.Password = DecryptString(connect.Password);

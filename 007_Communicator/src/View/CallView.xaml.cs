@@ -105,7 +105,7 @@ namespace Communicator.View
                 MainWindowViewModel mainVm = sender as MainWindowViewModel;
                 // The dialog closes when the call ends or is transferred, so it never outlives the
                 // call.
-                if ((mainVm.CallStatePr == CallState.NoCallState) || (mainVm.CallStatePr == CallState.Transferred))
+                if ((mainVm.CallStatePr == CallState.None) || (mainVm.CallStatePr == CallState.Transferred))
                 {
                     imageDialog.Close();
                     mainVm.PropertyChanged -= new PropertyChangedEventHandler(vm_PropertyChanged);

@@ -39,13 +39,13 @@ namespace Communicator.ViewModel
             {
                 if (isAlarm)
                 {
-                    if (alarm.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.ARRIVED)
+                    if (alarm.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.DB_MISSED)
                         return CallItemViewStateEnum.IncomingCallRinging;
-                    else if (alarm.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.TRANSFERRED)
+                    else if (alarm.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.DB_TRANSFERRED)
                         return CallItemViewStateEnum.IncomingCallTransferred;
-                    else if (alarm.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.ACCEPTED || alarm.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.NOT_ACCEPTED)
+                    else if (alarm.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.DB_ANSWERED || alarm.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.DB_DISPATCHED)
                         return CallItemViewStateEnum.IncomingCallAnswered;
-                    else if (alarm.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.COMPLETED_ELSEWHERE)
+                    else if (alarm.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.DB_COMPLETED_ELSEWHERE)
                         return CallItemViewStateEnum.IncomingCallCompletedElsewhere;
                     else
                         return CallItemViewStateEnum.Other;
@@ -53,9 +53,9 @@ namespace Communicator.ViewModel
                 }
                 else
                 {
-                    if (call.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.ARRIVED)
+                    if (call.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.DB_MISSED)
                         return CallItemViewStateEnum.OutgoingCallRinging;
-                    else if (call.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.ACCEPTED)
+                    else if (call.call_state == pclibCS.Generated.GeneratedTables.GenALARM_CALL_STATE.DB_ANSWERED)
                         return CallItemViewStateEnum.OutgoingCallAnswered;
                     else
                         return CallItemViewStateEnum.Other;
@@ -262,7 +262,7 @@ namespace Communicator.ViewModel
             }
             else
             {
-                if (e.PropertyName == "call_num") OnPropertyChanged("tel_num");
+                if (e.PropertyName == "called_num") OnPropertyChanged("tel_num");
                 if (e.PropertyName == "user") OnPropertyChanged("from");
             }
             OnPropertyChanged("CombinedState");

@@ -231,7 +231,7 @@ namespace Communicator.ViewModel
                 if (CallStatePr == CallState.NotAccepted && !IsOutgoingCall)
                     mainVm.MakeCall(CallerData, DataVm, PhoneNr, mainVm.AlarmCall);
                 else
-                    mainVm.MakeCall(CallerData, DataVm, PhoneNr);
+                    mainVm.MakeCall(CallerData, DataVm, PhoneNr, null);
 
             }, p => CallStatePr == CallState.None, "Call");
 

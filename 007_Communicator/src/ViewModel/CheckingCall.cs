@@ -1,4 +1,4 @@
-using Communicator.SharedStrings;
+using SharedStrings;
 using System;
 
 namespace Communicator.ViewModel {

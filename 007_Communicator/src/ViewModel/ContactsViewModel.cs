@@ -30,7 +30,7 @@ namespace Communicator.ViewModel {
                 // An empty filter returns the user's own collection, so changes to it show in the
                 // view; a filter returns a new copy on each read.
                 if (string.IsNullOrEmpty(_liftsFilterString))
-                    return mainVm.LoggedUser.lifts;
+                    return (ObservableCollection<LIFT>)mainVm.LoggedUser.lifts;
 
                 // The selection is remembered before the filtered list replaces the old one, and
                 // it is set again only if it survives the filter.
@@ -212,7 +212,8 @@ namespace Communicator.ViewModel {
                 InitializeData();
 
             mainVm.EntityMgr.GetRepository<FS_STORAGE>();
-            Storages.InitStorages(mainVm.EntityMgr);
+            EntityManagerProxy.Manager = mainVm.EntityMgr;
+            Storages.InitStorages();
 
             _ringingDevTest = false;
 
@@ -388,7 +389,7 @@ namespace Communicator.ViewModel {
                     // Handlers are added on every LoggedUser change.
                     allCalls.CollectionChanged += alarmCallsChanged;
                     outCalls.CollectionChanged += outCallsChanged;
-                    mainVm.LoggedUser.lifts.CollectionChanged += liftsChanged;
+                    ((INotifyCollectionChanged)mainVm.LoggedUser.lifts).CollectionChanged += liftsChanged;
 
                     // Only calls whose user is the logged user are listed. Alarm calls come first,
                     // then outgoing calls, in repository order.
@@ -433,8 +434,8 @@ namespace Communicator.ViewModel {
 
             // For these two evaluation types an alarm call is matched by the number it came from,
             // not by its lift reference, so calls stored without a lift still match.
-            if (lift.tel_num.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.ALARM_TELNUM ||
-                lift.tel_num.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.THREE_ALARM_CALL) {
+            if (lift.tel_num.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.DB_ALARM_TELNUM ||
+                lift.tel_num.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.DB_THREE_ALARM_CALL) {
 
                 return c.tel_num == lift.tel_num.tel_num;
             }

@@ -5,9 +5,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using AppLib;
 using static pclibCS.Generated.GeneratedTables;
-using pclibCS.Logging;
 using serverModelLib;
-using serverModelLib.Calls;
 using serverModelLib.Model;
 
 namespace Communicator.ViewModel

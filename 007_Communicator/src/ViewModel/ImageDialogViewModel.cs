@@ -5,6 +5,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Windows;
+using ModalDialogs = AppLib.ModalDialogs;
 
 namespace Communicator.ViewModel {
     public class ImageDialogViewModel : AppLib.ViewModelBase {
@@ -159,17 +160,17 @@ namespace Communicator.ViewModel {
                                 // reported as a busy camera.
                                 if (sequence.Transactions[0].IsTunnelOpened) {
                                     switch ((pclibCS.External.ELnDpErrorCodes)sequence.Transactions[0].ErrorCode) {
-                                        case pclibCS.External.ELnDpErrorCodes.E_LNDP_NM_GET_INSTREG_FAILED: {
+                                        case pclibCS.External.ELnDpErrorCodes.LN_DP_ERR_CODE_DEVICE_NOT_FOUND: {
                                                 suggmsg = SharedStrings.Resources.ErrorDownloadingImageDeviceNotFoundSugg;
                                                 msg = SharedStrings.Resources.ErrorDownloadingImageDeviceNotFound;
                                             }
                                             break;
-                                        case pclibCS.External.ELnDpErrorCodes.E_LNDP_TEST_MODE_NOT_ALLOWED: {
+                                        case pclibCS.External.ELnDpErrorCodes.LN_DP_ERR_CODE_TEST_MODE_NOT_ALLOWED: {
                                                 suggmsg = SharedStrings.Resources.ErrorDownloadingImageCameraDoesNotWorkSugg;
                                                 msg = SharedStrings.Resources.ErrorDownloadingImageCameraDoesNotWork;
                                             }
                                             break;
-                                        case pclibCS.External.ELnDpErrorCodes.E_LNDP_APP_HW_BUSY: {
+                                        case pclibCS.External.ELnDpErrorCodes.LN_DP_ERR_CODE_BUSY: {
                                                 suggmsg = SharedStrings.Resources.ErrorDownloadingImageCameraBusySugg;
                                                 msg = SharedStrings.Resources.ErrorDownloadingImageCameraBusy;
                                             }

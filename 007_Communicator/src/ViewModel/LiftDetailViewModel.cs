@@ -2,7 +2,6 @@ using AppLib;
 using static pclibCS.Generated.GeneratedTables;
 using pclibCS.Protocol;
 using serverModelLib;
-using serverModelLib.Calls;
 using serverModelLib.Model;
 using ServerViewModelLib;
 using SharedStrings;
@@ -49,7 +48,7 @@ namespace Communicator.ViewModel
             this.LiftInstance = lift;
 
             //inicializace serveroveho map
-            MapInstance = manager.GetRepository<MAP>().Items?.First(r => r.name == "default");
+            MapInstance = manager.GetRepository<MAP>().Items?.FirstOrDefault(r => r.name == "default");
 
             ShaftNumberStr = Resources.Unknown;
             PositionStr = Resources.Unknown;
@@ -279,35 +278,35 @@ namespace Communicator.ViewModel
                             {
                                 case "0":
                                     PositionStr = Resources.DB_CABINE;
-                                    Position = GenAUDIO_UNIT_POSITION.CABINE;
+                                    Position = GenAUDIO_UNIT_POSITION.DB_CABINE;
                                     break;
                                 case "1":
                                     PositionStr = Resources.DB_ENGINE_ROOM;
-                                    Position = GenAUDIO_UNIT_POSITION.MACHINE_ROOM;
+                                    Position = GenAUDIO_UNIT_POSITION.DB_ENGINE_ROOM;
                                     break;
                                 case "2":
                                     PositionStr = Resources.DB_SHAFT_BOTTOM;
-                                    Position = GenAUDIO_UNIT_POSITION.PIT_BOTTOM;
+                                    Position = GenAUDIO_UNIT_POSITION.DB_SHAFT_BOTTOM;
                                     break;
                                 case "3":
                                     PositionStr = Resources.DB_CABINE_TOP;
-                                    Position = GenAUDIO_UNIT_POSITION.CAR_TOP;
+                                    Position = GenAUDIO_UNIT_POSITION.DB_CABINE_TOP;
                                     break;
                                 case "4":
                                     PositionStr = Resources.DB_CABINE_BOTTOM;
-                                    Position = GenAUDIO_UNIT_POSITION.CAR_BOTTOM;
+                                    Position = GenAUDIO_UNIT_POSITION.DB_CABINE_BOTTOM;
                                     break;
                                 case "5":
                                     PositionStr = Resources.DB_CABINE2;
-                                    Position = GenAUDIO_UNIT_POSITION.CABIN_2;
+                                    Position = GenAUDIO_UNIT_POSITION.DB_CABINE2;
                                     break;
                                 case "6":
                                     PositionStr = Resources.DB_CABINE2_TOP;
-                                    Position = GenAUDIO_UNIT_POSITION.CABIN_2_TOP;
+                                    Position = GenAUDIO_UNIT_POSITION.DB_CABINE2_TOP;
                                     break;
                                 case "7":
                                     PositionStr = Resources.DB_CABINE2_BOTTOM;
-                                    Position = GenAUDIO_UNIT_POSITION.CABIN_2_BOTTOM;
+                                    Position = GenAUDIO_UNIT_POSITION.DB_CABINE2_BOTTOM;
                                     break;
                             }
 
