@@ -240,7 +240,7 @@ static void poll_far_side(void)
     if (take_file("PJSIP_LIB_HANGUP_FILE", text, sizeof text)) {
         int call = newest_call(1 << C_RINGING_IN | 1 << C_CALLING_OUT | 1 << C_STARTED);
         if (call >= 0)
-            end_call(call, strstr(text, "elsewhere") != NULL);
+            end_call(call, calls[call].state == C_RINGING_IN && strstr(text, "elsewhere"));
     }
     if (take_file("PJSIP_LIB_DTMF_IN_FILE", text, sizeof text)) {
         int call = newest_call(1 << C_STARTED);
