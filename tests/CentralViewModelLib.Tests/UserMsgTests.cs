@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Linq;
+using CentralModelLib.Model;
+using CentralModelLib.Repository;
+using NAudio.Wave;
+using Xunit;
+
+namespace CentralViewModelLib.Tests
+{
+    public class UserMsgTests
+    {
+        [Fact]
+        public void Slots_ShowTheirRecordingLength()
+        {
+            var repo = new UserMsgRepository();
+            repo.Delete();
+            var slot = repo.Messages.ElementAt(3);
+            using (var writer = new WaveFileWriter(slot.Path, UserMsg.WAVE_FORMAT))
+                writer.Write(new byte[8000 * 2 * 65], 0, 8000 * 2 * 65);
+            var msgs = repo.Messages.Select(m => new UserMsgViewModel(m)).ToList();
+
+            var msg = msgs[3];
+            Assert.Equal("m4", msg.Name.Substring(0, msg.Name.IndexOf("-")));
+            Assert.False(msg.Empty);
+            Assert.Equal(TimeSpan.FromSeconds(65), msg.Duration);
+            Assert.True(msgs[0].Empty);
+            Assert.Equal(TimeSpan.Zero, msgs[0].Duration);
+
+            string changed = null;
+            msg.PropertyChanged += (s, e) => changed = changed ?? e.PropertyName;
+            msg.Delete();
+            Assert.True(msg.Empty);
+            Assert.Equal(TimeSpan.Zero, msg.Duration);
+            Assert.Equal("Duration", changed);
+            Assert.False(File.Exists(slot.Path));
+        }
+    }
+}
