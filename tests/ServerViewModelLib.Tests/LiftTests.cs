@@ -1,0 +1,98 @@
+using System.Linq;
+using serverModelLib.Model;
+using Xunit;
+using static pclibCS.Generated.GeneratedTables;
+
+namespace ServerViewModelLib.Tests
+{
+    public class LiftTests : ServerHost
+    {
+        private LIFT_TEL_NUM NewTelNum(int periodicity)
+        {
+            return NewEntity<LIFT_TEL_NUM>(t => { t.tel_num = NewName(); t.checking_call_periodicity = periodicity; });
+        }
+
+        private Lift NewLift(LIFT_TEL_NUM telNum, GenLIFT_TYPE type)
+        {
+            return On(() =>
+            {
+                var entity = Repo<LIFT>().New();
+                entity.password = "2n";
+                entity.tel_num = telNum;
+                entity.lift_type = type;
+                var lift = new Lift(entity) { Name = NewName(), Address = "Main street 1" };
+                Assert.True(Repo<LIFT>().Save(entity));
+                return lift;
+            });
+        }
+
+        [Fact]
+        public void Lift_EditedAndSaved_WithItsNumber_AndActiveCheckingCallsScheduleATask()
+        {
+            var telNum = NewTelNum(6);
+            var lift = NewLift(telNum, GenLIFT_TYPE.DB_2N_HELIOS);
+            DbSave();
+
+            On(() =>
+            {
+                Assert.Equal(telNum.tel_num, lift.TelNum.TelNum);
+                lift.Description = "shaft B";
+                lift.CheckingCallAttempts = 3;
+                lift.ActiveCheckingCalls = true;
+                Assert.True(lift.ActiveCheckingCalls);
+            });
+            DbSave();
+
+            WaitFor(() => Repo<TASK>().Items.Any(t => t.strpar1 == telNum.tel_num && t.type == GenTASK_TYPE.DB_ACTIVE_CHECKING_CALL && t.par1 == 3));
+            On(() =>
+            {
+                var scheduler = Repo<SCHEDULER>().Items.Single(s => s.task != null && s.task.strpar1 == telNum.tel_num);
+                Assert.Equal(6, scheduler.hours);
+                // The number's periodicity is mirrored into the scheduler.
+                lift.CheckCallPeriodicity = 12;
+                Assert.Equal(12, scheduler.hours);
+                Assert.Equal("shaft B", lift.LiftEntity.description);
+            });
+            DbSave();
+
+            On(() => lift.ActiveCheckingCalls = false);
+            DbSave();
+            WaitFor(() => !Repo<TASK>().Items.Any(t => t.strpar1 == telNum.tel_num));
+        }
+
+        [Fact]
+        public void Lift_OfAnotherType_KeepsNoCheckingCallTask()
+        {
+            var telNum = NewTelNum(6);
+            var lift = NewLift(telNum, GenLIFT_TYPE.DB_2N_LIFT8);
+            DbSave();
+
+            On(() =>
+            {
+                lift.ActiveCheckingCalls = true;
+                Assert.False(lift.ActiveCheckingCalls);
+                Assert.False(Repo<TASK>().Items.Any(t => t.strpar1 == telNum.tel_num));
+            });
+        }
+
+        [Fact]
+        public void Lift_JoinedToAGroup_TakesTheGroupsUsers()
+        {
+            var anna = NewEntity<USER>(u => { u.username = NewName(); u.password = "secret"; });
+            var bob = NewEntity<USER>(u => { u.username = NewName(); u.password = "secret"; });
+            var group = NewEntity<LIFT_GROUP>(g => { g.name = NewName(); g.users.Add(anna); g.users.Add(bob); });
+            var lift = NewLift(NewTelNum(0), GenLIFT_TYPE.DB_2N_LIFT8);
+            DbSave();
+
+            On(() =>
+            {
+                lift.LiftEntity.users.Add(anna);
+                lift.LiftGroupEntity = group;
+                Assert.Equal(new[] { anna, bob }, lift.Users.ToArray());
+                Assert.Same(group, lift.LiftGroupEntity);
+            });
+            DbSave();
+            WaitFor(() => lift.LiftEntity.lift_group == group && lift.Users.Count == 2);
+        }
+    }
+}
