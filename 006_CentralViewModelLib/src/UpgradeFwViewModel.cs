@@ -39,16 +39,6 @@ namespace CentralViewModelLib
         public RelayCommand UpgradeCmd { get; private set; }
 
         /// <summary>
-        /// Form of the ServisMan: the menu asks for the package over the given window and offers
-        /// the upgrade while lnMain is connected.
-        /// </summary>
-        public UpgradeFwViewModel(Window window, LnMain lnMain, DeviceInfoRepository devInfoRepo)
-            : this(devInfoRepo, () => lnMain.IsConnected, Resources.FWSuccessSucc)
-        {
-            AddMenu(() => ChoosePackage(window));
-        }
-
-        /// <summary>
         /// Form of the ServiceToolIP, whose menu shows the page only while connected; the
         /// settings schemas of db stay valid across an upgrade.
         /// </summary>
@@ -56,6 +46,16 @@ namespace CentralViewModelLib
             : this(devInfoRepo, () => true, Resources.FWSuccessLiftIPSucc)
         {
             AddMenu(() => ChoosePackage(null));
+        }
+
+        /// <summary>
+        /// Form of the ServisMan: the menu asks for the package over the given window and offers
+        /// the upgrade while lnMain is connected.
+        /// </summary>
+        public UpgradeFwViewModel(Window window, LnMain lnMain, DeviceInfoRepository devInfoRepo)
+            : this(devInfoRepo, () => lnMain.IsConnected, Resources.FWSuccessSucc)
+        {
+            AddMenu(() => ChoosePackage(window));
         }
 
         private UpgradeFwViewModel(DeviceInfoRepository devInfoRepo, Func<bool> canUpgrade, string successSugg)
@@ -146,19 +146,16 @@ namespace CentralViewModelLib
 
         private void Upgraded(TransactionCollBase coll)
         {
-            IsUpgrading = false;
-            if (coll.Success)
-            {
-                Show(Resources.FWSuccess, _successSugg);
-                if (SuccessfullyUpgraded != null)
-                    SuccessfullyUpgraded();
-                return;
-            }
             Transaction failed = coll.Transactions.Find(t => t.Error);
-            if (failed != null && failed.ErrorCode == (int)ELnDpErrorCodes.LN_DP_ERR_CODE_UPGRADE_PKG_NOT_VALID)
+            if (coll.Success)
+                Show(Resources.FWSuccess, _successSugg);
+            else if (failed != null && failed.ErrorCode == (int)ELnDpErrorCodes.LN_DP_ERR_CODE_UPGRADE_PKG_NOT_VALID)
                 Show(Resources.FWCorrupted, Resources.FWCorruptedSugg);
             else
                 Show(Resources.FwError, Resources.FwErrorSucc);
+            IsUpgrading = false;
+            if (coll.Success && SuccessfullyUpgraded != null)
+                SuccessfullyUpgraded();
         }
 
         private void Show(string result, string sugg)
