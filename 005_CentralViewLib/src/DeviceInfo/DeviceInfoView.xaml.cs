@@ -7,17 +7,12 @@ using SharedStrings;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 using Telerik.Windows.Data;
-using CentralModelLib.Model.Devices;
 using CentralModelLib.Model.RealTime;
-using CentralModelLib.Devices.HWManager;
 using CentralViewModelLib.DeviceInfo;
 using System.Windows.Data;
 using System.Windows.Controls.Primitives;
 using AppLib;
-using AppLib.Views;
 using System.Globalization;
-using CentralModelLib.Model.CentralComponents;
-using CentralViewModelLib.CentralComponents;
 
 namespace CentralViewLib.DeviceInfo
 {
