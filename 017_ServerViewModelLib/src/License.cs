@@ -84,6 +84,9 @@ namespace ServerViewModelLib
                 
                 _groupsRepo = EntityManagerProxy.Manager.GetRepository<LIFT_GROUP>();
                 _groupsRepo.Items.CollectionChanged += new NotifyCollectionChangedEventHandler(GroupsRepoItems_CollectionChanged);
+                // Rows loaded before the first read of Instance count as if just added.
+                LicenseRepoItems_CollectionChanged(_licenseRepo.Items, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, _licenseRepo.Items.ToList()));
+                GroupsRepoItems_CollectionChanged(_groupsRepo.Items, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, _groupsRepo.Items.ToList()));
             }
         }
 

@@ -62,6 +62,8 @@ namespace ServerViewModelLib
                 {
                     _notifyCollectionEventHandler = ParamRepoItems_CollectionChanged;
                     _mapRepo.Items.CollectionChanged += _notifyCollectionEventHandler;
+                    // Maps loaded before this view model are wrapped as if just added.
+                    ParamRepoItems_CollectionChanged(_mapRepo.Items, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, _mapRepo.Items.ToList()));
                 }
             }
         }

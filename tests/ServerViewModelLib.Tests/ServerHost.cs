@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using AppLib;
@@ -6,6 +7,8 @@ using pclibCS;
 using pclibCS.Database.Model;
 using pclibCS.External;
 using pclibCS.Protocol;
+using pclibCS.Protocol.Transactions;
+using static pclibCS.Generated.GeneratedTables;
 using serverModelLib;
 using serverModelLib.Model;
 using ServerViewModelLib;
@@ -123,6 +126,45 @@ namespace ServerViewModelLib.Tests
                 Assert.True(Repo<T>().Save(entity));
                 return entity;
             });
+        }
+    
+        /// <summary>
+        /// Changes the server's table as the server itself or another client would; the server then
+        /// notifies the model.
+        /// </summary>
+        protected void ServerSave(ELnCRUDType type, GenTABLE_TYPE table, GenTableBase row)
+        {
+            var save = new Save(new List<ELnCRUDAction> { new ELnCRUDAction(type, table, row) });
+            var done = Run<TransactionCollBase>(finished =>
+            {
+                var sequence = new Sequence(true, coll => finished(coll));
+                sequence.Add(save);
+                sequence.Start();
+            });
+            Assert.True(done.Success);
+            Assert.True(save.SaveSuccess);
+        }
+
+        /// <summary>
+        /// A server row with its fixed-size text fields allocated, as the server's rows come.
+        /// </summary>
+        protected static T NewRow<T>() where T : GenTableBase, new()
+        {
+            var row = new T();
+            foreach (var field in typeof(T).GetFields())
+            {
+                var marshal = (System.Runtime.InteropServices.MarshalAsAttribute)Attribute.GetCustomAttribute(field, typeof(System.Runtime.InteropServices.MarshalAsAttribute));
+                if (field.FieldType == typeof(byte[]) && marshal != null)
+                    field.SetValue(row, new byte[marshal.SizeConst]);
+            }
+            return row;
+        }
+
+        protected static byte[] Text(string value, int length)
+        {
+            var bytes = new byte[length];
+            System.Text.Encoding.UTF8.GetBytes(value, 0, value.Length, bytes, 0);
+            return bytes;
         }
     }
 }
