@@ -210,7 +210,7 @@ namespace ServisMan
                     // The new item's Items collection is cleared before adding, so the
                     // service-mode Device item holds exactly one entry.
                     diNewMenuItem.Items.Clear();
-                    diNewMenuItem.Items.Add(new NewMenuItem(Resources.MainMenuUpgradeFw, "MainMenuUpgradeFw", typeof(UpgradeFwView)));
+                    diNewMenuItem.Items.Add(new NewMenuItem(Resources.MainMenu2UpgradeFw, "MainMenuUpgradeFw", typeof(UpgradeFwView)));
                     _menuItems.Add(diNewMenuItem);
                 }
                 else
@@ -228,7 +228,7 @@ namespace ServisMan
                 if (_lnMain.IsConnected)
                 {
                     ssNewMenuItem = new NewMenuItem(Resources.MainMenuUserMsgs, "MainMenuUserMsgs", null);
-                    ssNewMenuItem.Items.Add(new NewMenuItem(Resources.MainMenuVm, "MainMenuSmallStudio", typeof(SmallStudio)));
+                    ssNewMenuItem.Items.Add(new NewMenuItem(Resources.MainMenu2Vm, "MainMenuSmallStudio", typeof(SmallStudio)));
 
                     // Items were just added, so these count checks are always true here. They keep
                     // empty groups out of the menu if entries are ever made conditional.
@@ -236,8 +236,8 @@ namespace ServisMan
                         _menuItems.Add(ssNewMenuItem);
 
                     diNewMenuItem = new NewMenuItem(Resources.MainMenuDevice, "MainMenuDevice", null);
-                    diNewMenuItem.Items.Add(new NewMenuItem(Resources.MainMenuDeviceInfo, "MainMenuDeviceInfo", typeof(DeviceInfoView)));
-                    diNewMenuItem.Items.Add(new NewMenuItem(Resources.MainMenuUpgradeFw, "MainMenuUpgradeFw", typeof(UpgradeFwView)));
+                    diNewMenuItem.Items.Add(new NewMenuItem(Resources.MainMenu2DeviceInfo, "MainMenuDeviceInfo", typeof(DeviceInfoView)));
+                    diNewMenuItem.Items.Add(new NewMenuItem(Resources.MainMenu2UpgradeFw, "MainMenuUpgradeFw", typeof(UpgradeFwView)));
 
                     if (diNewMenuItem.Items.Count > 0)
                         _menuItems.Add(diNewMenuItem);
@@ -270,7 +270,7 @@ namespace ServisMan
             if (configNewMenuItem == null)
             {
                 configNewMenuItem = new NewMenuItem(Resources.MainMenuConfiguration, "MainMenuConfiguration", null);
-                configNewMenuItem.Items.Add(new NewMenuItem(Resources.MainMenuParametres, "MainMenuParametres", typeof(ConfigurationEditor)));
+                configNewMenuItem.Items.Add(new NewMenuItem(Resources.MainMenu2Parametres, "MainMenuParametres", typeof(ConfigurationEditor)));
 
                 if (configNewMenuItem.Items.Count > 0)
                     _menuItems.Add(configNewMenuItem);

@@ -1,4 +1,7 @@
 using AppLib;
+using AppLib.Cfg;
+using AppLib.Connect;
+using AppLib.Settings;
 using CentralModelLib;
 using CentralModelLib.Repository;
 using NLog;
@@ -58,6 +61,12 @@ namespace ServisMan
         private UserMsgRepository _userMsgRepository;
         public UserMsgRepository UserMsgRepository { get { return _userMsgRepository; } }
 
+        private ConnectRepository _connectRepository;
+        public ConnectRepository ConnectRepository { get { return _connectRepository; } }
+
+        private ConnectUsbRepository _connectUsbRepository;
+        public ConnectUsbRepository ConnectUsbRepository { get { return _connectUsbRepository; } }
+
         private readonly LnMain lnMain;
         private string _fileName;
         private IList<RepositoryBase> _repos = new List<RepositoryBase>();
@@ -79,9 +88,12 @@ namespace ServisMan
 
             LoadFromFile(_fileName);
 
-            _deviceInfoRepository = new DeviceInfoRepository();
-            _configurationRepository = new ConfigurationRepository(_deviceInfoRepository);
+            _deviceInfoRepository = new DeviceInfoRepository(null, CentralModelLib.Model.CentralUnitType.Standard);
+            _configurationRepository = new ConfigurationRepository(lnMain, new CfgDb(CommonSettings.ProgramConfigCompanyAndProductAndAppPath),
+                _deviceInfoRepository, new LiftIPNotificationsRepository(), "centralunit");
             _userMsgRepository = new UserMsgRepository();
+            _connectRepository = new ConnectRepository(System.IO.Path.Combine(CommonSettings.ProgramConfigCompanyAndProductAndAppPath, "connect.config"));
+            _connectUsbRepository = new ConnectUsbRepository(System.IO.Path.Combine(CommonSettings.ProgramConfigCompanyAndProductAndAppPath, "connectUsb.config"));
 
             // The order in this list is the order in which Reset runs before each initial load.
             _repos.Add(_deviceInfoRepository);

@@ -321,6 +321,7 @@ namespace ServisMan
             // properties refresh.
             _repository.DeviceInfoRepository.PropertyChanged += DeviceInfoRepository_PropertyChanged;
             _upgradeFwViewModel = new UpgradeFwViewModel(_window, lnMain, _repository.DeviceInfoRepository);
+            _upgradeFwViewModel.SuccessfullyUpgraded += _upgradeFwViewModel_SuccessfullyUpgraded;
             SetCommands();
             _connectView = new ConnectView();
             _mainMenuView = new MainMenuView();
@@ -420,12 +421,17 @@ namespace ServisMan
                 // are set again on every entry.
                 if (_connectViewModel == null)
                 {
-                    _connectViewModel = new ConnectViewModel(_window, _lnMain, _repository.ConfigurationRepository);
+                    _connectViewModel = new ConnectViewModel(_window, _lnMain, _repository.ConnectRepository, null,
+                        _repository.ConnectUsbRepository, _repository.ConfigurationRepository);
                 }
                 _connectViewModel.BackCmd = new RelayCommand((param) => BackFromConnectView());
                 _connectViewModel.SetEvents();
                 _connectViewModel.HeaderString = Resources.ConnectToDevice;
                 _connectView.DataContext = _connectViewModel;
+                // The service tool connects over USB: this starts the device scan, and the saved
+                // username and password reach the view once it holds the view model.
+                _connectViewModel.IsUsbSelected = true;
+                _repository.ConnectUsbRepository.LoadFromFile();
                 // A new SmallStudioViewModel is created on each connect attempt; CheckIfDisconnect
                 // disposes it.
                 _smallStudioViewModel = new SmallStudioViewModel(_window, _repository.UserMsgRepository);
@@ -436,9 +442,22 @@ namespace ServisMan
             }
             else
             {
+                HideConnectView();
                 _mainMenuViewModel.BuildMainMenu();
                 _OnNavigate(_mainMenuView);
                 _connect = false;
+            }
+        }
+
+        /// <summary>
+        /// Saves the USB login and stops the device scan once the connect view is left.
+        /// </summary>
+        private void HideConnectView()
+        {
+            if (_connectViewModel != null)
+            {
+                _repository.ConnectUsbRepository.SaveToFile();
+                _connectViewModel.DisposeEvents();
             }
         }
 
@@ -447,6 +466,7 @@ namespace ServisMan
         /// </summary>
         private void NavigateServiceMode()
         {
+            HideConnectView();
             // Service mode is set before BuildMainMenu, so the menu is built for that mode.
             _mainMenuViewModel.ServiceMode = true;
             _mainMenuViewModel.BuildMainMenu();
