@@ -1,18 +1,13 @@
 using AppLib;
-using AppLib.Logging;
-using AppLib.Settings.UserSettings;
 using AppLib.Timers;
 using CentralModelLib.Model;
 using NLog;
-using SharedStrings.Localize;
-using CentralView.Repository;
 using System;
 using System.Configuration;
 using System.IO;
 using System.Windows;
 using luaLibCS.Generated.Enums;
 using Telerik.Windows.Controls;
-using AppLib.Settings.Logging;
 
 namespace ServiceToolIP
 {

@@ -15,6 +15,7 @@ using AppLib.Connect;
 using AppLib.ModalDialogs;
 using CentralModelLib;
 using CentralModelLib.Repository;
+using CentralViewModelLib;
 
 using HIPLib.Scanner;
 
@@ -723,7 +724,7 @@ namespace ServiceToolIP
 
             AppLib.LnApp.LnMain.LoginContext.Address = item.Address;
             AppLib.LnApp.LnMain.LoginContext.Port = item.Port;
-            AppLib.LnApp.LnMain.LoginContext.Type = pclibCS.Connect.LnConnectType.TCP;
+            AppLib.LnApp.LnMain.LoginContext.Type = pclibCS.Connect.LnConnectType.Tcp;
             AppLib.LnApp.LnMain.LoginContext.Password = (this.SelectedTcpTreeItem as TcpTreeDeviceItemViewModel).GetPassword();
             AppLib.LnApp.LnMain.LoginContext.Username = this.IsTcpUsernameVisible ? item.Username : "Admin";
             AppLib.LnApp.LnMain.LoginContext.Name = item.Name;
@@ -738,7 +739,7 @@ namespace ServiceToolIP
             // The handler is added on every attempt and never removed here, so repeated connects
             // add more subscriptions.
             AppLib.LnApp.LnMain.ConnectingCompleted += this.LnMain_ConnectingCompleted;
-            AppLib.LnApp.LnMain.Connect(ELnDpClientType.Service, new AppLib.Timers.WpfDispatcher(this._window.Dispatcher));
+            AppLib.LnApp.LnMain.Connect(ELnDpClientType.user, new AppLib.Timers.WpfDispatcher(this._window.Dispatcher));
 
         }
 

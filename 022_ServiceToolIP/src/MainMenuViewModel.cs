@@ -1,12 +1,8 @@
 using AppLib;
-using CentralViewModelLib.Cfg;
 using CentralViewModelLib.RealTime;
-using CentralViewModelLib.VmStudio;
 using pclibCS;
-using ServiceToolIP.Res;
 using ServiceToolIP;
 using ServiceToolIP.View;
-using ServiceToolIP.ViewModel.VmStudio;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -77,7 +73,7 @@ namespace ServiceToolIP
                     {
                         SelectedMenuItemLevel1 = item;
                         // Setting this raises SelectedItemChanged with the new and previous keys.
-                        SelectedMenuItemLevel2 = item;
+                        SelectedMenuItemLevel2 = item2;
                         return item2.Page;
                     }
                 }

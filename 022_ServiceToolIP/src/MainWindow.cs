@@ -6,7 +6,6 @@ namespace ServiceToolIP
     using System.Linq;
 
     using AppLib;
-    using AppLib.Auth;
     using AppLib.Cfg;
     using AppLib.Connect;
     using AppLib.Settings;
@@ -15,13 +14,10 @@ namespace ServiceToolIP
     using CentralModelLib.Repository;
 
     using CentralViewModelLib;
-    using CentralModelLib.Cfg;
 
     using pclibCS;
-    using CentralViewModelLib.Connect;
     using ServiceToolIP.Model;
     using ServiceToolIP.View;
-    using AppLib.Start;
 
     using NLog;
     using SharedStrings;
@@ -149,7 +145,7 @@ namespace ServiceToolIP
             this._lnLogsRepository = new LnLogsRepository(lnMain);
             this._lnLogsSettingsRepository = new LnLogsSettingsRepository();
 
-            this._deviceInfoRepository = new DeviceInfoRepository("LiftIP", CentralUnitType.EasyDriveNT, false);
+            this._deviceInfoRepository = new DeviceInfoRepository("LiftIP", CentralModelLib.Model.CentralUnitType.EasyDriveNT, false);
 
             this._notifRepo = new LiftIPNotificationsRepository();
             this._configurationRepository = new ConfigurationRepository(lnMain, _cfgDb, _deviceInfoRepository, _notifRepo, "liftip");

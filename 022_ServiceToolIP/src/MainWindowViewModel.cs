@@ -4,6 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 
 using AppLib;
+using ModalDialogs = AppLib.ModalDialogs;
+using Settings = AppLib.Settings;
 using HIPLib;
 using CentralViewLib.LnLogs;
 using CentralViewModelLib;
@@ -624,7 +626,7 @@ namespace ServiceToolIP
 		private void _lnMain_ConnectingStarted()
 		{
 			// Interrupting is offered only for TCP connections.
-			IsInterruptButtonVisible = _lnMain.LoginContext.Type == pclibCS.Connect.LnConnectType.TCP;
+			IsInterruptButtonVisible = _lnMain.LoginContext.Type == pclibCS.Connect.LnConnectType.Tcp;
 		}
 
 		#endregion
@@ -632,8 +634,8 @@ namespace ServiceToolIP
 		#region Helper methods
 		private void SetCommands()
 		{
-			_NewCfgCmd = new RelayCommand(param => _mainMenuViewModel.Navigate("MainMenuParametres"), "NewCfg");
-			_ViewLogsCmd = new RelayCommand(param => _mainMenuViewModel.Navigate("MainMenuLogs"), "ViewLogs");
+			_NewCfgCmd = new RelayCommand(param => _mainMenuViewModel.Navigate("MainMenu2Parametres"), "NewCfg");
+			_ViewLogsCmd = new RelayCommand(param => _mainMenuViewModel.Navigate("MainMenu2Logs"), "ViewLogs");
 			_ConnectCmd = new RelayCommand(param => NavigateMainFrame(true), param => CanConnect(), "Connect");
 			_AboutCmd = new RelayCommand(param => ShowAbout(), "About");
 			_DisconnectCmd = new RelayCommand(param => CheckIfDisconnect(), param => CanDisconnect(), "Disconnect");

@@ -1,6 +1,6 @@
 using AppLib;
 using AppLib.Connect;
-using CentralModelLib.SimpleNet;
+using CentralViewModelLib;
 using L8Version;
 using NLog;
 using SharedStrings;
@@ -197,6 +197,20 @@ namespace ServiceToolIP
         {
             tcpGridList.Visibility = Visibility.Collapsed;
             StackBtns.Visibility = Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// The tree selects one item at a time: it is the view model's selection list, which
+        /// connecting and deleting read.
+        /// </summary>
+        private void treeView1_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+        {
+            var selected = ((ConnectViewModel)DataContext).SelectedTcpTreeItems;
+            selected.Clear();
+            if (e.NewValue != null)
+            {
+                selected.Add((TcpTreeItemViewModel)e.NewValue);
+            }
         }
 
         private void grdScanner_MouseDoubleClick(object sender, MouseButtonEventArgs e)

@@ -32,5 +32,10 @@ namespace ServiceToolIP
         {
 
         }
+
+        private void passwordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((DeviceConfigViewModel)DataContext).Password = passwordBox.Password;
+        }
     }
 }
