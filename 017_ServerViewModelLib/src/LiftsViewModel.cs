@@ -576,6 +576,7 @@ namespace ServerViewModelLib
          using (CsvReader reader = new CsvReader(stream, new CsvHelper.Configuration.Configuration() { Delimiter = ";" }))
          {
             reader.Configuration.RegisterClassMap<LiftImportMapping>();
+            reader.Read(); reader.ReadHeader();
             while (reader.Read())
             {
                try

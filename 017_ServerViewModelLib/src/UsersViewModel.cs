@@ -316,6 +316,7 @@ namespace ServerViewModelLib
             using (CsvReader reader = new CsvReader(stream, new CsvHelper.Configuration.Configuration() { Delimiter = ";" }))
             {
                 reader.Configuration.RegisterClassMap<UserImportMapping>();
+                reader.Read(); reader.ReadHeader();
                 while (reader.Read())
                 {
                     try

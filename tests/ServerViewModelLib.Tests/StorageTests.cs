@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Linq;
+using pclibCS.External;
+using serverModelLib.Model;
+using Xunit;
+using static pclibCS.Generated.GeneratedTables;
+
+namespace ServerViewModelLib.Tests
+{
+    /// <summary>
+    /// The server's drives are folders under the pclib stand-in's remote root. The stand-in takes
+    /// paths as they are, so the drives here are named with a forward slash.
+    /// </summary>
+    public class StorageTests : ServerHost
+    {
+        private static readonly string RemoteRoot = Environment.GetEnvironmentVariable("PCLIB_REMOTE_ROOT") ?? "/tmp/pclib-remote";
+
+        private string NewDrive(bool exists)
+        {
+            var drive = NewName() + "/";
+            if (exists)
+            {
+                Directory.CreateDirectory(Path.Combine(RemoteRoot, drive, "plans", "2024"));
+                File.WriteAllText(Path.Combine(RemoteRoot, drive, "plans", "a.png"), "plan");
+                File.WriteAllText(Path.Combine(RemoteRoot, drive, "readme.txt"), "text");
+            }
+            var row = NewRow<GenDbFS_ROOT>();
+            row.drive = Text(drive, row.drive.Length);
+            ServerSave(ELnCRUDType.Create, GenTABLE_TYPE.FS_ROOT, row);
+            WaitFor(() => Repo<FS_ROOT>().Items.Any(r => r.drive == drive));
+            return drive;
+        }
+
+        [Fact]
+        public void StorageTree_ListsTheDrivesFolders_AndThePlansStorageIsMadeOnOne()
+        {
+            var drive = NewDrive(true);
+            var browser = On(() => new StorageTreeViewBrowserViewModel());
+            var root = On(() => browser.Items.Single(i => i.Name == drive));
+            WaitFor(() => root.State == StorageTreeViewState.Initialized);
+            var plans = On(() => (StorageTreeViewItem)root.Items.Single());
+            Assert.Equal("plans", plans.Name);
+            Assert.Equal(drive + "plans", plans.StoragePath);
+
+            On(() => browser.FillExpandedStorage(root));
+            WaitFor(() => plans.State == StorageTreeViewState.Initialized);
+            Assert.Equal(new[] { "2024" }, On(() => plans.Items.Select(i => i.Name).ToArray()));
+
+            var storage = On(() =>
+            {
+                Storages.PlansStorage = null;
+                var manager = new StorageManagerViewModel();
+                manager.CreateNewStorage(GenFS_STORAGE_TYPE.DB_LIFT_SCHEMES, plans);
+                return manager.PlansStorage;
+            });
+            DbSave();
+            WaitFor(() => Repo<FS_STORAGE>().Items.Any(s => s.root == drive && s.path == "plans" && s.type == GenFS_STORAGE_TYPE.DB_LIFT_SCHEMES && s.Id == storage.Id));
+
+            var files = On(() => new StorageFilesViewerViewModel());
+            On(() => files.GetFiles(storage.Root + storage.Path, storage.Id));
+            WaitFor(() => files.Files.Count > 0);
+            Assert.Equal(new[] { "a.png" }, On(() => files.Files.Select(f => f.FullName).ToArray()));
+        }
+
+        [Fact]
+        public void StorageTree_LeavesAMissingDriveUnread()
+        {
+            var missing = NewDrive(false);
+            var present = NewDrive(true);
+            var browser = On(() => new StorageTreeViewBrowserViewModel());
+            var root = On(() => browser.Items.Single(i => i.Name == present));
+            WaitFor(() => root.State == StorageTreeViewState.Initialized);
+
+            On(() =>
+            {
+                var unread = browser.Items.Single(i => i.Name == missing);
+                Assert.Equal(StorageTreeViewState.NotInitialized, unread.State);
+                Assert.Empty(unread.Items);
+            });
+        }
+    }
+}
