@@ -215,6 +215,8 @@ namespace ServerViewModelLib
                 {
                     var lftGrp = (LiftGroup)item;
 
+                    // Its reporting page drops the group's unsaved report first.
+                    Messenger.Default.Send(new LiftGroupRemoveRequest { Message = lftGrp });
                     // The wrapper is removed from _liftGroupList by the repository Remove handler,
                     // not here.
                     _liftGroupRepo.Delete(lftGrp.LiftGroupEntity);
