@@ -18,7 +18,7 @@ namespace ServerViewModelLib.Tests
 
         private string NewDrive(bool exists)
         {
-            var drive = NewName() + "/";
+            var drive = "drive-" + Guid.NewGuid().ToString("N") + "/";
             if (exists)
             {
                 Directory.CreateDirectory(Path.Combine(RemoteRoot, drive, "plans", "2024"));
