@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using pclibCS.External;
 using serverModelLib.Model;
 using Xunit;
 using static pclibCS.Generated.GeneratedTables;
@@ -93,6 +95,38 @@ namespace ServerViewModelLib.Tests
             });
             DbSave();
             WaitFor(() => lift.LiftEntity.lift_group == group && lift.Users.Count == 2);
+        }
+
+        private void ServerCheckingCall(Lift lift, int result)
+        {
+            var row = NewRow<GenDbCHECKING_CALL_LAST>();
+            row.time_stamp = (uint)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+            row.lift = On(() => lift.LiftEntity.Id);
+            row.lift_tel_num = On(() => lift.TelNum.LiftTelNumEntity.Id);
+            row.result = result;
+            var count = On(() => Repo<CHECKING_CALL_LAST>().Items.Count);
+            ServerSave(ELnCRUDType.Create, GenTABLE_TYPE.CHECKING_CALL_LAST, row);
+            WaitFor(() => Repo<CHECKING_CALL_LAST>().Items.Count > count);
+        }
+
+        [Fact]
+        public void CheckingCalls_WithinThePeriod_DecideTheLiftsState()
+        {
+            var lift = NewLift(NewTelNum(6), GenLIFT_TYPE.DB_2N_LIFT8);
+            DbSave();
+            Assert.Equal(CheckingCallResult.Error, On(() => lift.IsCheckingCallOk));
+
+            ServerCheckingCall(lift, 1);
+            On(() => lift.UpdateLastCheckingCall());
+            Assert.Equal(CheckingCallResult.Ok, On(() => lift.IsCheckingCallOk));
+
+            ServerCheckingCall(lift, 0);
+            On(() => lift.UpdateLastCheckingCall());
+            Assert.Equal(CheckingCallResult.Invalid, On(() => lift.IsCheckingCallOk));
+
+            // Without a period every lift counts as checked.
+            On(() => { lift.CheckCallPeriodicity = 0; lift.UpdateLastCheckingCall(); });
+            Assert.Equal(CheckingCallResult.Ok, On(() => lift.IsCheckingCallOk));
         }
     }
 }
