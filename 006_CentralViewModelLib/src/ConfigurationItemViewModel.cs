@@ -327,7 +327,7 @@ namespace CentralViewModelLib
             {
                 // Non-integer types and a null value read as 0, so a numeric editor bound to a
                 // text setting shows 0 and not an exception.
-                if ((Type != SettingsType.Integer && Type != SettingsType.IntegerEnum && Type != SettingsType.UnsignedInteger) || Value == null)
+                if ((Type != SettingsType.Integer && Type != SettingsType.IntegerEnum && Type != SettingsType.UnsignedInteger && Type != SettingsType.LongIntegerType) || Value == null)
                     return 0L;
                 return (long)Value;
             }

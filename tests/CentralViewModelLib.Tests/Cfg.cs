@@ -25,6 +25,7 @@ namespace CentralViewModelLib.Tests
         {
             string schema = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\">" +
                 "<xs:simpleType name=\"typedef_int32\"><xs:restriction base=\"xs:string\" /></xs:simpleType>" +
+                "<xs:simpleType name=\"typedef_int64\"><xs:restriction base=\"xs:string\" /></xs:simpleType>" +
                 "<xs:simpleType name=\"typedef_string\"><xs:restriction base=\"xs:string\" /></xs:simpleType>" +
                 "<xs:simpleType name=\"typedef_ipv4\"><xs:restriction base=\"xs:string\" /></xs:simpleType>" +
                 "<xs:element name=\"LN2Database\"><xs:complexType><xs:all>" + options + "</xs:all>" +

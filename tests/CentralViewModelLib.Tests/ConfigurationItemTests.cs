@@ -28,7 +28,7 @@ namespace CentralViewModelLib.Tests
         [Fact]
         public void Values_AreCheckedAndResetToTheDefault()
         {
-            var repo = Cfg.New(_unit, Volume + Calls);
+            var repo = Cfg.New(_unit, Volume + Calls + Cfg.Option("_014", "typedef_int64", "5000000000"));
             var volume = new ConfigurationItemViewModel(repo.Configuration.Options.Single(o => o.Code == "_011"), CentralUnitType.EasyDriveNT);
             var changed = new List<string>();
             volume.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
@@ -59,6 +59,12 @@ namespace CentralViewModelLib.Tests
             calls.ValueEnum = calls.EnumValues.First();
             Assert.Equal(0L, calls.ValueNr);
             Assert.Null(calls.ValueNrMax);
+
+            // An int64 option shows and takes its value as a number.
+            var big = new ConfigurationItemViewModel(repo.Configuration.Options.Single(o => o.Code == "_014"), CentralUnitType.EasyDriveNT);
+            Assert.Equal(5000000000L, big.ValueNr);
+            big.ValueNr = 6000000000L;
+            Assert.Equal(6000000000L, big.OptionItem.Value);
         }
     }
 }

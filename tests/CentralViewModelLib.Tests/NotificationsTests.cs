@@ -7,7 +7,7 @@ namespace CentralViewModelLib.Tests
 {
     /// <summary>
     /// Adding a behaviour binds it to the I/O modules view model, whose window field Mono cannot
-    /// load; the list of notifications runs here.
+    /// load; the list of notifications, the limit of ten and deleting run here.
     /// </summary>
     [Collection("Unit")]
     public class NotificationsTests
@@ -37,6 +37,30 @@ namespace CentralViewModelLib.Tests
             repo.NewCfg();
             Assert.Equal(notifRepo.NotificationsConfiguration.Notifications.Count, vm.Notifications.Count);
             Assert.NotSame(first, vm.Notifications[0]);
+        }
+
+        [Fact]
+        public void Behaviours_AreAtMostTenAndDeletedFromTheModel()
+        {
+            var repo = Cfg.New(_unit, Cfg.Option("_011", "typedef_int32", "5"));
+            var notification = new LiftIPNotificationsViewModel(repo).Notifications[0];
+            var model = (CentralModelLib.Model.NotificationModel)repo._notifRepo.GetNotification(0);
+            // Ten behaviours, as the page holds them after ten adds.
+            for (int i = 0; i < 10; i++)
+            {
+                var behaviour = new IOBehavior(new CentralModelLib.Model.IOBehaviorModel(), new[] { "beep" });
+                model.Behaviours.Add(behaviour.Model);
+                notification.Behaviours.Add(behaviour);
+            }
+
+            Assert.False(notification.AddBehaviourCmd.CanExecute(null));
+            notification.SelectedBehaviour = notification.Behaviours[4];
+            notification.DeleteBehaviourCmd.Execute(null);
+
+            Assert.Equal(9, model.Behaviours.Count);
+            Assert.DoesNotContain(notification.SelectedBehaviour.Model, model.Behaviours);
+            Assert.DoesNotContain(notification.SelectedBehaviour, notification.Behaviours);
+            Assert.True(notification.AddBehaviourCmd.CanExecute(null));
         }
     }
 }
