@@ -65,9 +65,8 @@ namespace ServisMan
         }
 
         /// <summary>
-        /// Looks for the first second-level item whose HeaderKey matches and selects its parent.
-        /// Level 2 is set to the parent, not to the matched child, so SelectedItemChanged reports
-        /// the parent's HeaderKey. Returns null if nothing matches.
+        /// Looks for the first second-level item whose HeaderKey matches and selects it under its
+        /// parent, so SelectedItemChanged reports its HeaderKey. Returns null if nothing matches.
         /// </summary>
         public Page Navigate(string headerKey)
         {
@@ -78,7 +77,7 @@ namespace ServisMan
                     if (ml.HeaderKey == headerKey)
                     {
                         SelectedMenuItemLevel1 = mip;
-                        SelectedMenuItemLevel2 = mip;
+                        SelectedMenuItemLevel2 = ml;
                         return ml.Page;
                     }
                 }

@@ -25,16 +25,17 @@ namespace Restarter.Tests
             var restarter = Process.Start(new ProcessStartInfo("mono",
                 "\"" + typeof(Program).Assembly.Location + "\" " + waited.Id + " \"" + program + "\"") { UseShellExecute = false });
 
-            Assert.False(restarter.WaitForExit(2000));
+            Assert.False(restarter.WaitForExit(1000));
             Assert.False(File.Exists(mark));
 
             waited.Kill();
-            Assert.True(restarter.WaitForExit(10000));
-            for (int i = 0; i < 50 && !File.Exists(mark); i++)
+            Assert.True(restarter.WaitForExit(5000));
+            for (int i = 0; i < 20 && !File.Exists(mark); i++)
             {
                 Thread.Sleep(100);
             }
             Assert.True(File.Exists(mark));
+            Directory.Delete(dir, true);
         }
     }
 }
