@@ -79,5 +79,27 @@ namespace ServerViewModelLib.Tests
                 Assert.Empty(unread.Items);
             });
         }
+
+        [Fact]
+        public void Storages_TakeTheFirstPlansStorageTheServerHas_AndDropItWhenRemoved()
+        {
+            var storage = On(() =>
+            {
+                Storages.PlansStorage = null;
+                Storages.InitStorages();
+                var entity = Repo<FS_STORAGE>().New();
+                entity.type = GenFS_STORAGE_TYPE.DB_LIFT_SCHEMES;
+                entity.root = NewName() + "/";
+                entity.path = "plans";
+                Assert.True(Repo<FS_STORAGE>().Save(entity));
+                return entity;
+            });
+            DbSave();
+            WaitFor(() => Storages.PlansStorage != null && Storages.PlansStorage.Id == storage.Id && storage.Id != 0);
+
+            On(() => Repo<FS_STORAGE>().Delete(storage));
+            DbSave();
+            WaitFor(() => Storages.PlansStorage == null);
+        }
     }
 }
