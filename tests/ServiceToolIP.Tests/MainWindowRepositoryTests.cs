@@ -1,10 +1,5 @@
-using System.Collections.Generic;
+using System;
 using System.IO;
-using System.Runtime.Serialization;
-using AppLib;
-using AppLib.Cfg;
-using CentralModelLib.Model;
-using CentralModelLib.Repository;
 using CentralModelLib.Tests;
 using Xunit;
 
@@ -12,10 +7,8 @@ namespace ServiceToolIP.Tests
 {
     /// <summary>
     /// The initial load the tool starts once logged in: device info, then configuration, then
-    /// real-time data. The repository's constructor also builds the log-view settings, whose
-    /// colours are WPF types that Mono lacks, so the test joins the three repositories of the
-    /// chain as that constructor does; the configuration's success ends in WPF's dispatcher too,
-    /// so the chain is followed through its failures.
+    /// real-time data, on the repository App builds. The configuration's success ends in WPF's
+    /// dispatcher, which Mono lacks, so the chain is followed through its failures.
     /// </summary>
     [Collection("Unit")]
     public class MainWindowRepositoryTests
@@ -27,28 +20,10 @@ namespace ServiceToolIP.Tests
             _unit = unit;
         }
 
-        private MainWindowRepository Repository()
-        {
-            var repo = (MainWindowRepository)FormatterServices.GetUninitializedObject(typeof(MainWindowRepository));
-            var deviceInfo = new DeviceInfoRepository("LiftIP", CentralUnitType.EasyDriveNT, false);
-            var configuration = new ConfigurationRepository(_unit.LnMain, new CfgDb(Path.Combine(_unit.Remote, "pc")), deviceInfo, new LiftIPNotificationsRepository(), "liftip");
-            var realTime = new RealTimeDataRepository(null, ModuleType.EasyDrive);
-            Set(repo, "_deviceInfoRepository", deviceInfo);
-            Set(repo, "_configurationRepository", configuration);
-            Set(repo, "_realTimeDataRepository", realTime);
-            Set(repo, "_repos", new List<RepositoryBase> { deviceInfo, configuration, realTime });
-            return repo;
-        }
-
-        private static void Set(MainWindowRepository repo, string field, object value)
-        {
-            typeof(MainWindowRepository).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(repo, value);
-        }
-
         [Fact]
         public void InitialLoad_EndsAtTheFirstStepThatFails()
         {
-            var repo = Repository();
+            var repo = new MainWindowRepository(Path.Combine(Path.GetTempPath(), "mainWindow-" + Guid.NewGuid().ToString("N") + ".config"), _unit.LnMain);
             _unit.Write("/proc/hwinfo.xml", "<hwinfo><LiftIP sn=\"LIP777\" fw_version=\"2.5.31.0.7\" vm_lang=\"en\" script_version=\"2\" mac_address=\"00:11:22:33:44:55\" /></hwinfo>");
             _unit.Write("/proc/time", "86400");
             _unit.Write("/cfg/settings.xsd", "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\" />");

@@ -11,7 +11,7 @@ namespace CentralModelLib.Model
     /// </summary>
     public class LnLogsSettings
     {
-        public static readonly Color _defaultBackColor = Colors.White;
+        public static Color _defaultBackColor { get { return Colors.White; } }
 
         public LnLogsSettings()
         {
@@ -19,16 +19,16 @@ namespace CentralModelLib.Model
             ShowTimeStamps = true;
             ShowLevels = true;
             ShowGroups = true;
-            DefaultTextColor = SerializeColor(Colors.Black);
+            DefaultTextColor = "#FF000000";
             TextSize = 12;
             TimestampFormat = TimestampFormat.ShortTime;
             CustomFormat = "HH:mm:ss";
             AutoscrollLogs = true;
             TimerRefreshRate = 60000;
             // One entry a level, in level order, as the view indexes them by level.
-            var backColors = new[] { Colors.White, Colors.White, Colors.Yellow, Colors.Orange, Colors.Red };
+            var backColors = new[] { "#FFFFFFFF", "#FFFFFFFF", "#FFFFFF00", "#FFFFA500", "#FFFF0000" };
             LevelIds = Enumerable.Range(0, (int)ELnLogLevel.LN_LOG_LEVEL_MAX)
-                .Select(i => new LevelItem { Level = ((ELnLogLevel)i).ToString().Replace("LN_LOG_LEVEL_", ""), Show = true, BackColor = backColors[i] })
+                .Select(i => new LevelItem { Level = ((ELnLogLevel)i).ToString().Replace("LN_LOG_LEVEL_", ""), Show = true, BackColorString = backColors[i] })
                 .ToArray();
             GroupIds = new GroupIdItem[0];
             _groupStrings = new string[0];
