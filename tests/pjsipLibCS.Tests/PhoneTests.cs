@@ -71,9 +71,20 @@ namespace pjsipLibCS.Tests
             Assert.Equal($"registered {_lineId} 200 LN_TRUE", Next());
         }
 
+        /// <summary>
+        /// Writes a far-side file whole, under another name first: the stand-in must not read it
+        /// half written.
+        /// </summary>
+        private void Drop(string name, string text)
+        {
+            var path = Path.Combine(_dir, name);
+            File.WriteAllText(path + ".tmp", text);
+            File.Move(path + ".tmp", path);
+        }
+
         private int Ring(string number)
         {
-            File.WriteAllText(Path.Combine(_dir, "ring"), number + "\n");
+            Drop("ring", number + "\n");
             var incoming = Next().Split(' ');
             Assert.Equal(new[] { "incoming", _lineId.ToString(), number }, new[] { incoming[0], incoming[1], incoming[3] });
             return int.Parse(incoming[2]);
@@ -130,7 +141,7 @@ namespace pjsipLibCS.Tests
 
             Assert.True(Phone.AnswerCall(callId, true));
             Assert.Equal($"started {_lineId} {callId} 0987654", Next());
-            File.WriteAllText(Path.Combine(_dir, "hangup"), "");
+            Drop("hangup", "");
             Assert.Equal($"ended {_lineId} {callId} False", Next());
         }
 
@@ -157,7 +168,7 @@ namespace pjsipLibCS.Tests
             Assert.Equal($"sent {callId}", Next());
             Assert.Equal($"{callId} 123#", File.ReadAllText(Path.Combine(_dir, "dtmf-out")).Trim());
 
-            File.WriteAllText(Path.Combine(_dir, "dtmf-in"), "4*");
+            Drop("dtmf-in", "4*");
             Assert.Equal($"dtmf {callId} 4", Next());
             Assert.Equal($"dtmf {callId} *", Next());
         }
