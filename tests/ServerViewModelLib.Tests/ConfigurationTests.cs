@@ -41,6 +41,7 @@ namespace ServerViewModelLib.Tests
                 Assert.Equal(LicenseType.Group, new ConfigManagerViewModel().LicenseType);
                 License.Instance.Dispose();
             });
+            DbSave();
         }
 
         [Fact]

@@ -73,7 +73,7 @@ namespace ServerViewModelLib.Tests
             {
                 lift.ActiveCheckingCalls = true;
                 Assert.False(lift.ActiveCheckingCalls);
-                Assert.False(Repo<TASK>().Items.Any(t => t.strpar1 == telNum.tel_num));
+                Assert.DoesNotContain(Repo<TASK>().Items, t => t.strpar1 == telNum.tel_num);
             });
         }
 
@@ -127,6 +127,7 @@ namespace ServerViewModelLib.Tests
             // Without a period every lift counts as checked.
             On(() => { lift.CheckCallPeriodicity = 0; lift.UpdateLastCheckingCall(); });
             Assert.Equal(CheckingCallResult.Ok, On(() => lift.IsCheckingCallOk));
+            DbSave();
         }
     }
 }
