@@ -16,6 +16,7 @@
  * - Files: the peer's file system is the folder named by PCLIB_REMOTE_ROOT (default
  *   /tmp/pclib-remote); a remote path is taken relative to it. Through a tunnel to peer id N
  *   the paths are relative to its sub-folder N, and a tunnel opens only where that folder exists.
+ *   "\" is "/", drive "X:" the folder X, "<id>:<name>" a file of FS_STORAGE row id (root/path).
  * - cnf get_list / get_item / save keep the configuration tables in memory for the life of the
  *   process, as rows in the GenDb layouts of pclibCS.Generated.GeneratedTables (row_sizes
  *   below). A save applies all its actions or none, gives new rows the next id of their table,
@@ -37,6 +38,7 @@
  *   one a line, line n (from 0) naming group id n, and gives no message formats.
  *   The in-memory log (ln_pclib_get_log_in_mem) is always empty.
  */
+#include <ctype.h>
 #include <dirent.h>
 #include <errno.h>
 #include <pthread.h>
@@ -117,6 +119,10 @@ static const uint32_t row_sizes[] = {
     16,   /* TIME */
 };
 #define TABLES_COUNT (sizeof row_sizes / sizeof *row_sizes)
+/* FS_STORAGE: its table id, and the offsets of its root and path, UTF-8 padded with zeros */
+#define FS_STORAGE_TABLE 21
+#define FS_STORAGE_ROOT 112
+#define FS_STORAGE_PATH 212
 
 /* Marshalled layouts of pclibCS.External */
 typedef struct { uint32_t count; void *items; } list_data_t;                    /* ELnListData */
@@ -248,10 +254,32 @@ static const char *remote_root(void)
     return root && *root ? root : "/tmp/pclib-remote";
 }
 
-/* Full local path of a remote path, or NULL (with the error set) for an unknown tunnel. */
+static int find_row(table_t *table, uint32_t id);
+
+/* Full local path of a remote path, or NULL (with the error set) for an unknown tunnel or storage. */
 static char *remote_path(transaction_t *t, char *out, size_t size, uint32_t tunnel_id)
 {
-    char peer[16] = "";
+    char peer[16] = "", name[4096];
+    const char *colon = strchr(t->remote, ':');
+    snprintf(name, sizeof name, "%s", t->remote);
+    if (colon && colon > t->remote && strspn(t->remote, "0123456789") == (size_t)(colon - t->remote)) {
+        pthread_mutex_lock(&lock);
+        table_t *storages = &tables[FS_STORAGE_TABLE];
+        int i = find_row(storages, (uint32_t)strtoul(t->remote, NULL, 10));
+        if (i >= 0)
+            snprintf(name, sizeof name, "%.100s/%.510s/%s", storages->rows[i] + FS_STORAGE_ROOT,
+                     storages->rows[i] + FS_STORAGE_PATH, colon + 1);
+        pthread_mutex_unlock(&lock);
+        if (i < 0) {
+            set_error(t, E_FILE_NOT_FOUND, "unknown storage", t->remote);
+            return NULL;
+        }
+    }
+    for (char *p = name; *p; p++)
+        if (*p == '\\')
+            *p = '/';
+    if (isalpha((unsigned char)name[0]) && name[1] == ':')
+        name[1] = '/';
     if (tunnel_id) {
         pthread_mutex_lock(&lock);
         tunnel_t *tunnel = find_tunnel(tunnel_id);
@@ -263,7 +291,7 @@ static char *remote_path(transaction_t *t, char *out, size_t size, uint32_t tunn
             return NULL;
         }
     }
-    snprintf(out, size, "%s%s/%s", remote_root(), peer, t->remote);
+    snprintf(out, size, "%s%s/%s", remote_root(), peer, name);
     return out;
 }
 

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using pclibCS.Database.Cache;
 using pclibCS.Database.Model;
+using pclibCS.Protocol.Transactions;
 using Xunit;
 using static pclibCS.Generated.GeneratedTables;
 
@@ -85,6 +87,28 @@ namespace pclibCS.Tests
             Assert.Equal(saved.Item2.GetRowId(), updated.Task.Result.id);
             Assert.Equal(saved.Item1.GetRowId(), saved.Item2.Data.plan_id);
             Assert.Equal(new[] { "GenDbLIFT_GROUP_PLAN.plan_id" }, columns);
+        }
+
+        [Fact]
+        public void StorageFile_IsFoundThroughItsStorageRowOnAServerDrive()
+        {
+            var storage = Run<Row<GenDbFS_STORAGE>>(done =>
+            {
+                var row = new Row<GenDbFS_STORAGE>(_mapper);
+                row.Set("root", "C:\\");
+                row.Set("path", "plans\\2024");
+                Assert.True(((IModelBase)row).AcceptRow());
+                _cache.Save(saved => done(row));
+            });
+            Directory.CreateDirectory(Path.Combine(Remote, "C", "plans", "2024"));
+            File.WriteAllText(Path.Combine(Remote, "C", "plans", "2024", "a.png"), "plan");
+            string local = Path.GetTempFileName(), name = storage.GetRowId() + ":a.png";
+
+            Assert.True(RunSequence(null, new RecvFile(name, local), new FileRemove(name)).Success);
+
+            Assert.Equal("plan", File.ReadAllText(local));
+            Assert.False(File.Exists(Path.Combine(Remote, "C", "plans", "2024", "a.png")));
+            File.Delete(local);
         }
 
         public override void Dispose()
