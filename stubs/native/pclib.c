@@ -11,7 +11,8 @@
  *   peer goes away. Tests create that file to make the host drop the link.
  * - Every transaction start returns a new non-zero id; one worker thread runs the transactions
  *   in order and reports through the update callback: progress (file transfers), then FINISHED
- *   or ERROR with an ELnDpErrorCodes code and a text. Unknown ids answer NOT_A_TRANSACTION;
+ *   or ERROR with an ELnDpErrorCodes code and a text. A queued transaction's status reads RUNNING.
+ *   Unknown ids answer NOT_A_TRANSACTION;
  *   cancel of a finished transaction is ignored. Results stay readable until stop.
  * - Files: the peer's file system is the folder named by PCLIB_REMOTE_ROOT (default
  *   /tmp/pclib-remote); a remote path is taken relative to it. Through a tunnel to peer id N
@@ -814,7 +815,10 @@ int ln_pclib_get_state(void)
     }
 
 QUERY(ln_pclib_get_transaction_progress, uint32_t, t->progress, 0)
-QUERY(ln_pclib_get_transaction_status, int, t->status, NOT_A_TRANSACTION)
+/* A queued transaction is already sent to the peer: it reads as RUNNING, never CREATED, whose
+   reader asks is_completed next and would take a transaction that finished in between as done
+   without having read its data. */
+QUERY(ln_pclib_get_transaction_status, int, t->status == CREATED ? RUNNING : t->status, NOT_A_TRANSACTION)
 QUERY(ln_pclib_get_transaction_type, int, t->type < T_FILE_CRC ? t->type : T_UNKNOWN, T_UNKNOWN)
 QUERY(ln_pclib_get_transaction_error_str, const char *, t->error_str, NULL)
 QUERY(ln_pclib_get_transaction_error_code, int, t->error_code, 0)
