@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using AppLib;
@@ -25,10 +26,21 @@ namespace ServerViewModelLib.Tests
     /// </summary>
     public abstract class ServerHost : IDisposable
     {
+        /// <summary>
+        /// The stand-in's remote file system: a folder of this test process's own, as other test
+        /// processes run at the same time.
+        /// </summary>
+        protected static readonly string RemoteRoot = Path.Combine(Path.GetTempPath(), "pclib-remote-" + Guid.NewGuid().ToString("N"));
         private static int _names;
         protected readonly TestDispatcher Queue = new TestDispatcher();
         protected readonly LnMain Main;
         protected readonly ServerModel Model;
+
+        static ServerHost()
+        {
+            Directory.CreateDirectory(RemoteRoot);
+            Environment.SetEnvironmentVariable("PCLIB_REMOTE_ROOT", RemoteRoot);
+        }
 
         protected ServerHost()
         {

@@ -9,21 +9,20 @@ using static pclibCS.Generated.GeneratedTables;
 namespace ServerViewModelLib.Tests
 {
     /// <summary>
-    /// The server's drives are folders under the pclib stand-in's remote root. The stand-in takes
-    /// paths as they are, so the drives here are named with a forward slash.
+    /// The server's drives are folders under the pclib stand-in's remote root, named as the
+    /// server names them, with a backslash.
     /// </summary>
     public class StorageTests : ServerHost
     {
-        private static readonly string RemoteRoot = Environment.GetEnvironmentVariable("PCLIB_REMOTE_ROOT") ?? "/tmp/pclib-remote";
-
         private string NewDrive(bool exists)
         {
-            var drive = "drive-" + Guid.NewGuid().ToString("N") + "/";
+            var folder = "drive-" + Guid.NewGuid().ToString("N");
+            var drive = folder + "\\";
             if (exists)
             {
-                Directory.CreateDirectory(Path.Combine(RemoteRoot, drive, "plans", "2024"));
-                File.WriteAllText(Path.Combine(RemoteRoot, drive, "plans", "a.png"), "plan");
-                File.WriteAllText(Path.Combine(RemoteRoot, drive, "readme.txt"), "text");
+                Directory.CreateDirectory(Path.Combine(RemoteRoot, folder, "plans", "2024"));
+                File.WriteAllText(Path.Combine(RemoteRoot, folder, "plans", "a.png"), "plan");
+                File.WriteAllText(Path.Combine(RemoteRoot, folder, "readme.txt"), "text");
             }
             var row = NewRow<GenDbFS_ROOT>();
             row.drive = Text(drive, row.drive.Length);
@@ -33,7 +32,7 @@ namespace ServerViewModelLib.Tests
         }
 
         [Fact]
-        public void StorageTree_ListsTheDrivesFolders_AndThePlansStorageIsMadeOnOne()
+        public void StorageTree_ListsTheDrivesFolders_AndThePlansStorageIsMadeOnOne_AndItsFilesListedAndDeleted()
         {
             var drive = NewDrive(true);
             var browser = On(() => new StorageTreeViewBrowserViewModel());
@@ -61,6 +60,11 @@ namespace ServerViewModelLib.Tests
             On(() => files.GetFiles(storage.Root + storage.Path, storage.Id));
             WaitFor(() => files.Files.Count > 0);
             Assert.Equal(new[] { "a.png" }, On(() => files.Files.Select(f => f.FullName).ToArray()));
+
+            // The file is deleted on the server through its storage.
+            On(() => { files.SelectedFiles.Add(files.Files.Single()); files.DeleteCmd.Execute(null); });
+            Assert.Empty(On(() => files.Files));
+            WaitFor(() => !File.Exists(Path.Combine(RemoteRoot, drive.TrimEnd('\\'), "plans", "a.png")));
         }
 
         [Fact]
