@@ -41,7 +41,6 @@ namespace ServerViewModelLib.Tests
                 Assert.Equal(LicenseType.Group, new ConfigManagerViewModel().LicenseType);
                 License.Instance.Dispose();
             });
-            DbSave();
         }
 
         [Fact]

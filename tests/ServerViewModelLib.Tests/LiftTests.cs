@@ -127,7 +127,6 @@ namespace ServerViewModelLib.Tests
             // Without a period every lift counts as checked.
             On(() => { lift.CheckCallPeriodicity = 0; lift.UpdateLastCheckingCall(); });
             Assert.Equal(CheckingCallResult.Ok, On(() => lift.IsCheckingCallOk));
-            DbSave();
         }
     }
 }
