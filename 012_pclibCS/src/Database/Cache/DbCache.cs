@@ -925,7 +925,7 @@ namespace pclibCS.Database.Cache
                                     field.SetValue(Generated.GetInstance().Tables[table_id][row.id], newValue);
                                     changedRows.Add(new ChangedRow()
                                     {
-                                        Row = row,
+                                        Row = Generated.GetInstance().Tables[table_id][row.id],
                                         ActionType = External.ELnCRUDType.Update,
                                         Column = field.Name,
                                         TableId = table_id
