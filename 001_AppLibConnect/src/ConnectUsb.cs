@@ -47,14 +47,14 @@ namespace AppLib.Connect
         }
 
         /// <summary>
-        /// Reads the encrypted form.
+        /// Reads the encrypted form; an empty password is kept as empty text.
         /// </summary>
         public string Password
         {
             get { return _usb.Password; }
             set
             {
-                _usb.Password = Convert.ToBase64String(ProtectedData.Protect(Encoding.Unicode.GetBytes(value ?? ""), _entropy, DataProtectionScope.CurrentUser));
+                _usb.Password = string.IsNullOrEmpty(value) ? "" : Convert.ToBase64String(ProtectedData.Protect(Encoding.Unicode.GetBytes(value), _entropy, DataProtectionScope.CurrentUser));
             }
         }
 

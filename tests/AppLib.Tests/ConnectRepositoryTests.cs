@@ -82,7 +82,7 @@ namespace AppLib.Tests
         }
 
         [Fact]
-        public void UsbLogin_KeepsThePasswordEncryptedAcrossReload()
+        public void UsbLogin_KeepsThePasswordEncryptedAcrossReload_AndAnUnkeptOneEmpty()
         {
             var repo = new ConnectUsbRepository(_file);
             Assert.False(repo.LoadFromFile());
@@ -102,6 +102,14 @@ namespace AppLib.Tests
             Assert.True(reloaded.ConnectUsb.IsSavePassword);
             Assert.Equal("secret", reloaded.ConnectUsb.GetPassword());
             Assert.DoesNotContain("secret", File.ReadAllText(_file));
+
+            // Not kept: the connect page clears it, and the next visit finds the box empty.
+            reloaded.ConnectUsb.IsSavePassword = false;
+            reloaded.ConnectUsb.Password = string.Empty;
+            Assert.True(reloaded.SaveToFile());
+            Assert.True(reloaded.LoadFromFile());
+            Assert.Equal("", reloaded.ConnectUsb.Password);
+            Assert.Equal("", reloaded.ConnectUsb.GetPassword());
         }
 
         public void Dispose()
