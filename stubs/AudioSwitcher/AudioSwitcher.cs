@@ -1,6 +1,9 @@
 // Stand-in for the AudioSwitcher CoreAudio library (Windows audio endpoints), which no registry
 // serves. Only the members Communicator's AudioDevices.cs calls. There is no Windows audio stack
-// here: the controller lists no devices and never reports a change.
+// here: it stands for the same sound system as the SIP stand-in (stubs/native/pjsip_lib.c) and
+// lists, as Active, that stand-in's microphone (capture), speaker and ringer (playback) under full
+// names that begin with the stand-in's names; none when PJSIP_LIB_NO_AUDIO is set, as there. It
+// never reports a change.
 using System;
 using System.Collections.Generic;
 
@@ -63,6 +66,11 @@ namespace AudioSwitcher.AudioApi.CoreAudio
         public CoreAudioController()
         {
             AudioDeviceChanged = new DeviceChanges();
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PJSIP_LIB_NO_AUDIO")))
+                return;
+            _devices.Add(new CoreAudioDevice { Id = Guid.NewGuid(), FullName = "Stand-in microphone (Stand-in sound card)", DeviceType = DeviceType.Capture, State = DeviceState.Active });
+            foreach (var name in new[] { "Stand-in speaker", "Stand-in ringer" })
+                _devices.Add(new CoreAudioDevice { Id = Guid.NewGuid(), FullName = name + " (Stand-in sound card)", DeviceType = DeviceType.Playback, State = DeviceState.Active });
         }
 
         /// <summary>

@@ -201,6 +201,26 @@ namespace Communicator.Tests
         }
 
         /// <summary>
+        /// The started phone's audio devices, as FillAudioDevices keeps them: each has an Active
+        /// CoreAudio device of its kind whose full name begins with the SIP name.
+        /// </summary>
+        [Fact]
+        public void EverySipAudioDeviceHasAnActiveCoreAudioDevice()
+        {
+            int retVal;
+            Assert.True(Phone.Start(null, 5060, 4000, 1, "Communicator", null, External.TransportType.UDP,
+                External.RtpType.Auto, new PhoneCallbacks(), false, out retVal));
+            AudioDevice[] sipDevices = null;
+            Assert.True(Phone.GetAudioLines(ref sipDevices));
+            using (var audioDevices = new AudioDevices(null))
+            {
+                var coreDevices = audioDevices.GetDevices();
+                Assert.All(sipDevices, d => Assert.Contains(coreDevices, c => c.State == AudioSwitcher.AudioApi.DeviceState.Active
+                    && c.FullName.StartsWith(d.Name) && (c.DeviceType == AudioSwitcher.AudioApi.DeviceType.Capture) == d.IsRecord));
+            }
+        }
+
+        /// <summary>
         /// MainWindowViewModel's IPhoneClient side: the tones go to the call through Phone.
         /// </summary>
         private class SipPhoneClient : IPhoneClient
