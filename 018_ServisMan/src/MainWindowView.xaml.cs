@@ -144,7 +144,7 @@ namespace ServisMan
         }
         private void ResetFilterCanExecuted(object sender, CanExecuteRoutedEventArgs e)
         {
-            Page page = (ContentContext as NewMenuItem).Page;
+            Page page = (ContentContext as NewMenuItem)?.Page;
             e.CanExecute = (page is ConfigurationEditor);
         }
 

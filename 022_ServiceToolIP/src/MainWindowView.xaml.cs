@@ -198,7 +198,7 @@ namespace ServiceToolIP
         {
             // Find is enabled only while the page on display has an LnAllLogsViewModel as its
             // DataContext. For any other page it stays disabled.
-            object context = (ContentContext as NewMenuItem).Page.DataContext;
+            object context = (ContentContext as NewMenuItem)?.Page.DataContext;
             e.CanExecute = context is CentralViewLib.LnLogs.LnAllLogsViewModel ? (context as CentralViewLib.LnLogs.LnAllLogsViewModel).FindCommand.CanExecute(e.Parameter) : false;
         }
         #endregion
@@ -213,7 +213,7 @@ namespace ServiceToolIP
         {
             // FindNext follows the same rule as Find: it is enabled only for an LnAllLogsViewModel
             // page.
-            object context = (ContentContext as NewMenuItem).Page.DataContext;
+            object context = (ContentContext as NewMenuItem)?.Page.DataContext;
             e.CanExecute = context is CentralViewLib.LnLogs.LnAllLogsViewModel ? (context as CentralViewLib.LnLogs.LnAllLogsViewModel).FindNextCommand.CanExecute(e.Parameter) : false;
         }
         #endregion
@@ -232,7 +232,7 @@ namespace ServiceToolIP
         private void ResetFilterCanExecuted(object sender, CanExecuteRoutedEventArgs e)
         {
             // This must match the page types handled in ResetFilterExecuted.
-            e.CanExecute = (ContentContext as NewMenuItem).Page is CentralViewLib.Cfg.ConfigurationEditor || (ContentContext as NewMenuItem).Page is CentralViewLib.LnLogs.LogView;
+            e.CanExecute = (ContentContext as NewMenuItem)?.Page is CentralViewLib.Cfg.ConfigurationEditor || (ContentContext as NewMenuItem)?.Page is CentralViewLib.LnLogs.LogView;
         }
         #endregion
 

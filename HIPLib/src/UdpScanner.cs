@@ -139,10 +139,12 @@ namespace HIPLib.Scanner
 
         /// <summary>
         /// Sends device's values (as the caller has set them) with the password hash; DoneConfig
-        /// tells the unit's answer, or Unavailable when none came within timeout ms.
+        /// tells the unit's answer, or Unavailable when none came within timeout ms. A configuration
+        /// still pending ends first, as Unavailable.
         /// </summary>
         public void SendConfig(Device device, string passwordHash, int timeout)
         {
+            EndConfig(_configDevice, ConfigResult.Unavailable);
             lock (_lock)
             {
                 _configDevice = device;
@@ -171,7 +173,7 @@ namespace HIPLib.Scanner
         {
             lock (_lock)
             {
-                if (_configDevice != device)
+                if (device == null || _configDevice != device)
                 {
                     return;
                 }

@@ -3,7 +3,8 @@
 // source and drop target: a drag past the system distance raises DragInitialize on the element
 // under the mouse, runs DragDrop.DoDragDrop with the payload, raises DragOver while over the element
 // and DragDropCompleted on the source once dropped. A drag in a RadTreeView carries
-// TreeViewDragDropOptions; the drag visual follows the mouse in a popup over the element.
+// TreeViewDragDropOptions, and a drop it completes moves the dragged item in the tree's bound
+// collections first; the drag visual follows the mouse in a popup over the element.
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -173,6 +174,7 @@ namespace Telerik.Windows.DragDrop
             UIElement source = start.Source as UIElement ?? (start.Source == null ? null : start.Source.ParentOfType<UIElement>()) ?? element;
             var data = new DataObject();
             TreeViewDragDropOptions options = null;
+            ItemsControl owner = null;
             if (element is RadTreeView)
             {
                 // A tree drags items only, not its scroll bars or empty space.
@@ -180,6 +182,7 @@ namespace Telerik.Windows.DragDrop
                 if (item == null)
                     return;
                 options = new TreeViewDragDropOptions { DraggedItems = new List<object> { item.DataContext } };
+                owner = ItemsControl.ItemsControlFromItemContainer(item);
                 data.SetData(TreeViewDragDropOptions.Key, options);
             }
 
@@ -217,6 +220,8 @@ namespace Telerik.Windows.DragDrop
                 }
             }
             // A drag that was given up, or refused where it ended, completes nothing.
+            if (options != null && result != DragDropEffects.None)
+                ((RadTreeView)element).MoveDropped(options, owner);
             if (result != DragDropEffects.None)
                 element.RaiseEvent(new DragDropCompletedEventArgs(DragDropCompletedEvent, element) { Data = payload, Effects = result });
         }

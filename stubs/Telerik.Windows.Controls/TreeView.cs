@@ -1,8 +1,11 @@
 // Stand-in for Telerik UI for WPF (not served by any registry): the tree view, built on the stock
 // TreeView, with a bindable SelectedItem, lookup of an item by its text path, and the drop
-// options that DragDropManager hands to a tree's drag handlers.
+// options that DragDropManager hands to a tree's drag handlers; a completed drop moves the dragged
+// item between the bound item collections.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -82,7 +85,7 @@ namespace Telerik.Windows.Controls
             SetCurrentValue(SelectedItemProperty, base.SelectedItem);
         }
 
-        /// <summary>Finds where a dragged item would drop: the item under the mouse and its part of it.</summary>
+        /// <summary>Finds where a dragged item would drop: the item under the mouse and its part of it; none on the dragged item or its descendants.</summary>
         internal void UpdateDropTarget(TreeViewDragDropOptions options, System.Windows.DragEventArgs e)
         {
             var source = e.OriginalSource as DependencyObject;
@@ -92,6 +95,13 @@ namespace Telerik.Windows.Controls
             options.DropPosition = DropPosition.Inside;
             if (target == null)
                 return;
+            for (var item = target; item != null; item = ItemsControlFromItemContainer(item) as RadTreeViewItem)
+                if (options.DraggedItems.Contains(item.DataContext))
+                {
+                    options.DropTargetItem = null;
+                    options.DropAction = DropAction.None;
+                    return;
+                }
             var header = target.Template == null ? null : target.Template.FindName("PART_Header", target) as FrameworkElement;
             FrameworkElement part = header ?? target;
             double y = e.GetPosition(part).Y;
@@ -99,6 +109,19 @@ namespace Telerik.Windows.Controls
                 options.DropPosition = DropPosition.Before;
             else if (y > part.ActualHeight * 3 / 4)
                 options.DropPosition = DropPosition.After;
+        }
+
+        /// <summary>Moves the dropped items from owner's item collection into the drop target's, at the drop position.</summary>
+        internal void MoveDropped(TreeViewDragDropOptions options, ItemsControl owner)
+        {
+            RadTreeViewItem target = options.DropTargetItem;
+            bool inside = target == null || options.DropPosition == DropPosition.Inside;
+            var to = (IList)(inside ? (ItemsControl)target ?? this : ItemsControlFromItemContainer(target)).ItemsSource;
+            foreach (object item in options.DraggedItems)
+            {
+                ((IList)owner.ItemsSource).Remove(item);
+                to.Insert(inside ? to.Count : to.IndexOf(target.DataContext) + (options.DropPosition == DropPosition.After ? 1 : 0), item);
+            }
         }
 
         private string TextOf(object item)

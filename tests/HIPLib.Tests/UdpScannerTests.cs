@@ -95,5 +95,18 @@ namespace HIPLib.Tests
             _unit.Dispose();
             Assert.Equal(ConfigResult.Unavailable, Configure(device, Hash("secret"), 300));
         }
+
+        [Fact]
+        public void SecondConfigurationEndsThePendingOne()
+        {
+            Device device = Scan();
+            _unit.Dispose();
+            int done = 0;
+            _scanner.DoneConfig += (s, e) => Interlocked.Increment(ref done);
+            _scanner.SendConfig(device, Hash("secret"), 5000);
+            _scanner.SendConfig(device, Hash("secret"), 300);
+            Thread.Sleep(1000);
+            Assert.Equal(2, done);
+        }
     }
 }
