@@ -37,12 +37,14 @@ namespace ServerViewModelLib
 
 		public GlobalMapViewModel()
 		{
+			_lifts = new ObservableCollection<Lift>();
 			if (EntityManagerProxy.Manager != null)
 			{
 				_liftsRepo = EntityManagerProxy.Manager.GetRepository<LIFT>();
 				_liftsRepo.Items.CollectionChanged += LiftsRepoItems_CollectionChanged;
+				// Lifts loaded before this view model are wrapped as if just added.
+				LiftsRepoItems_CollectionChanged(_liftsRepo.Items, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, _liftsRepo.Items.ToList()));
 			}
-			_lifts = new ObservableCollection<Lift>();
 
 			_liftsOnMap = new ObservableCollection<LiftMapItem>();
 

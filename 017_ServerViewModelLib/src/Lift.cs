@@ -87,6 +87,7 @@ namespace ServerViewModelLib
             // The initial state comes from CONNECTION records already present. Later changes
             // arrive through connections_CollectionChanged.
             CONNECTION liftConnection = _connections.FirstOrDefault(x => x.lift_id != null && x.lift_id.Id == liftEntity.Id);
+            _connectionEntity = liftConnection;
             this.ConnectedState = (liftConnection != null) ? LiftConnectedState.ConnectedToServer : LiftConnectedState.NotConnectedToServer;
 
             _tunnels = EntityManagerProxy.Manager.GetRepository<TUNNEL>().Items;

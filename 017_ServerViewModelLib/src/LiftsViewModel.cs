@@ -598,7 +598,7 @@ namespace ServerViewModelLib
                   // A record is a duplicate when another lift has the same phone number and the
                   // same non-empty intercom id. Rows with an empty intercom id are never treated
                   // as duplicates.
-                  if (_liftRepo.Items.AsParallel().Any(x => x.tel_num.tel_num == telNum && string.IsNullOrEmpty(x.lift_id) == false && x.lift_id == liftId))
+                  if (_liftRepo.Items.AsParallel().Any(x => x.tel_num != null && x.tel_num.tel_num == telNum && string.IsNullOrEmpty(x.lift_id) == false && x.lift_id == liftId))
                   {
                      throw new Exception(SharedStrings.Resources.ImportDuplicatedRecord); //на случай если записи одинаковы, добавлять только одну.
                   }

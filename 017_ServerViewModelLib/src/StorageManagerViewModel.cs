@@ -27,6 +27,8 @@ namespace ServerViewModelLib
             {
                 _fsStorageRepo = EntityManagerProxy.Manager.GetRepository<FS_STORAGE>();
                 _fsStorageRepo.Items.CollectionChanged += FsStorageRepoItems_CollectionChanged;
+                // Storages loaded before this view model count as if just added.
+                FsStorageRepoItems_CollectionChanged(_fsStorageRepo.Items, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, new System.Collections.Generic.List<FS_STORAGE>(_fsStorageRepo.Items)));
             }
         }
 

@@ -21,7 +21,8 @@ namespace ServerViewModelLib
         public static void
         InitStorages()
         {
-            EntityManagerProxy.Manager.GetRepository<FS_STORAGE>().Items.CollectionChanged += 
+            var items = EntityManagerProxy.Manager.GetRepository<FS_STORAGE>().Items;
+            NotifyCollectionChangedEventHandler handler =
                 ( o, e ) =>
                 {
                     if( e.Action == NotifyCollectionChangedAction.Add )
@@ -57,6 +58,9 @@ namespace ServerViewModelLib
                         }
                     }
                 };
+            items.CollectionChanged += handler;
+            // Storages loaded before this call count as if just added.
+            handler( items, new NotifyCollectionChangedEventArgs( NotifyCollectionChangedAction.Add, new List<FS_STORAGE>( items ) ) );
         }
     }
 }

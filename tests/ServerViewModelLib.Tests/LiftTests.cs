@@ -97,6 +97,25 @@ namespace ServerViewModelLib.Tests
             WaitFor(() => lift.LiftEntity.lift_group == group && lift.Users.Count == 2);
         }
 
+        [Fact]
+        public void Lift_AlreadyConnectedToTheServer_CanBeTunnelled()
+        {
+            var lift = NewLift(NewTelNum(0), GenLIFT_TYPE.DB_2N_LIFT8);
+            DbSave();
+            var row = NewRow<GenDbCONNECTION>();
+            row.lift_id = On(() => lift.LiftEntity.Id);
+            ServerSave(ELnCRUDType.Create, GenTABLE_TYPE.CONNECTION, row);
+            WaitFor(() => Repo<CONNECTION>().Items.Any(c => c.lift_id == lift.LiftEntity));
+
+            // A lift view model made after its connection was loaded.
+            On(() =>
+            {
+                var connected = new Lift(lift.LiftEntity);
+                Assert.Equal(LiftConnectedState.ConnectedToServer, connected.ConnectedState);
+                Assert.True(connected.ConnectDisconnectCmd.CanExecute(null));
+            });
+        }
+
         private void ServerCheckingCall(Lift lift, int result)
         {
             var row = NewRow<GenDbCHECKING_CALL_LAST>();

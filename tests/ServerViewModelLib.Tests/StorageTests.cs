@@ -85,12 +85,19 @@ namespace ServerViewModelLib.Tests
         }
 
         [Fact]
-        public void Storages_TakeTheFirstPlansStorageTheServerHas_AndDropItWhenRemoved()
+        public void Storages_TakeThePlansStoragesTheServerHas_AndDropItWhenRemoved()
         {
+            var loaded = NewEntity<FS_STORAGE>(s => { s.type = GenFS_STORAGE_TYPE.DB_LIFT_SCHEMES; s.root = NewName() + "/"; s.path = "plans"; });
             var storage = On(() =>
             {
+                // Storages loaded before the manager page or InitStorages are taken too.
+                Storages.PlansStorage = null;
+                new StorageManagerViewModel();
+                Assert.NotNull(Storages.PlansStorage);
                 Storages.PlansStorage = null;
                 Storages.InitStorages();
+                Assert.NotNull(Storages.PlansStorage);
+                Storages.PlansStorage = null;
                 var entity = Repo<FS_STORAGE>().New();
                 entity.type = GenFS_STORAGE_TYPE.DB_LIFT_SCHEMES;
                 entity.root = NewName() + "/";
@@ -101,7 +108,7 @@ namespace ServerViewModelLib.Tests
             DbSave();
             WaitFor(() => Storages.PlansStorage != null && Storages.PlansStorage.Id == storage.Id && storage.Id != 0);
 
-            On(() => Repo<FS_STORAGE>().Delete(storage));
+            On(() => { Repo<FS_STORAGE>().Delete(storage); Repo<FS_STORAGE>().Delete(loaded); });
             DbSave();
             WaitFor(() => Storages.PlansStorage == null);
         }

@@ -668,6 +668,10 @@ namespace ServerViewModelLib.Configuration.Reporting
 
 			reportSchedulerColl = EntityManagerProxy.Manager.GetRepository<SCHEDULER>().Items;
 			reportSchedulerColl.CollectionChanged += reportScheduler_CollectionChanged;
+			// Rows loaded before this view model count as if just added.
+			smtpClient_CollectionChanged(null, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, EntityManagerProxy.Manager.GetRepository<SMTP_CLIENT>().Items.ToList()));
+			report_CollectionChanged(null, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, EntityManagerProxy.Manager.GetRepository<REPORT>().Items.ToList()));
+			reportDestinations_CollectionChanged(null, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, EntityManagerProxy.Manager.GetRepository<REPORT_EMAIL_DESTINATION>().Items.ToList()));
 
 			SendTestEmailCmd = new RelayCommand(
 				parm =>
