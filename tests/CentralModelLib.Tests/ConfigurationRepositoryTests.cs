@@ -39,6 +39,7 @@ namespace CentralModelLib.Tests
             return "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\">" +
                 "<xs:simpleType name=\"typedef_int32\"><xs:restriction base=\"xs:string\" /></xs:simpleType>" +
                 "<xs:simpleType name=\"typedef_string\"><xs:restriction base=\"xs:string\" /></xs:simpleType>" +
+                "<xs:simpleType name=\"typedef_password\"><xs:restriction base=\"xs:string\" /></xs:simpleType>" +
                 "<xs:element name=\"LN2Database\"><xs:complexType><xs:all>" + options + "</xs:all>" +
                 "<xs:attribute name=\"version\" type=\"xs:string\" fixed=\"" + version + "\" /></xs:complexType></xs:element></xs:schema>";
         }
@@ -54,10 +55,11 @@ namespace CentralModelLib.Tests
         /// <summary>
         /// A repository as the service tool makes it, with a new configuration of the old schema.
         /// </summary>
-        private ConfigurationRepository NewCfg(DeviceInfoRepository deviceInfo, INotificationsRepository notifications = null)
+        private ConfigurationRepository NewCfg(DeviceInfoRepository deviceInfo, INotificationsRepository notifications = null, string schema = null)
         {
+            schema = schema ?? OldSchema;
             _db = new CfgDb(Path.Combine(_unit.Remote, "pc-" + System.Guid.NewGuid().ToString("N")));
-            SetSchema(OldSchema, CRC32.Compute(new MemoryStream(Encoding.UTF8.GetBytes(OldSchema))));
+            SetSchema(schema, CRC32.Compute(new MemoryStream(Encoding.UTF8.GetBytes(schema))));
             _unit.LnMain.RemoteHostSupportedDescription = "LIFT_IP";
             var repo = new ConfigurationRepository(_unit.LnMain, _db, deviceInfo, notifications ?? new LiftIPNotificationsRepository(), "liftip");
             repo.NewCfg();
@@ -136,6 +138,31 @@ namespace CentralModelLib.Tests
                     Assert.Equal(luaLibCS.External.GetScriptVersion().ToString(), version.ReadToEnd());
             }
             File.Delete(file);
+        }
+
+        [Fact]
+        public void SaveToFile_RefusesAnActivatedEmptyScriptAndLeavesTheFile()
+        {
+            var repo = NewCfg(DeviceInfoRepositoryTests.Load(_unit));
+            repo.IOConfiguration.IOScript.IsActivated = true;
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "earlier");
+
+            Assert.False(repo.SaveToFile(file));
+
+            Assert.Equal("earlier", File.ReadAllText(file));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void NewCfg_HashesThePasswordsDefaultValue()
+        {
+            var repo = NewCfg(DeviceInfoRepositoryTests.Load(_unit), schema: MakeSchema("2.5.0",
+                Option("_020", "Password", "typedef_password", "<xs:attribute name=\"value\" type=\"xs:string\" default=\"1234\" />")));
+
+            var password = Option(repo, "_020");
+            Assert.Equal("1234", password.DefaultValue);
+            Assert.Equal(pclibCS.External.Externals.ComputeHash("1234").Substring(0, 30), password.Hash);
         }
 
         [Fact]

@@ -56,6 +56,7 @@ namespace CentralModelLib.Repository
         FileInfo tmpNotificationsFileHelper;
         FileInfo tmpNotificationsScriptFileHelper;
         FileInfo tmpScriptsVersionFileHelper;
+        bool setupRepoFailed;
         IOModuleSettings _ioConfiguration;
         public Model.Configuration Configuration { get; protected set; }
 
@@ -240,6 +241,12 @@ namespace CentralModelLib.Repository
                             }
 
                             ParseSettAsync(settitem, schemaitem);
+
+                            if (setupRepoFailed)
+                            {
+                                OnRepoChangedAsync(false, SharedStrings.Resources.NotProperScheme);
+                                return;
+                            }
 
                             OnRepoChangedAsync(true, null);
                         }
@@ -630,6 +637,13 @@ namespace CentralModelLib.Repository
 
         public override bool SaveToFile(string fileName)
         {
+            // A script error stops the save before the file is opened, so the file is left as it was.
+            if (IoModulesSupported && !string.IsNullOrEmpty(SaveScriptsHelper()))
+            {
+                DeleteTmpScriptFiles();
+                return false;
+            }
+
             using (FileStream fs = new FileStream(fileName, FileMode.Create))
             {
                 SaveCfgHelper();
@@ -641,8 +655,6 @@ namespace CentralModelLib.Repository
 
                 if (IoModulesSupported)
                 {
-                    string headerWithErrorMessages = SaveScriptsHelper();
-
                     pkg.Add(tmpIOFileHelper.FullName, "/cfg/io_module_settings.xml");
                     pkg.Add(tmpNotificationsFileHelper.FullName, "/cfg/notifications_settings.xml");
 
@@ -1041,6 +1053,7 @@ namespace CentralModelLib.Repository
                         else if(item.Type == SettingsType.PasswordType)
                         {
                             var passwordAtr = attrs.Where(att => att.Name == "value").First();
+                            item.DefaultValue = passwordAtr.DefaultValue;
 
                             // VersionInt[1] is the second part of the configuration version. Below
                             // 5, the default value is used as the hash as it stands. From 5 on, it
@@ -1154,6 +1167,7 @@ namespace CentralModelLib.Repository
 
         void setupRepo(XmlDocument sett, Stream schemaStr)
         {
+            setupRepoFailed = false;
             try
             {
                 var opts = new Dictionary<string, CentralModelLib.Model.ConfigurationItem>();
@@ -1354,6 +1368,7 @@ namespace CentralModelLib.Repository
             }
             catch
             {
+                setupRepoFailed = true;
                 var ev = new RepositoryResultEventArgs { Success = false, Info = SharedStrings.Resources.NotProperScheme };
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
