@@ -92,6 +92,16 @@ namespace CentralModelLib.Tests
         }
 
         [Fact]
+        public void LoadFromFile_FailsWithoutTheUnitElement()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<hwinfo><ExtLineUnit mac_address=\"aa:bb\" /></hwinfo>");
+
+            Assert.False(new DeviceInfoRepository(null, CentralUnitType.Standard).LoadFromFile(file));
+            File.Delete(file);
+        }
+
+        [Fact]
         public void SaveTimeToDevice_SendsTheClockFileAndLoadTimeReadsIt()
         {
             var repo = Load(_unit);
@@ -118,6 +128,17 @@ namespace CentralModelLib.Tests
 
             Assert.True(result.Success);
             Assert.True(restarted);
+            Assert.Equal("restart 1\n", _unit.Read("/proc/shell"));
+        }
+
+        [Fact]
+        public void RestartDevice_SendsTheRestartCommandBeforeAnyLoad()
+        {
+            _unit.Write("/proc/shell", "");
+            var repo = new DeviceInfoRepository("LiftIP", CentralUnitType.EasyDriveNT);
+
+            Assert.True(_unit.Wait(repo.RestartDevice).Success);
+
             Assert.Equal("restart 1\n", _unit.Read("/proc/shell"));
         }
 

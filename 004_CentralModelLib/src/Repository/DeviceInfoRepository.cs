@@ -278,8 +278,7 @@ namespace CentralModelLib.Repository
 		{
 			try
 			{
-				ParseHwInfoFromFile( fileName );
-				return true;
+				return ParseHwInfoFromFile( fileName );
 			}
 			catch
 			{
@@ -393,6 +392,8 @@ namespace CentralModelLib.Repository
 				_deviceInfo.NewPassword = "";
 				_deviceInfo.CurrentPassword = "";
 
+				tmpFileHelper.Delete();
+
 				RepositoryResultEventArgs result = new RepositoryResultEventArgs() { Success = true, Info = "New password save successfully." };
 				OnRepoChanged( result );
 				Done( result );
@@ -402,6 +403,10 @@ namespace CentralModelLib.Repository
 			seq.BusyString = Resources.ConfigurationRepositoryLoadingBusyString;
 			// The device receives the first 30 characters of the password hash rather than the
 			// password itself.
+			tmpFileHelper = new FileInfo( Path.GetTempFileName() )
+			{
+				Attributes = FileAttributes.Temporary
+			};
 			File.WriteAllText( tmpFileHelper.FullName, Externals.ComputeHash( _deviceInfo.NewPassword ).Substring( 0, 30 ) );
 			seq.Add( new SendFile( "/proc/setpwd", tmpFileHelper.FullName ) );
 			seq.Start();
@@ -434,12 +439,17 @@ namespace CentralModelLib.Repository
 				if ( SuccessfullyRestarted != null )
 					SuccessfullyRestarted();
 
+				tmpFileHelper.Delete();
 				RepositoryResultEventArgs result = new RepositoryResultEventArgs() { Success = true, Info = "Restarted successfully."};
 				Done( result );
 			}, tranProgress: (tran, progress) => { } );
 			seq.TargetId = base.TargetId;
 			seq.Tunnel = TargetTunnel;
 			// Writes a shell command that is sent to /proc/shell.
+			tmpFileHelper = new FileInfo( Path.GetTempFileName() )
+			{
+				Attributes = FileAttributes.Temporary
+			};
 			File.WriteAllText( tmpFileHelper.FullName, RESTART_LINE );
 			seq.Add( new SendFile( "/proc/shell", tmpFileHelper.FullName ) );
 			seq.Start();
