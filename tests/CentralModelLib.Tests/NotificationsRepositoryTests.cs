@@ -51,5 +51,18 @@ namespace CentralModelLib.Tests
             Assert.Equal(7, repo.GetNotificationsCount());
             Assert.False(repo.ContainsNotifs());
         }
+
+        [Fact]
+        public void DeserializeNotificationsConfig_SwapsAnObsoleteTypeForAMissingOneOfTheSameCount()
+        {
+            var repo = new LiftIPNotificationsRepository();
+            var settings = "<NotificationsSettings><Notifications>" +
+                string.Concat(new[] { 1, 2, 3, 4, 5, 6, 99 }.Select(code => "<NotificationModel><TypeEnumValue>" + code + "</TypeEnumValue></NotificationModel>")) +
+                "</Notifications></NotificationsSettings>";
+
+            Assert.True(repo.DeserializeNotificationsConfig(Xml(settings), 3));
+
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, repo.NotificationsConfiguration.Notifications.Select(n => n.TypeEnumValue).OrderBy(c => c));
+        }
     }
 }

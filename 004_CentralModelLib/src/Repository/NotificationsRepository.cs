@@ -74,7 +74,7 @@ namespace CentralModelLib.Repository
 
             bool someRemoved = false;
             // 2. If there are less notifs then need, add some default
-            if (NotificationsConfiguration.Notifications.Count < notifdefs.Count())
+            if (NotificationsConfiguration.Notifications.Count <= notifdefs.Count())
             {
                 foreach (External.NotifDef notif in notifdefs)
                 {
@@ -93,7 +93,7 @@ namespace CentralModelLib.Repository
                     }
                 }
             }
-            else if (NotificationsConfiguration.Notifications.Count > notifdefs.Count())
+            if (NotificationsConfiguration.Notifications.Count > notifdefs.Count())
             {
                 // The loop walks backwards so RemoveAt does not shift the indexes still to be
                 // visited.
