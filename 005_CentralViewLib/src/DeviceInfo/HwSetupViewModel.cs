@@ -263,14 +263,14 @@ namespace CentralViewLib.DeviceInfo
             // after clamping.
             ZoomInCmd = new RelayCommand(p => Scale += SCALE_STEP, p => Scale < SCALE_MAX, "ZoomIn");
             ZoomOutCmd = new RelayCommand(p => Scale -= SCALE_STEP, p => Scale > SCALE_MIN, "ZoomOut");
-            // Enabled only when the firmware major version is at least 2 and the branch number is
-            // at least 5, each tested on its own. A false return from SetCheckingActualSetup
+            // Enabled only when the firmware major version is above 2, or is 2 with a branch number
+            // of at least 5. A false return from SetCheckingActualSetup
             // reports the error at once; otherwise the callback either reports it or reloads the
             // setup.
-            StartCheckingActualSetupCmd = new RelayCommand(p => { if(!repo.SetCheckingActualSetup(true, b => { if (!b) { CheckingActualSetupShowError(); } else { RefreshCmd.Execute(null); } })) CheckingActualSetupShowError(); }, a => devInfoRepo.DeviceInfo.FwVersion.app_version_major >= 2 && devInfoRepo.DeviceInfo.FwVersion.rel_version_branch_num >= 5, "StartCheckingActualSetupCmd");
+            StartCheckingActualSetupCmd = new RelayCommand(p => { if(!repo.SetCheckingActualSetup(true, b => { if (!b) { CheckingActualSetupShowError(); } else { RefreshCmd.Execute(null); } })) CheckingActualSetupShowError(); }, a => devInfoRepo.DeviceInfo.FwVersion.app_version_major > 2 || (devInfoRepo.DeviceInfo.FwVersion.app_version_major == 2 && devInfoRepo.DeviceInfo.FwVersion.rel_version_branch_num >= 5), "StartCheckingActualSetupCmd");
             // Same firmware gate as start, and additionally only while a check is active. On
             // success the setup is reloaded so the diagram matches the new mode.
-            EndCheckingActualSetupCmd = new RelayCommand(p => { if(!repo.SetCheckingActualSetup(false, b => { if (!b) { CheckingActualSetupShowError(); } else { RefreshCmd.Execute(null); } })) CheckingActualSetupShowError(); }, x => devInfoRepo.DeviceInfo.FwVersion.app_version_major >= 2 && devInfoRepo.DeviceInfo.FwVersion.rel_version_branch_num >= 5 && repo.CheckingActualHwStateActive, "EndCheckingActualSetupCmd");
+            EndCheckingActualSetupCmd = new RelayCommand(p => { if(!repo.SetCheckingActualSetup(false, b => { if (!b) { CheckingActualSetupShowError(); } else { RefreshCmd.Execute(null); } })) CheckingActualSetupShowError(); }, x => (devInfoRepo.DeviceInfo.FwVersion.app_version_major > 2 || (devInfoRepo.DeviceInfo.FwVersion.app_version_major == 2 && devInfoRepo.DeviceInfo.FwVersion.rel_version_branch_num >= 5)) && repo.CheckingActualHwStateActive, "EndCheckingActualSetupCmd");
 
             if (loadFromDevice)
                 repo.LoadFromDevice(OnHwSetupChanged);
