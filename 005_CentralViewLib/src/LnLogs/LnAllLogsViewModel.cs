@@ -560,9 +560,8 @@ namespace CentralViewLib.LnLogs
         }
 
         /// <summary>
-        /// Failed repository loads are ignored. On success, the group view models are rebuilt from
-        /// the new settings object. Levels are not rebuilt, so they still point to the old settings
-        /// items.
+        /// Failed repository loads are ignored. On success, the level and group view models are
+        /// rebuilt from the new settings object.
         /// </summary>
         private void infoRepoChanged(object sender, RepositoryResultEventArgs e)
         {
@@ -574,6 +573,12 @@ namespace CentralViewLib.LnLogs
             // before notifying the bound properties.
             _logsSettingsModel = _logsSettingsRepository.LogsSettings;
             this.CustomFormatProp = _logsSettingsModel.CustomFormat;
+            _levels = new List<LevelItemViewModel>();
+            foreach (LevelItem li in _logsSettingsModel.LevelIds)
+            {
+                _levels.Add(new LevelItemViewModel(li, (param) => Refresh()));
+            }
+            OnPropertyChanged("Levels");
             _groupIds.Clear();
             foreach (GroupIdItem id in _logsSettingsModel.GroupIds)
             {
@@ -595,6 +600,8 @@ namespace CentralViewLib.LnLogs
         {
             LnLogRecordViewModel log = item as LnLogRecordViewModel;
             if (log == null) return false;
+            // Records outside the time window are hidden. An unset To time does not limit the end.
+            if (log.TimeProp < _TimeFilterFrom || (_TimeFilterTo != default(DateTime) && log.TimeProp > _TimeFilterTo)) return false;
             // Records with a group id beyond the known groups always pass the filter, and their
             // level is not checked. Other records need both their group and their level turned on.
             // The level is used as an index into Levels, so every level value must have an entry
@@ -789,13 +796,16 @@ namespace CentralViewLib.LnLogs
             // The repository passes its whole record list each time. Only entries past the current
             // local count are wrapped, so this depends on the repository list only ever growing
             // between clears.
-            for (int i = _logs.Count; i < e.NewLnLogs.Count; i++)
+            // The event can come from a worker thread. The list, counts, times and the view refresh
+            // have to be updated on the UI thread, and Send priority runs them before other queued work.
+            this._Window.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, new Action(() =>
             {
-                _logs.Add(new LnLogRecordViewModel(e.NewLnLogs[i]));
-            }
-            // The event can come from a worker thread. Counts, times and the view refresh have to
-            // run on the UI thread, and Send priority runs them before other queued work.
-            this._Window.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Send, new Action(() => OnLogRecordsAdded()));
+                for (int i = _logs.Count; i < e.NewLnLogs.Count; i++)
+                {
+                    _logs.Add(new LnLogRecordViewModel(e.NewLnLogs[i]));
+                }
+                OnLogRecordsAdded();
+            }));
         }
 
         private void OnLogRecordsAdded()
