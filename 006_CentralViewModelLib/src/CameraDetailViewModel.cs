@@ -142,7 +142,11 @@ namespace CentralViewModelLib
             get { return !(cameraModule.Config[CAMERA_IP_ADDR_IDX].Value.Equals(ZERO_IP)); }
             set
             {
-                cameraModule.Config[CAMERA_IP_ADDR_IDX].Value = ZERO_IP;
+                if (value != IsStaticIpChecked)
+                {
+                    IpAddr = value ? string.Empty : ZERO_IP;
+                    OnPropertyChanged("IsStaticIpChecked");
+                }
             }
         }
         public IEnumerable<long> Types

@@ -47,5 +47,23 @@ namespace CentralViewModelLib.Tests
             Assert.Equal("192.168.1.20", camera.IpAddr);
             Assert.Equal(1L, config[3].ValueNr);
         }
+
+        [Fact]
+        public void StaticAddress_CanBeChosenAfterTheZeroAddress()
+        {
+            string[] codes = Enumerable.Range(0, 8).Select(i => "_130" + i).Concat(Enumerable.Range(0, 5).Select(i => "_140" + i)).ToArray();
+            var repo = Cfg.New(_unit, string.Concat(codes.Take(12).Select(c => Cfg.Option(c, "typedef_int32", "1"))) + Cfg.Option(codes[12], "typedef_ipv4", "0.0.0.0"));
+            var config = codes.Select(c => new ConfigurationItemViewModel(repo.Configuration.Options.Single(o => o.Code == c), CentralUnitType.EasyDriveNT)).ToList();
+            var camera = new CameraDetailViewModel(new CameraModule(config, _unit.LnMain, new RealTimeDataRepository()));
+            string changed = null;
+            camera.PropertyChanged += (s, e) => changed = e.PropertyName == "IsStaticIpChecked" ? e.PropertyName : changed;
+
+            Assert.False(camera.IsStaticIpChecked);
+            camera.IsStaticIpChecked = true;
+            Assert.True(camera.IsStaticIpChecked);
+            Assert.Equal("IsStaticIpChecked", changed);
+            camera.IsStaticIpChecked = false;
+            Assert.Equal("0.0.0.0", camera.IpAddr);
+        }
     }
 }
