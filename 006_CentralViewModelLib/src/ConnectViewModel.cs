@@ -27,6 +27,7 @@ namespace CentralViewModelLib
         readonly System.Windows.Threading.DispatcherTimer _timer;
         UsbListItemViewModel _selectedUsbListItem;
         bool _usbRepositoryLoading;
+        bool _tcpPasswordLoading;
         readonly ObservableCollection<TcpTreeItemViewModel> _TcpTreeItems;
         readonly ObservableCollection<TcpTreeItemViewModel> _SelectedTcpTreeItems = new ObservableCollection<TcpTreeItemViewModel>();
         readonly LnMain _lnMain;
@@ -498,6 +499,10 @@ namespace CentralViewModelLib
 
         public void SetPassword(string pwd)
         {
+            if (_tcpPasswordLoading)
+            {
+                return;
+            }
             if (SelectedTcpTreeItem is TcpTreeDeviceItemViewModel)
             {
                 (SelectedTcpTreeItem as TcpTreeDeviceItemViewModel).Password = pwd;
@@ -585,7 +590,15 @@ namespace CentralViewModelLib
         {
             if (PasswordChanged != null)
             {
-                PasswordChanged(value is TcpTreeDeviceItemViewModel ? (value as TcpTreeDeviceItemViewModel).Password : null);
+                _tcpPasswordLoading = true;
+                try
+                {
+                    PasswordChanged(value is TcpTreeDeviceItemViewModel ? (value as TcpTreeDeviceItemViewModel).Password : null);
+                }
+                finally
+                {
+                    _tcpPasswordLoading = false;
+                }
             }
         }
 
@@ -745,7 +758,7 @@ namespace CentralViewModelLib
 
                 // Address and password are always required. Username is required only while the
                 // username field is visible; otherwise the fixed "Admin" login below is used.
-                if (string.IsNullOrEmpty(item.Address) || string.IsNullOrEmpty((SelectedTcpTreeItem as TcpTreeDeviceItemViewModel).Password) || (IsTcpUsernameVisible && string.IsNullOrEmpty((SelectedTcpTreeItem as TcpTreeDeviceItemViewModel).Username)))
+                if (string.IsNullOrEmpty(item.Address) || string.IsNullOrEmpty((SelectedTcpTreeItem as TcpTreeDeviceItemViewModel).GetPassword()) || (IsTcpUsernameVisible && string.IsNullOrEmpty((SelectedTcpTreeItem as TcpTreeDeviceItemViewModel).Username)))
                 {
                     new AppLib.ModalDialogs.ErrorWindow().ShowDialog(_window, LnApp.AppName, SharedStrings.Resources.LoginError, SharedStrings.Resources.LoginErrorSug);
                     if (_window != null)
@@ -809,7 +822,7 @@ namespace CentralViewModelLib
                 window.ShowDialog(_window, LnApp.AppName, SharedStrings.Resources.ConnectViewMoreUsbConnected, SharedStrings.Resources.ConnectViewMoreUsbConnectedSuggestion.Replace("\\n", "\n"));
                 return;
             }
-            LnApp.LnMain.LoginContext.Address = SelectedUsbListItem.PortName;
+            LnApp.LnMain.LoginContext.Address = @"\\.\" + SelectedUsbListItem.PortName;
             LnApp.LnMain.Connect(ELnDpClientType.user, new AppLib.Timers.WpfDispatcher(_window.Dispatcher));
         }
 
