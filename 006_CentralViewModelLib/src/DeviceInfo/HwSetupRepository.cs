@@ -158,16 +158,23 @@ namespace CentralViewModelLib.DeviceInfo
                     }
                     else
                     {
-                        Document = new XmlDocument();
-                        // Document keeps the raw XML for SaveToFile, while parseHwSetup reads the
-                        // same file again through tmpFileHelper, so the file must still exist at
-                        // this point.
-                        Document.Load(tmpFileHelper.FullName);
-                        if (this.parseHwSetup())
+                        try
                         {
-                            args = new RepositoryResultEventArgs() { Success = true };
+                            Document = new XmlDocument();
+                            // Document keeps the raw XML for SaveToFile, while parseHwSetup reads the
+                            // same file again through tmpFileHelper, so the file must still exist at
+                            // this point.
+                            Document.Load(tmpFileHelper.FullName);
+                            if (this.parseHwSetup())
+                            {
+                                args = new RepositoryResultEventArgs() { Success = true };
+                            }
+                            else
+                            {
+                                args = new RepositoryResultEventArgs() { Success = false, Info = Resources.HwSetupParseError };
+                            }
                         }
-                        else
+                        catch (Exception)
                         {
                             args = new RepositoryResultEventArgs() { Success = false, Info = Resources.HwSetupParseError };
                         }
