@@ -123,6 +123,7 @@ namespace CentralViewModelLib
         protected override void OnDispose()
         {
             base.OnDispose();
+			_repo.RepoChanged -= repo_RepoChanged;
 			// Unbinding the rules stops the view models from writing into configuration items of a
 			// repository that outlives this view.
 			for (int i = 0; i < 5; i++) {

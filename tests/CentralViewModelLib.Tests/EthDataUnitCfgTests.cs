@@ -76,5 +76,17 @@ namespace CentralViewModelLib.Tests
             Assert.Null(rule["InternalIP"]);
             Assert.Equal(EthDataUnitFPwdProtocol.TCP, rule.Protocol);
         }
+
+        [Fact]
+        public void Rules_StayUnboundWhenTheRepositoryChangesAfterDispose()
+        {
+            var repo = Cfg.New(_unit, Rules(5));
+            var vm = new EthDataUnitCfgViewModel(repo);
+
+            vm.Dispose();
+            repo.NewCfg();
+
+            Assert.Null(vm.PFwd[0].Name);
+        }
     }
 }
