@@ -189,13 +189,13 @@ namespace CentralViewModelLib
         #region script
         private bool CanLoadScript()
         {
-            return IOScript.IsActivated;
+            return IOScript != null && IOScript.IsActivated;
         }
         private bool CanSaveScript()
         {
             // Saving is allowed only for an activated script that holds text other than
             // whitespace.
-            return !String.IsNullOrWhiteSpace(IOScript.Script) && IOScript.IsActivated;
+            return IOScript != null && !String.IsNullOrWhiteSpace(IOScript.Script) && IOScript.IsActivated;
         }
 
         private void SaveScript()
@@ -479,6 +479,8 @@ namespace CentralViewModelLib
                     // prefix to the suffix is just the number.
                     int endIndex = e.PropertyName.IndexOf(STATE);
                     idx = int.Parse(e.PropertyName.Substring(startIndex, endIndex - startIndex));
+                    if (idx >= Modules.Count)
+                        return;
                     PropertyInfo prop = _realTimeData.GetType().GetProperty(e.PropertyName);
                     // Here n is used as the list position, while UpdateModule looks modules up by
                     // Idx = n + 1.
@@ -490,6 +492,8 @@ namespace CentralViewModelLib
                 {
                     int endIndex = e.PropertyName.IndexOf(IN);
                     idx = int.Parse(e.PropertyName.Substring(startIndex, endIndex - startIndex));
+                    if (idx >= Modules.Count)
+                        return;
                     PropertyInfo prop = _realTimeData.GetType().GetProperty(e.PropertyName);
                     // The old value is kept so the notifier can compare each bit.
                     int old = Modules[idx].In;
@@ -515,6 +519,8 @@ namespace CentralViewModelLib
                 {
                     int endIndex = e.PropertyName.IndexOf(OUT);
                     idx = int.Parse(e.PropertyName.Substring(startIndex, endIndex - startIndex));
+                    if (idx >= Modules.Count)
+                        return;
                     PropertyInfo prop = _realTimeData.GetType().GetProperty(e.PropertyName);
                     int old = Modules[idx].Out;
                     Modules[idx].Out = (int)prop.GetValue(_realTimeData, null);
@@ -624,12 +630,12 @@ namespace CentralViewModelLib
         }
 
         /// <summary>
-        /// Reads state, inputs and outputs for 8 modules through reflection, so Modules must hold
-        /// at least 8 entries and the data must have these properties.
+        /// Reads state, inputs and outputs for up to 8 modules through reflection, so the data
+        /// must have these properties.
         /// </summary>
         private void BuildModel()
         {
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Math.Min(8, Modules.Count); i++)
             {
                 PropertyInfo prop = _realTimeData.GetType().GetProperty(IO_MODULE + i + STATE);
                 Modules[i].IsConnected = (bool)prop.GetValue(_realTimeData, null);
