@@ -44,7 +44,10 @@ namespace CentralViewModelLib.LnLogs
         {
             get 
             {
-                // The background is the RGB inverse of the foreground, so SetForeColor must be
+                if (_backColor != null)
+                    return _backColor;
+                // Unless SetBackColor was called, the background is the RGB inverse of the
+                // foreground, so SetForeColor must be
                 // called before BackColor is read. For example, foreground (255, 0, 128) gives
                 // background (0, 255, 127). FromRgb always yields an opaque colour, so alpha is
                 // not carried over.
