@@ -37,6 +37,7 @@ namespace CentralViewModelLib
 		private Window _mainWindow;                        // To have parent to select from Modal dialogs.
         private readonly UserMsgRepository repo;
 		private int?   selectedDeviceIndex;
+		private readonly List<int> deviceNumbers = new List<int>();
 		private int    counter = 0;
 
 		private double recLevel;
@@ -119,7 +120,7 @@ namespace CentralViewModelLib
     				// only logs it, and the old capture object has already been disposed.
     				waveIn = new WaveIn
     				{
-    					DeviceNumber = selectedDeviceIndex.Value,
+    					DeviceNumber = deviceNumbers[selectedDeviceIndex.Value],
     					WaveFormat   = UserMsg.WAVE_FORMAT,
     				};
 
@@ -325,6 +326,8 @@ namespace CentralViewModelLib
                 if (selectedMsg == value)
                     return;
 
+                changeState(StateE.STOPPED);
+
 				selectedMsg = value;
 
 				// With nothing selected, the playback label shows EMPTY_NAME and both times are
@@ -341,7 +344,6 @@ namespace CentralViewModelLib
                 else
                     DurationStr = selectedMsg.DurationStr;
 
-                changeState(StateE.STOPPED);
                 OnPropertyChanged("SelectedMsg");
             }
         }
@@ -455,7 +457,10 @@ namespace CentralViewModelLib
 				try
 				{
 					if (mixers.Any(c => c.Name == dev))
+					{
 						Devices.Add(dev);
+						deviceNumbers.Add(n);
+					}
 				}
 				catch (Exception ex)
 				{
@@ -615,13 +620,12 @@ namespace CentralViewModelLib
 				for (int i = 0; i < buffertmp.Length; i += 2)
 				{
 					int val = samples[(i / 2)] = BitConverter.ToInt16(buffertmp, i);
-					if (val > max) max = val;
+					if (Math.Abs(val) > max) max = Math.Abs(val);
 				}
 
-				// Scales the largest positive sample up to 0x7fff; for example, a peak of 16383
-				// gives a factor of about 2.0. Only positive values set the peak, so a negative
-				// sample can come out past the 16-bit range, and the cast to short wraps it rather
-				// than clipping it.
+				// Scales the largest sample magnitude up to 0x7fff; for example, a peak of 16383
+				// gives a factor of about 2.0. Both positive and negative values set the peak, so
+				// every scaled sample stays within the 16-bit range.
 				double	normedVal = 0x7fff / (double)max;
 
 				for (int i = 0; i < samples.Length; i++)
