@@ -163,7 +163,7 @@ namespace Communicator
             var task1 = new JumpTask { 
                 Title = SharedStrings.Resources.MainMenuExit, 
                 Arguments = "Exit-" + Process.GetCurrentProcess().Id.ToString(), 
-                ApplicationPath = System.Reflection.Assembly.GetEntryAssembly().CodeBase };
+                ApplicationPath = System.Reflection.Assembly.GetEntryAssembly().Location };
 
             JumpList jumpList1 = new JumpList();
             jumpList1.JumpItems.Add(task1);
