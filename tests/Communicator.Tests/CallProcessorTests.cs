@@ -200,6 +200,18 @@ namespace Communicator.Tests
             Assert.Equal(new[] { "1", "#" }, _lift.Sent);
         }
 
+        [Fact]
+        public void CustomBeginTriggerBetweenTheMarkersIsNotSentAsTones()
+        {
+            StartAlarmCall(tones => null);
+            var begin = new CUSTOMProcessor(_client, false, CUSTOMProcessor.CallState.BeginCall);
+            begin.ExtractDtmfCommands("12@B@34", CUSTOMProcessor.CallState.BeginCall);
+
+            Run(begin);
+            Assert.True(_lift.WaitForSent(1));
+            Assert.Equal(new[] { "1234" }, _lift.Sent);
+        }
+
         /// <summary>
         /// The started phone's audio devices, as FillAudioDevices keeps them: each has an Active
         /// CoreAudio device of its kind whose full name begins with the SIP name.

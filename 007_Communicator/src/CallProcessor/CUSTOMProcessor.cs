@@ -107,6 +107,10 @@ namespace Communicator.CallProcessor
                                 else
                                     commandSequence = string.Empty;
                             }
+                            else if (closeSymbol > 0)
+                            {
+                                commandSequence = commandSequence.Remove(openSymbol, closeSymbol - openSymbol + 1);
+                            }
 
                             StartOnCallBegin = commandSequence.Length > 0;
                             break;
