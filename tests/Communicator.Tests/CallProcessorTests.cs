@@ -176,6 +176,20 @@ namespace Communicator.Tests
         }
 
         [Fact]
+        public void P100LiftThatKeepsSendingInvalidPacketsEndsInTheInvalidMessageError()
+        {
+            var constants = External.GetP100Constants();
+            // "01" and lift id with a check sum that does not match.
+            StartAlarmCall(tones => tones == constants.StartCmd || tones == constants.RptCmd ? "01" + "00001234" + "00" : null);
+
+            var result = Run(new P100Processor(_client));
+
+            Assert.True(result.Item1);
+            Assert.Equal(SharedStrings.Resources.P100_InvladidMsg, result.Item2);
+            Assert.Equal(constants.MaxErrors, _lift.Sent.Count(t => t == constants.RptCmd));
+        }
+
+        [Fact]
         public void CustomPlaysItsBeginSequenceAndAtHangUpItsEndSequence()
         {
             StartAlarmCall(tones => null);

@@ -26,6 +26,7 @@ namespace Communicator.CallProcessor
 
         const int PROGRESS_CHANGE = 33;
         private bool error;
+        private bool replyStarted;
 
         public override bool Error
         {
@@ -69,6 +70,7 @@ namespace Communicator.CallProcessor
                     {
                         case P100States.SendStart:
                             buffer.Clear();
+                            replyStarted = false;
                             cmd = CONSTANTS.StartCmd;
                             rxTimeout = START_TIMEOUT;
                             state = P100States.WaitForPacket;
@@ -102,7 +104,11 @@ namespace Communicator.CallProcessor
                             }
 
                             state = P100States.DataReceived;
-                            errCount = 0;
+                            if (!replyStarted)
+                            {
+                                errCount = 0;
+                                replyStarted = true;
+                            }
                             Progress = PROGRESS_CHANGE * 2;
 
                             rxTimeout = CHAR_TIMEOUT;
