@@ -48,9 +48,8 @@ namespace Communicator.ConfigAppData
             }
             set
             {
-                // Setting Auto stores its Value of 1, so it returns as a fixed width of 1 rather
-                // than Auto.
-                MapSplitterWidthInDouble = value.Value;
+                // Auto is stored as 0 so that it returns as Auto.
+                MapSplitterWidthInDouble = value.IsAuto ? 0 : value.Value;
             }
         }
 
