@@ -44,7 +44,7 @@ namespace Communicator
             // The sum of width and height picks the style set: below 2134 the small set (e.g. 1024
             // + 768 = 1792), 2134 to 2799 the middle set, otherwise the full-size set.
             double summary = (this.ActualWidth + this.ActualHeight);
-            if (summary >= 1700 && summary < 2134)
+            if (summary < 2134)
             {
                 if (used == Resolutions.NONE || used != Resolutions.FullHDDPI125)
                 {
@@ -149,8 +149,8 @@ namespace Communicator
 
         private void Window_Closed(object sender, EventArgs e)
         {
-            // Saved size excludes the resize border on both sides; SetPosition adds the horizontal
-            // border back to the height.
+            // Saved size excludes the resize border on both sides; SetPosition adds the borders
+            // back to the width and height.
             AppConfigProvider<ConfigData>.GetConfigData.WindowHeight = this.ActualHeight - SystemParameters.ResizeFrameHorizontalBorderHeight * 2;
             AppConfigProvider<ConfigData>.GetConfigData.WindowWidth = this.ActualWidth - SystemParameters.ResizeFrameVerticalBorderWidth * 2;
             AppConfigProvider<ConfigData>.GetConfigData.WindowLeft = this.Left;
@@ -174,7 +174,7 @@ namespace Communicator
             double bottomBound = SystemParameters.VirtualScreenHeight + SystemParameters.VirtualScreenTop - height;
             this.Left = Math.Max(leftBound, Math.Min(rightBound, AppConfigProvider<ConfigData>.GetConfigData.WindowLeft));
             this.Top = Math.Max(topBound, Math.Min(bottomBound, AppConfigProvider<ConfigData>.GetConfigData.WindowTop));
-            this.Width = width;
+            this.Width = width + SystemParameters.ResizeFrameVerticalBorderWidth * 2;
             this.Height = height + SystemParameters.ResizeFrameHorizontalBorderHeight * 2;
             this.WindowState = AppConfigProvider<ConfigData>.GetConfigData.WindowState == WindowState.Minimized ? WindowState.Maximized : AppConfigProvider<ConfigData>.GetConfigData.WindowState;
         }
