@@ -134,6 +134,9 @@ namespace Communicator
             nav = NavigationService.GetNavigationService(passwordBox);
             _pwBox = passwordBox;
 
+            if (nav == null)
+                return;
+
             if ((bool)e.OldValue)
             {
                 nav.Navigated -= navSer_Navigated;
@@ -168,6 +171,7 @@ namespace Communicator
             if (passwordBox.IsFocused)
             {
                 SetIsUpdating(passwordBox, true);
+                _backUpPassword = passwordBox.Password;
                 SetPassword(passwordBox, passwordBox.Password);
                 SetIsUpdating(passwordBox, false);
             }
