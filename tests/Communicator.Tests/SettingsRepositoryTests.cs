@@ -58,6 +58,21 @@ namespace Communicator.Tests
         }
 
         [Fact]
+        public void LoginSavedAgainAtDisposeKeepsThePlainPassword()
+        {
+            var file = Path.Combine(_dir, "connect.config");
+            var saved = new ConnectRepository(file);
+            saved.Connect.Address = "127.0.0.1";
+            saved.Connect.Password = "lift-secret";
+
+            Assert.True(saved.SaveToFile());
+            saved.Dispose();
+            Assert.Equal("lift-secret", saved.Connect.Password);
+
+            Assert.Equal("lift-secret", new ConnectRepository(file).Connect.Password);
+        }
+
+        [Fact]
         public void AudioSettingsAreSavedAndVolumesOutOfRangeLoadAsTheDefault()
         {
             var file = Path.Combine(_dir, "audio.config");

@@ -55,11 +55,16 @@ namespace Communicator.Repository {
         /// </summary>
         /// <returns>False pri chybe, true jinak</returns>
         public bool SaveToFile() {
-            // This replaces the in-memory password with its encrypted Base64 form before
-            // serializing, and it is not decrypted again afterwards. Calling this twice encrypts
-            // the password twice, and any later reads see ciphertext.
-            Connect.Password = EncryptString(connect.Password);
-            return Serializer.Serialize(typeof(ConnectModel), fileName, Connect);
+            // This replaces the in-memory password with its encrypted Base64 form while
+            // serializing, and restores the plain text afterwards.
+            String password = Connect.Password;
+            Connect.Password = EncryptString(password);
+            try {
+                return Serializer.Serialize(typeof(ConnectModel), fileName, Connect);
+            }
+            finally {
+                Connect.Password = password;
+            }
         }
         /// <summary>
         /// Nacte Connect z lokalniho souboru
