@@ -452,7 +452,15 @@ namespace Communicator
 
         static void img_DownloadFailed(object sender, System.Windows.Media.ExceptionEventArgs e)
         {
-
+            var img = (BitmapImage)sender;
+            _logger.Error("map image download failed: " + (e.ErrorException != null ? e.ErrorException.Message : string.Empty));
+            StaticMapControl map;
+            if (_maps.TryGetValue(img, out map))
+            {
+                _maps.Remove(img);
+                map.label.Visibility = Visibility.Hidden;
+                map.slider.IsEnabled = true;
+            }
         }
 
         /// <summary>
@@ -462,7 +470,11 @@ namespace Communicator
         static void img_DownloadCompleted(object sender, EventArgs e)
         {
             var img = (BitmapImage)sender;
-            var map = _maps[img];
+            StaticMapControl map;
+            if (!_maps.TryGetValue(img, out map))
+            {
+                return;
+            }
             _maps.Remove(img);
     
             if (img.UriSource.IsFile == false)
