@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Linq;
 
 namespace Communicator.ViewModel {
 
@@ -63,7 +64,9 @@ namespace Communicator.ViewModel {
                 conn.PropertyChanged -= conn_PropertyChanged;
                 // Unsubscribing happens even for connections that were never listed, to balance
                 // the subscription made in AddDispatcherData.
-                if ((conn.communicator_id != null) && (conn.communicator_id.Id != this._loggedUser.Id)) {
+                if ((conn.communicator_id != null) && (conn.communicator_id.Id != this._loggedUser.Id)
+                    && this._map.ContainsKey(conn.communicator_id)
+                    && !this._connections.Any(c => object.Equals(c.communicator_id, conn.communicator_id))) {
                     RemoveUser(conn.communicator_id);
                 }
             }
@@ -88,7 +91,8 @@ namespace Communicator.ViewModel {
         private void AddDispatcherData(IList items) {
             foreach (CONNECTION conn in items) {
                 conn.PropertyChanged += conn_PropertyChanged;
-                if ((conn.communicator_id != null) && (conn.communicator_id.Id != this._loggedUser.Id)) {
+                if ((conn.communicator_id != null) && (conn.communicator_id.Id != this._loggedUser.Id)
+                    && !this._map.ContainsKey(conn.communicator_id)) {
                     AddUser(conn.communicator_id);
                 }
             }
