@@ -130,7 +130,7 @@ namespace Communicator.ViewModel
             {
                 if (isAlarm)
                 {
-                    string note = SharedStrings.Resources.ResourceManager.GetString(alarm.note);
+                    string note = alarm.note == null ? null : SharedStrings.Resources.ResourceManager.GetString(alarm.note);
                     if (note == null)
                         return alarm.note;
                     else
