@@ -38,9 +38,12 @@ namespace Communicator.ViewModel
         /// </summary>
         public ObservableCollection<USER> ResponsibleTechnicians { get; private set; }
 
+        // Users whose role and user handlers are attached; a Reset gives no old items to detach.
+        private readonly List<USER> _watchedUsers = new List<USER>();
+
         /// <summary>
         /// Wires change notifications from the lift, its users, their roles and its last error
-        /// calls into this view model; OnDispose only detaches the lift handler.
+        /// calls into this view model; OnDispose detaches these handlers.
         /// </summary>
         public LiftDetailViewModel(LIFT_TEL_NUM telNum, LIFT lift, IEntityManager manager, MainWindowViewModel mainVm)
         {
@@ -77,6 +80,7 @@ namespace Communicator.ViewModel
                 // it, a user change may swap the role itself.
                 u.role.PropertyChanged += role_PropertyChanged;
                 u.PropertyChanged += role_PropertyChanged;
+                _watchedUsers.Add( u );
             }
 
            
@@ -127,6 +131,21 @@ namespace Communicator.ViewModel
         {
             base.OnDispose();
             LiftInstance.PropertyChanged -= LiftInstance_PropertyChanged;
+            ((ObservableCollection<USER>)LiftInstance.users).CollectionChanged -= LiftDetailViewModel_CollectionChanged;
+            foreach( var u in _watchedUsers )
+            {
+                u.role.PropertyChanged -= role_PropertyChanged;
+                u.PropertyChanged -= role_PropertyChanged;
+            }
+            _watchedUsers.Clear();
+            if( _LastAudioError != null )
+                _LastAudioError.PropertyChanged -= _LastAudioError_PropertyChanged;
+            if( _LastStuckedButton != null )
+                _LastStuckedButton.PropertyChanged -= _LastStuckedButton_PropertyChanged;
+            if( _LastBatteryFailed != null )
+                _LastBatteryFailed.PropertyChanged -= _LastBatteryFailed_PropertyChanged;
+            if( _LastRescueAction != null )
+                _LastRescueAction.PropertyChanged -= _LastRescueAction_PropertyChanged;
 
             _PlanImage = null;
         }
@@ -154,6 +173,7 @@ namespace Communicator.ViewModel
                     OnPropertyChanged( "LocalPlanShow" );
                     break;
                 case "plan":
+                    _PlanDownloadError = false;
                     OnPropertyChanged( "PlanImage" );
                     break;
                 case "show_map_communicator":
@@ -215,7 +235,7 @@ namespace Communicator.ViewModel
         }
 
         /// <summary>
-        /// Only Add is handled separately; every other action goes to the removal branch.
+        /// Add and Reset are handled separately; Move changes nothing; other actions go to the removal branch.
         /// </summary>
         void LiftDetailViewModel_CollectionChanged( object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e )
         {
@@ -227,9 +247,28 @@ namespace Communicator.ViewModel
                         ResponsibleTechnicians.Add( i );
                     i.role.PropertyChanged += role_PropertyChanged;
                     i.PropertyChanged += role_PropertyChanged;
+                    _watchedUsers.Add( i );
                 }
             }
-            else
+            else if( e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset )
+            {
+                foreach( USER i in _watchedUsers )
+                {
+                    i.role.PropertyChanged -= role_PropertyChanged;
+                    i.PropertyChanged -= role_PropertyChanged;
+                }
+                _watchedUsers.Clear();
+                ResponsibleTechnicians.Clear();
+                foreach( USER i in LiftInstance.users )
+                {
+                    if( i.role.is_technician != 0 )
+                        ResponsibleTechnicians.Add( i );
+                    i.role.PropertyChanged += role_PropertyChanged;
+                    i.PropertyChanged += role_PropertyChanged;
+                    _watchedUsers.Add( i );
+                }
+            }
+            else if( e.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Move && e.OldItems != null )
             {
                 // Removal only happens for technicians, mirroring the Add branch, and the handlers
                 // are detached so removed users stop updating this list.
@@ -239,6 +278,7 @@ namespace Communicator.ViewModel
                         ResponsibleTechnicians.Remove( i );
                     i.role.PropertyChanged -= role_PropertyChanged;
                     i.PropertyChanged -= role_PropertyChanged;
+                    _watchedUsers.Remove( i );
                 }
             }
         }
@@ -310,9 +350,9 @@ namespace Communicator.ViewModel
                                     break;
                             }
 
-                            // Throws FormatException if the shaft character is not a digit;
-                            // ShaftNumberStr has already been set by then.
-                            this.ShaftNumber = int.Parse( spl[ 1 ][ 0 ].ToString() );
+                            // A shaft character that is not a digit gives ShaftNumber -1.
+                            int shaft;
+                            this.ShaftNumber = int.TryParse( spl[ 1 ][ 0 ].ToString(), out shaft ) ? shaft : -1;
                     
                             OnPropertyChanged( "DtmfData" );
                             return;
