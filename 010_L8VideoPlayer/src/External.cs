@@ -112,7 +112,10 @@ namespace L8VideoPlayer
                 Rectangle rect = new Rectangle(0, 0, image.Width, image.Height);
                 System.Drawing.Imaging.BitmapData bitmapData = image.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadWrite, image.PixelFormat);
                 IntPtr ptr = bitmapData.Scan0;
-                Marshal.Copy(frame, 0, ptr, frame.Length);
+                for (int y = 0; y < height; y++)
+                {
+                    Marshal.Copy(frame, y * width * 3, new IntPtr(ptr.ToInt64() + (long)y * bitmapData.Stride), width * 3);
+                }
                 image.UnlockBits(bitmapData);
             }
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -62,6 +64,25 @@ namespace pclibCS.Tests
         {
             Player.EntryPoints.VideoPlayerClose();
             Directory.Delete(_folder, true);
+        }
+    }
+
+    public class L8VideoPlayerFrameTests
+    {
+        /// <summary>
+        /// A 2x2 frame has 6-byte rows, which the bitmap pads to 8 bytes.
+        /// </summary>
+        [Fact]
+        public void Frame_WhoseRowsAreNotWholeWords_KeepsItsPixels()
+        {
+            var frame = new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12 };
+            var getBitmap = typeof(Player).GetMethod("GetBitmap", BindingFlags.NonPublic | BindingFlags.Static);
+
+            using (var bitmap = (Bitmap)getBitmap.Invoke(null, new object[] { frame, 2, 2 }))
+            {
+                Assert.Equal(Color.FromArgb(7, 8, 9), bitmap.GetPixel(0, 1));
+                Assert.Equal(Color.FromArgb(10, 11, 12), bitmap.GetPixel(1, 1));
+            }
         }
     }
 }
