@@ -68,6 +68,33 @@ namespace pclibCS.Tests
         }
 
         [Fact]
+        public void Save_FixesIdsAndReferencesOfTheActionsItSent()
+        {
+            var first = SavePlanAndLink();
+            var second = SavePlanAndLink();
+            string name = Guid.NewGuid().ToString("N");
+
+            // A refused edit is queued but not sent; a reference is set to an existing plan.
+            var added = Run<Row<GenDbPLAN>>(done =>
+            {
+                first.Item1.Set("name", "Floor \"2\"");
+                var plan = new Row<GenDbPLAN>(_mapper);
+                plan.Set("name", name);
+                Assert.True(((IModelBase)plan).AcceptRow());
+                first.Item2.Set("plan_id", second.Item1.GetRowId());
+                _cache.Save(saved =>
+                {
+                    Assert.True(saved);
+                    done(plan);
+                });
+            });
+
+            var rows = Run<GenTableBase[]>(done => _mapper.Read(r => done(r), typeof(GenDbPLAN)));
+            Assert.Equal(rows.Single(r => ModelMapper.GetEncodedString(((GenDbPLAN)r).name) == name).id, added.GetRowId());
+            Assert.Equal(second.Item1.GetRowId(), first.Item2.Data.plan_id);
+        }
+
+        [Fact]
         public void TableChangeNotification_RefreshesTheCachedRow()
         {
             Protocol.DbVersionMatched();

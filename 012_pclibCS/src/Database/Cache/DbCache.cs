@@ -771,11 +771,12 @@ namespace pclibCS.Database.Cache
                     int wrongAction = tran.WrongActionId;
                     if (wrongAction >= 0)
                     {
-                        // WrongActionId is an index into _changes. That is only right when no
-                        // error-flagged actions were filtered out of the sent batch.
-                        Generated.GenTableBase row = _changes[wrongAction].OriginalRow;
+                        // WrongActionId counts the sent actions only, so error-flagged actions
+                        // are skipped. Creates and deletes have no column.
+                        CRUDAction action = _changes.Where(a => !a.ContainsError).ElementAt(wrongAction);
+                        Generated.GenTableBase row = action.OriginalRow;
                         External.ELnSaveResult result = tran.WrongAction;
-                        onRowError(row, "username", result.ErrorString);
+                        onRowError(row, action.Column ?? "username", result.ErrorString);
                     }
                 }
             }
@@ -985,8 +986,8 @@ namespace pclibCS.Database.Cache
                 // there should be exactly the same count
                 logger.Warn("Count of results {0} do not match with the count of operations {1} in the save transaction {2}", results.Length, _changes.Count, tran.Id);
             }
-            UpdatePrimaryIdsAfterSave(results);
             UpdateReferencesAfterSave(results);
+            UpdatePrimaryIdsAfterSave(results);
             // The queue is cleared only after the ids and references have been fixed up, because
             // both steps read _changes.
             _changes.Clear();
@@ -994,42 +995,57 @@ namespace pclibCS.Database.Cache
 
         private void UpdatePrimaryIdsAfterSave(External.ELnSaveResult[] results)
         {
-            // Results are matched to queued actions by position. The loop stops at the shorter of
-            // the two lists, so a result count that does not match cannot index past either list.
-            for (int i = 0; i < results.Length && i < _changes.Count; i++)
+            // Results are matched by position to the actions that were sent, so error-flagged
+            // actions are skipped. The loop stops at the shorter of the two lists, so a result
+            // count that does not match cannot index past either list.
+            for (int i = 0, k = 0; k < results.Length && i < _changes.Count; i++)
             {
+                if (_changes[i].ContainsError)
+                {
+                    continue;
+                }
                 if (_changes[i].ActionType == External.ELnCRUDType.Create)
                 {
                     Generated.GenTableBase row = _changes[i].Row;
                     // The row is taken out under its local id and put back under the id from the
                     // server, because the table dictionary is keyed by id.
                     Generated.GetInstance().Tables[_changes[i].TableId].Remove(row.id);
-                    row.id = results[i].NewRowId;
+                    row.id = results[k].NewRowId;
                     Generated.GetInstance().Tables[_changes[i].TableId].Add(row.id, row);
                 }
+                k++;
             }
         }
 
         /// <summary>
-        /// After the save, a reference column in a later queued update gets the new id of the row
-        /// created earlier in the batch. This uses the position order, so an update has to come
-        /// after the create it refers to.
+        /// After the save, a reference column in a later queued update that holds the local id of
+        /// a row created earlier in the batch gets that row's new id. This uses the position order,
+        /// so an update has to come after the create it refers to.
         /// </summary>
         private void UpdateReferencesAfterSave(External.ELnSaveResult[] results)
         {
-            for (int i = 0; i < results.Length; i++)
+            for (int i = 0, k = 0; k < results.Length && i < _changes.Count; i++)
             {
-                if (results[i].ActionType == External.ELnCRUDType.Create)
+                if (_changes[i].ContainsError)
+                {
+                    continue;
+                }
+                if (results[k].ActionType == External.ELnCRUDType.Create)
                 {
                     for (int j = i + 1; j < _changes.Count; j++)
                     {
                         if (_changes[j].ActionType == External.ELnCRUDType.Update
-                            && IsColumnReferenceToTable(results[i].TableId, _changes[j].TableId, _changes[j].Column))
+                            && IsColumnReferenceToTable(results[k].TableId, _changes[j].TableId, _changes[j].Column))
                         {
-                            _changes[j].Row.GetType().GetField(_changes[j].Column).SetValue(_changes[j].Row, results[i].NewRowId);
+                            FieldInfo field = _changes[j].Row.GetType().GetField(_changes[j].Column);
+                            if (object.Equals(field.GetValue(_changes[j].Row), _changes[i].Row.id))
+                            {
+                                field.SetValue(_changes[j].Row, results[k].NewRowId);
+                            }
                         }
                     }
                 }
+                k++;
             }
         }
 
