@@ -331,9 +331,9 @@ namespace pclibCS.External
         public static string ComputeHash(string str)
         {
             var hash = Marshal.AllocHGlobal(SHA30_LEN*2 + 4 + 1);
-            // The buffer pointer goes by ref, and str.Length is passed as the native max_len
+            // The buffer pointer goes by ref, and the buffer size is passed as the native max_len
             // argument. The pointer then in hash is the one that is read and freed.
-            EntryPoints.ComputeHash(str, ref hash, str.Length);
+            EntryPoints.ComputeHash(str, ref hash, SHA30_LEN*2 + 4 + 1);
 
             var i = 0;
             var sb = new StringBuilder();
@@ -571,7 +571,7 @@ namespace pclibCS.External
             // ends up in crc, starting from zero.
             EntryPoints.CalcCRC32(path, out crc);
 
-            return (uint)crc.ToInt32();
+            return (uint)crc.ToInt64();
         }
 
         #region databaseaccess
