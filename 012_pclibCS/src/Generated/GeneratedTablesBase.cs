@@ -6,8 +6,8 @@ namespace pclibCS.Generated
     public class GeneratedTablesBase
     {
         /// <summary>
-        /// Returns a zero-filled buffer of length * 2 bytes, holding the UTF-8 bytes of value when
-        /// value is not null.
+        /// Returns a zero-filled buffer of length * 2 bytes, holding the UTF-8 bytes of value, truncated
+        /// to fit, when value is not null.
         /// </summary>
         protected static byte[] SetDefaultString(string value, int length)
         {
@@ -22,7 +22,7 @@ namespace pclibCS.Generated
                 var destBytes = new byte[(((int)length)*2)];
 
                 // Copy src array to dest array: 
-                Array.Copy(srcBytes, destBytes, srcBytes.Length);
+                Array.Copy(srcBytes, destBytes, Math.Min(srcBytes.Length, destBytes.Length));
                 ret = destBytes;
             }
             return ret; 
