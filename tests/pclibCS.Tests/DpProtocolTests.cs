@@ -55,6 +55,24 @@ namespace pclibCS.Tests
         }
 
         [Fact]
+        public void Paralell_RunsItsTransactionsOnlyThroughTheTunnel()
+        {
+            Directory.CreateDirectory(Path.Combine(Remote, "7"));
+            var create = new CreateDir("/logs");
+
+            var paralell = (Paralell)Run<TransactionCollBase>(done =>
+            {
+                var coll = new Paralell(c => done(c), null, null, null) { TargetId = 7 };
+                coll.Add(create);
+                coll.Start();
+            });
+
+            Assert.True(paralell.Success);
+            Assert.True(Directory.Exists(Path.Combine(Remote, "7", "logs")));
+            Assert.False(Directory.Exists(Path.Combine(Remote, "logs")));
+        }
+
+        [Fact]
         public void FailedTransaction_StopsTheSequenceWithItsErrorCode()
         {
             var recv = new RecvFile("/cfg/missing.xml", Path.GetTempFileName());

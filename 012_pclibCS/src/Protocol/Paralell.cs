@@ -29,6 +29,7 @@ namespace pclibCS.Protocol
             if (TargetId != null)
             {
                 OpenTunnel(); 
+                return;
             }
             else if (Tunnel != null)
             {
