@@ -601,10 +601,6 @@ namespace serverModelLib {
                   onFetchList = new List<RelEdge>();
                   colNameTuple.Item2[id] = onFetchList;
                 }
-                foreach (var toCreate in onToCreateList) {
-                  onFetchList.Add(toCreate);
-                }
-
                 foreach (var relEdge in onToCreateList) {
                   IEntityBase obj1 = (IEntityBase)((IModelCollectionBase)_collections[relEdge.RowType]).GetRow(relEdge.Id);
                   if (obj1 == null) {
@@ -618,6 +614,8 @@ namespace serverModelLib {
                   if (obj1 != null && obj2 != null) {
                     obj1.AddToCollNoBinding(relEdge.FieldInfo, obj2);
                     logger.Trace("MtM (OtM) relation created {0}:{1} => {2}:{3}", obj1.GetType().Name, obj1.Id, obj2.GetType().Name, ((IEntityBase)obj2).Id);
+                  } else {
+                    onFetchList.Add(relEdge);
                   }
                 }
               }
@@ -654,7 +652,9 @@ namespace serverModelLib {
                   // shows up in its collection.
                   if (queueItem.MissingRel == 0) {
                     Update(queueItem.Entity);
-                    ((IModelCollectionBase)_collections[queueItem.Entity.GetRow().GetType()]).AddItem(queueItem.Entity);
+                    if (((IModelCollectionBase)_collections[queueItem.Entity.GetRow().GetType()]).GetRow(queueItem.Entity.Id) == null) {
+                      ((IModelCollectionBase)_collections[queueItem.Entity.GetRow().GetType()]).AddItem(queueItem.Entity);
+                    }
                     logger.Trace("all dependencies done for {0}:{1}", queueItem.Entity.GetType().Name, queueItem.Entity.Id);
                   } else {
                     doBfs(queueItem.Entity);
@@ -743,7 +743,9 @@ namespace serverModelLib {
 
       list.Clear();
       Update(entity);
-      ((IModelCollectionBase)_collections[entity.GetRow().GetType()]).AddItem(entity);
+      if (((IModelCollectionBase)_collections[entity.GetRow().GetType()]).GetRow(entity.Id) == null) {
+        ((IModelCollectionBase)_collections[entity.GetRow().GetType()]).AddItem(entity);
+      }
       logger.Trace("all dependencies done for {0}:{1}", entity.GetType().Name, entity.Id);
     }
 

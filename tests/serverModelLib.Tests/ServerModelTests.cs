@@ -279,6 +279,60 @@ namespace serverModelLib.Tests
         }
 
         [Fact]
+        public void LinkMadeElsewhere_IsListedOnceAfterTheLinkedRowChanges()
+        {
+            string userName = NewName(), liftName = NewName();
+            NewUser(userName);
+            NewLift(liftName);
+            DbSave();
+            Reconnect();
+            USER user = null;
+            LIFT lift = null;
+            WaitFor(() => (user = Repo<USER>().Items.SingleOrDefault(u => u.username == userName)) != null
+                && (lift = Repo<LIFT>().Items.SingleOrDefault(l => l.name == liftName)) != null);
+            Assert.Empty(On(() => user.lifts.ToList()));
+
+            // Another client links the two; then the lift's row changes.
+            var link = new GenDbUSER_LIFT { user_id = On(() => user.Id), lift_id = On(() => lift.Id) };
+            link.struct_len = (uint)System.Runtime.InteropServices.Marshal.SizeOf(link);
+            ServerSave(ELnCRUDType.Create, GenTABLE_TYPE.USER_LIFT, link);
+            WaitFor(() => user.lifts.Contains(lift));
+            var row = ServerRows<GenDbLIFT>(GenTABLE_TYPE.LIFT).Single(r => r.id == link.lift_id);
+            row.description = Text("changed elsewhere", row.description.Length);
+            ServerSave(ELnCRUDType.Update, GenTABLE_TYPE.LIFT, row);
+            WaitFor(() => lift.description == "changed elsewhere");
+
+            Assert.Same(lift, Assert.Single(On(() => user.lifts.ToList())));
+        }
+
+        [Fact]
+        public void ListedEntity_StaysListedOnceWhenItsNewReferenceArrivesLater()
+        {
+            string liftName = NewName(), groupName = NewName(), otherName = NewName();
+            var lift = NewLift(liftName);
+            NewEntity<LIFT_GROUP>(g => g.name = groupName);
+            DbSave();
+            var cache = DbCache.GetInstance();
+
+            // The lift is moved to a group this client has not loaded yet.
+            On(() => cache.SetNotificationToTable(GenTABLE_TYPE.LIFT_GROUP, false));
+            var group = ServerRows<GenDbLIFT_GROUP>(GenTABLE_TYPE.LIFT_GROUP).Single(g => ModelMapper.GetEncodedString(g.name) == groupName);
+            group.name = Text(otherName, group.name.Length);
+            ServerSave(ELnCRUDType.Create, GenTABLE_TYPE.LIFT_GROUP, group);
+            group = ServerRows<GenDbLIFT_GROUP>(GenTABLE_TYPE.LIFT_GROUP).Single(g => ModelMapper.GetEncodedString(g.name) == otherName);
+            var row = ServerRows<GenDbLIFT>(GenTABLE_TYPE.LIFT).Single(r => r.id == On(() => lift.Id));
+            row.lift_group = group.id;
+            ServerSave(ELnCRUDType.Update, GenTABLE_TYPE.LIFT, row);
+            WaitFor(() => ((GenDbLIFT)((IModelBase)lift).GetRow()).lift_group == group.id);
+            On(() => cache.SetNotificationToTable(GenTABLE_TYPE.LIFT_GROUP, true));
+
+            ServerSave(ELnCRUDType.Update, GenTABLE_TYPE.LIFT_GROUP, group);
+            WaitFor(() => lift.lift_group != null && lift.lift_group.name == otherName);
+
+            Assert.Single(On(() => Repo<LIFT>().Items.Where(l => l == lift).ToList()));
+        }
+
+        [Fact]
         public void Links_InACycleAreResolved()
         {
             var liftName = NewName();
