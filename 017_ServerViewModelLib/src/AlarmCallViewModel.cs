@@ -74,6 +74,9 @@ namespace ServerViewModelLib
 
             foreach (var alarmCall in _alarmCallBackupRepo.Items)
             {
+                if (LoggedUser.User.LiftGroups.Count > 0 &&
+                    (alarmCall.lift_tel_num == null || !LoggedUser.User.Lifts.Any(x => x.tel_num.Equals(alarmCall.lift_tel_num)))) continue;
+
                 _calls.Add(new AlarmCall(alarmCall));
             }
 
