@@ -26,8 +26,8 @@ namespace ServerViewModelLib
 
         public CheckingCall(CHECKING_CALL_LAST checkingCallEntity)
         {
-            // The proxy holds its own copies of the entity's values, taken at construction. The
-            // getters below read these copies.
+            // The proxy holds its own copies of the entity's values, taken at construction and
+            // refreshed when the entity raises a change. The getters below read these copies.
             _checkingCallEntity = new CHECKING_CALL_LAST_PROXY(checkingCallEntity);
             checkingCallEntityLast = checkingCallEntity;
             // Unsubscribed in OnDispose; dispose the view model so the entity does not keep it
@@ -82,6 +82,9 @@ namespace ServerViewModelLib
 
         void _checkingCallEntity_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            _checkingCallEntity.lift = checkingCallEntityLast.lift;
+            _checkingCallEntity.result_string = checkingCallEntityLast.result_string;
+            _checkingCallEntity.note = checkingCallEntityLast.note;
             UpdateProperty(e.PropertyName);
         }
         void UpdateProperty(string propertyName)
