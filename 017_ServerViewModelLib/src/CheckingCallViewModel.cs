@@ -71,10 +71,16 @@ namespace ServerViewModelLib
 			_calls.Clear();
 
 			_checkingCallBackupRepo = EntityManagerProxy.Manager.GetRepository<CHECKING_CALL>();
-			// Unlike new archive items, the initial archive load applies neither the lift filter
-			// nor the duplicate check.
+			// Unlike new archive items, the initial archive load applies no duplicate check.
 			foreach (var call in _checkingCallBackupRepo.Items)
+			{
+				if (LoggedUser.User.LiftGroups.Count != 0)
+				{
+					if (call.lift_tel_num == null) continue;
+					if (!LoggedUser.User.Lifts.Any(x => x.tel_num.Equals(call.lift_tel_num))) continue;
+				}
 				_calls.Add(new CheckingCall(call));
+			}
 
 			_checkingCallBackupRepo.Items.CollectionChanged += CheckingCallBackupRepoItems_CollectionChanged;
 		}
@@ -109,6 +115,10 @@ namespace ServerViewModelLib
 		protected override void OnDispose()
 		{
 			base.OnDispose();
+			if (_checkingCallRepo != null)
+				_checkingCallRepo.Items.CollectionChanged -= CheckingCallRepoItems_CollectionChanged;
+			if (_checkingCallBackupRepo != null)
+				_checkingCallBackupRepo.Items.CollectionChanged -= CheckingCallBackupRepoItems_CollectionChanged;
 			if (_calls != null)
 				foreach (var checkingCall in _calls)
 					checkingCall.Dispose();
