@@ -124,10 +124,11 @@ namespace ServerViewModelLib
             OnPropertyChanged("Type");
             }
 
-        // Type depends on the call state too, yet only CallState is raised here.
+        // Type depends on the call state too, so it is refreshed with CallState.
         if (propertyName.Equals(PropertyNameToString.GetPropertyNameOf(() => _errorCallEntity.call_state)))
             {
             OnPropertyChanged("CallState");
+            OnPropertyChanged("Type");
             }
         }
 
