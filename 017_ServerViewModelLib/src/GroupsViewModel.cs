@@ -176,6 +176,11 @@ namespace ServerViewModelLib
         protected override void OnDispose()
         {
             base.OnDispose();
+            if (_liftGroupRepo != null)
+            {
+                _liftGroupRepo.Items.CollectionChanged -= new NotifyCollectionChangedEventHandler(LiftGroupRepoItems_CollectionChanged);
+            }
+
             if (_groups != null)
             {
                 foreach (LiftGroup item in _groups)
