@@ -1090,7 +1090,8 @@ namespace ServerViewModelLib
             {
                 if (_checkingCallFirstRun != value)
                 {
-                    _liftScheduler.first_run = value;
+                    if (_liftScheduler != null)
+                        _liftScheduler.first_run = value;
                     _checkingCallFirstRun = value;
                     OnPropertyChanged("CheckingCallFirstRun");
                     OnPropertyChanged("CheckingCallNextRun");
@@ -1232,6 +1233,8 @@ namespace ServerViewModelLib
                         TargetTunnel = _tunnel
                     };
             }
+
+            _rtRepo.TargetTunnel = _tunnel;
 
             // Device data loading starts over the tunnel; the completion result is ignored.
             _rtRepo.LoadFromDevice((object s, RepositoryResultEventArgs e) =>

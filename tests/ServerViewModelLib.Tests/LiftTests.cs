@@ -63,6 +63,19 @@ namespace ServerViewModelLib.Tests
         }
 
         [Fact]
+        public void Lift_FirstRunSetBeforeCheckingCallsAreActive_IsKept()
+        {
+            var lift = NewLift(NewTelNum(6), GenLIFT_TYPE.DB_2N_HELIOS);
+            var firstRun = new DateTime(2030, 1, 2, 8, 0, 0);
+
+            On(() =>
+            {
+                lift.CheckingCallFirstRun = firstRun;
+                Assert.Equal(firstRun, lift.CheckingCallFirstRun);
+            });
+        }
+
+        [Fact]
         public void Lift_OfAnotherType_KeepsNoCheckingCallTask()
         {
             var telNum = NewTelNum(6);
