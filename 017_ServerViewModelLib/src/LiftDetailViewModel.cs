@@ -135,7 +135,7 @@ namespace ServerViewModelLib {
                 _dbCache.AfterUndoAll += _dbCache_AfterUndoAll;
 
                 // Enabled only while the lift has a group, and clearing the group disables it.
-                unselectLiftGroup = new RelayCommand(a => Lift.LiftGroupEntity = null, a => Lift.LiftGroupEntity != null);
+                unselectLiftGroup = new RelayCommand(a => Lift.LiftGroupEntity = null, a => Lift != null && Lift.LiftGroupEntity != null);
             }
         }
 
@@ -369,12 +369,18 @@ namespace ServerViewModelLib {
 
         private void ValidateLiftId() {
             string error = SharedStrings.Resources.Server_LiftDetailViewModel_IdError;
+            var lift = Lift;
+            if (lift == null) return;
+            var items = _liftsRepo.Items.ToList();
+            var telNumEntity = lift.TelNum.LiftTelNumEntity;
+            var liftId = lift.LiftId;
+            var liftEntity = lift.LiftEntity;
             System.Threading.ThreadPool.QueueUserWorkItem(obj => {
                 // Runs on a thread-pool thread, so the resource string is read on the calling
                 // thread first. A lift id counts as a duplicate only when another LIFT entity has
                 // the same tel_num entity and the same lift_id; the same id under a different
                 // telephone is accepted.
-                if (_liftsRepo.Items.AsParallel().Any(x => x.tel_num == Lift.TelNum.LiftTelNumEntity && x.lift_id == Lift.LiftId && !x.Equals(Lift.LiftEntity))) {
+                if (items.AsParallel().Any(x => x.tel_num == telNumEntity && x.lift_id == liftId && !x.Equals(liftEntity))) {
                     IdError = error;
                 } else {
                     IdError = null;
@@ -497,7 +503,7 @@ namespace ServerViewModelLib {
             BitmapImage bSource = (BitmapImage) sender;
             // Only images fetched from the web are written to disk; images loaded from the cache
             // folder are skipped.
-            if (!bSource.UriSource.IsFile) {
+            if (!bSource.UriSource.IsFile && ReferenceEquals(bSource, LiftMap)) {
                 var encoder = new PngBitmapEncoder();
                 // An existing entry for this zoom keeps its file name and is overwritten, and only
                 // its address is updated. Otherwise a new GUID-named PNG is created under the zoom
