@@ -429,7 +429,7 @@ namespace ServerViewModelLib
 				if (columnName == "LiftAddress")
 					return _liftGroupEntity["lift_address"];
 
-				return columnName;
+				return null;
 			}
 		}
 
