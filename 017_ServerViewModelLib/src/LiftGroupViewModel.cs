@@ -430,6 +430,16 @@ namespace ServerViewModelLib
             {
                 _dbCache.AfterUndoAll -= _dbCache_AfterUndoAll;
             }
+
+            if (_liftRepo != null)
+            {
+                _liftRepo.Items.CollectionChanged -= LiftRepoItems_CollectionChanged;
+            }
+
+            if (_liftGroupUserRepo != null)
+            {
+                _liftGroupUserRepo.Items.CollectionChanged -= LiftGroupRepoItems_CollectionChanged;
+            }
         }
 
         void LiftRepoItems_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -776,9 +786,9 @@ namespace ServerViewModelLib
             foreach (USER user in users)
             {
                 _liftGroup.Users.Remove(user);
-                // This walks the filtered assigned-lift view, so only lifts matching the current
-                // filter are unlinked from the user.
-                foreach (LIFT lift in _assignedLifts)
+                // This walks every lift of the group, whatever the current assigned-lift filter,
+                // so all of them are unlinked from the user.
+                foreach (LIFT lift in _liftRepo.Items.Where(l => l.lift_group != null && l.lift_group.Equals(_liftGroup.LiftGroupEntity)).ToList())
                 {
                     user.lifts.Remove(lift);
                 }
@@ -827,9 +837,9 @@ namespace ServerViewModelLib
             {
                 _liftGroup.Users.Add(user);
             }
-            // The view is filtered, so new users are linked only to assigned lifts that match the
-            // current assigned-lift filter.
-            List<LIFT> lifts = new List<LIFT>(_assignedLifts.Cast<LIFT>());
+            // New users are linked to every lift of the group, whatever the current assigned-lift
+            // filter.
+            List<LIFT> lifts = new List<LIFT>(_liftRepo.Items.Where(l => l.lift_group != null && l.lift_group.Equals(_liftGroup.LiftGroupEntity)));
 
             // Every new user is linked to every assigned lift; nothing here checks for an existing
             // link.
