@@ -62,7 +62,15 @@ namespace ServerViewModelLib
             {
                 if (_lineStateEntity != value)
                 {
+                    if (_lineStateEntity != null)
+                    {
+                        _lineStateEntity.PropertyChanged -= new PropertyChangedEventHandler(_lineStateEntity_PropertyChanged);
+                    }
                     _lineStateEntity = value;
+                    if (_lineStateEntity != null)
+                    {
+                        _lineStateEntity.PropertyChanged += new PropertyChangedEventHandler(_lineStateEntity_PropertyChanged);
+                    }
                     OnPropertyChanged("LineStateEntity");
                 }
             }
