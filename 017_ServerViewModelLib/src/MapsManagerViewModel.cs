@@ -145,8 +145,12 @@ namespace ServerViewModelLib
                     map.PropertyChanged -= Map_PropertyChanged;
                 }
             }
-            // The repository collection subscription is not removed here; only the stored
-            // reference is cleared.
+            // The repository collection subscription is removed and the stored reference is
+            // cleared.
+            if (_mapRepo != null && _notifyCollectionEventHandler != null)
+            {
+                _mapRepo.Items.CollectionChanged -= _notifyCollectionEventHandler;
+            }
             _notifyCollectionEventHandler = null;
         }
 

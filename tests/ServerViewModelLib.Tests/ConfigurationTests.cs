@@ -62,5 +62,23 @@ namespace ServerViewModelLib.Tests
             DbSave();
             WaitFor(() => map.key == "new key");
         }
+
+        [Fact]
+        public void MapsPage_Disposed_NoLongerFollowsTheMaps()
+        {
+            var changed = false;
+            On(() =>
+            {
+                var maps = new MapsManagerViewModel();
+                maps.Dispose();
+                maps.PropertyChanged += (s, e) => changed = true;
+            });
+            var name = NewName();
+            var row = NewRow<GenDbMAP>();
+            row.name = Text(name, row.name.Length);
+            ServerSave(ELnCRUDType.Create, GenTABLE_TYPE.MAP, row);
+            WaitFor(() => Repo<MAP>().Items.Any(m => m.name == name));
+            Assert.False(On(() => changed));
+        }
     }
 }
