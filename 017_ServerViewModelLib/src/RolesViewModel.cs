@@ -169,6 +169,11 @@ namespace ServerViewModelLib
         {
             base.OnDispose();
 
+            if (_roleRepo != null)
+            {
+                _roleRepo.Items.CollectionChanged -= new NotifyCollectionChangedEventHandler(RoleRepoItems_CollectionChanged);
+            }
+
             if (_roles != null)
             {
                 foreach (Role r in _roles)

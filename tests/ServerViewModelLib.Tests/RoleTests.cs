@@ -39,5 +39,20 @@ namespace ServerViewModelLib.Tests
             WaitFor(() => Repo<ROLE>().Items.Any(r => r.name == name && r.lift_management == 1 && r.lift_management_delete_lift == 1
                 && r.lift_management_create_lift == 0 && r.user_management == 1));
         }
+
+        [Fact]
+        public void RolesPage_Disposed_NoLongerFollowsTheRoles()
+        {
+            On(() =>
+            {
+                var roles = new RolesViewModel();
+                var count = roles.Roles.Count;
+                roles.Dispose();
+                var entity = Repo<ROLE>().New();
+                entity.name = NewName();
+                Assert.True(Repo<ROLE>().Save(entity));
+                Assert.Equal(count, roles.Roles.Count);
+            });
+        }
     }
 }
