@@ -68,7 +68,7 @@ namespace ServerViewModelLib
 
             viewModel.Accepted = res;
 
-            if (!res)
+            if (!res && !_vmItems.Contains(viewModel))
             {
                 _vmItems.Add(viewModel);
             }
