@@ -65,6 +65,13 @@ namespace ServerViewModelLib
                 }//if
             }
         }
+
+        protected override void OnDispose() {
+            base.OnDispose();
+            if (_fsRootRepo != null) {
+                _fsRootRepo.Items.CollectionChanged -= new NotifyCollectionChangedEventHandler(FsRootRepoItems_CollectionChanged);
+            }
+        }
         #endregion // Constructors
 
         #region Commands
@@ -131,7 +138,9 @@ namespace ServerViewModelLib
                 if (trans.Data != null) {
                     // Replace, not append, so reading the same folder again does not duplicate
                     // children.
-                    item.Items.Clear();
+                    foreach (IHierarchicalItem old in item.Items.Where(x => !this._newItems.Any(n => object.ReferenceEquals(n, x))).ToList()) {
+                        item.Items.Remove(old);
+                    }
                     foreach (ELnFileData data in (Array)trans.Data) {
                         // Skip the "." and ".." entries so the tree holds real subfolders only.
                         if (data.Directory && data.name != "." && data.name != "..") {
@@ -266,7 +275,7 @@ namespace ServerViewModelLib
                     new ErrorWindow().ShowDialog(Application.Current.MainWindow, Resources.FolderCreationHeader, Resources.FolderCreationMessageMulti + folderList, null);
                 }
                 // A failed folder is not left selected.
-                if (this._selectedItem.HasError) {
+                if (this._selectedItem != null && this._selectedItem.HasError) {
                     this.SelectedItem = null;
                 }
             }
@@ -305,7 +314,6 @@ namespace ServerViewModelLib
                 this._listOfReadingParalellSeq.ForEach(tran => {
                     if (!tran.IsCompleted) { tran.Cancel(); }
                 });
-                retVal = true;
             }
             this._isCancelingInProgress = false;
             return retVal;

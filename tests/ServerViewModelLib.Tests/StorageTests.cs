@@ -68,6 +68,32 @@ namespace ServerViewModelLib.Tests
         }
 
         [Fact]
+        public void StorageTree_NewFolderUnderAChild_StaysWhenTheParentIsOpenedAgain()
+        {
+            var drive = NewDrive(true);
+            var browser = On(() => new StorageTreeViewBrowserViewModel());
+            var root = On(() => browser.Items.Single(i => i.Name == drive));
+            WaitFor(() => root.State == StorageTreeViewState.Initialized);
+            var plans = On(() => (StorageTreeViewItem)root.Items.Single());
+            On(() => browser.FillExpandedStorage(root));
+            WaitFor(() => plans.State == StorageTreeViewState.Initialized);
+
+            // An unsaved new folder under the child, as CreateNewDir makes it.
+            var folder = On(() =>
+            {
+                var item = new StorageTreeViewItem("new", StorageTreeViewType.Storage) { Parent = plans, State = StorageTreeViewState.Initialized };
+                plans.Items.Add(item);
+                browser.NewDirs.Add(item);
+                return item;
+            });
+            // The parent is opened again after a folder was added on the server, so the child is read again.
+            Directory.CreateDirectory(Path.Combine(RemoteRoot, drive.TrimEnd('\\'), "plans", "2025"));
+            On(() => browser.FillExpandedStorage(root));
+            WaitFor(() => plans.Items.Any(i => i.Name == "2025"));
+            Assert.Contains(folder, On(() => plans.Items.ToList()));
+        }
+
+        [Fact]
         public void StorageTree_LeavesAMissingDriveUnread()
         {
             var missing = NewDrive(false);
