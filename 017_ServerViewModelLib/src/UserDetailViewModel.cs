@@ -192,6 +192,10 @@ namespace ServerViewModelLib
 
             Messenger.Default.Unregister<UserDetailRequest>(this, SetUserDetail);
             Messenger.Default.Unregister<CreateUserResponse>(this, UpdateUserResponse);
+            if (_triggersRepo != null)
+            {
+                _triggersRepo.Items.CollectionChanged -= TriggersRepoItems_CollectionChanged;
+            }
             if (this.User != null)
             {
                 ((System.Collections.Specialized.INotifyCollectionChanged)this.User.Lifts).CollectionChanged -= this.UserDetailViewModel_CollectionChanged;
@@ -437,9 +441,9 @@ namespace ServerViewModelLib
         {
             if (LoggedUser.User != null)
             {
-                // The logged user is shown when either the admin flag or the user-management right
-                // is missing, not only when both are.
-                if (!LoggedUser.User.IsAdmin || !LoggedUser.User.Rights.UserManagement)
+                // The logged user is shown only when both the admin flag and the user-management
+                // right are missing.
+                if (!LoggedUser.User.IsAdmin && !LoggedUser.User.Rights.UserManagement)
                 {
                     this.User = LoggedUser.User;
                 }
