@@ -443,9 +443,9 @@ namespace MileFen
                         more = reader.GetNext();
                     }
 
-                    // If no cid key was in the response, m_Cid is still null or empty; only null
-                    // is caught here, and an empty value skips the send loop below.
-                    if (m_Config.m_Cid == null)
+                    // If no cid key was in the response, m_Cid is still null or empty; both
+                    // cases schedule a retry here.
+                    if (m_Config.m_Cid == null || m_Config.m_Cid.Equals(string.Empty))
                     {
                         SetErrorInterval();
 
