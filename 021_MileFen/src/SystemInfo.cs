@@ -224,7 +224,7 @@ namespace MileFen
             Log(lib, "Sys.Procfreqv", (int)SystemInfo.GetComponentLong("Win32_Processor", "CurrentClockSpeed"));
 
             // Amount of physical memory
-            Log(lib, "Sys.Physram", (int)SystemInfo.GetComponentLong("Win32_ComputerSystem", "TotalPhysicalMemory"));
+            lib.LogKeyval("Sys.Physram", new object[] { SystemInfo.GetComponentLong("Win32_ComputerSystem", "TotalPhysicalMemory") });
 
             // Amount of virtual memory
             Log(lib, "Sys.Virtram", (int)SystemInfo.GetComponentLong("Win32_OperatingSystem", "TotalVirtualMemorySize"));
@@ -317,7 +317,7 @@ namespace MileFen
             try
             {
                 System.Diagnostics.PerformanceCounter pc = new System.Diagnostics.PerformanceCounter("Mono Memory", "Total Physical Memory");
-                Log(lib, "Sys.Physram", (int)pc.RawValue);
+                lib.LogKeyval("Sys.Physram", new object[] { pc.RawValue });
             }
             catch
             {
