@@ -546,6 +546,8 @@ namespace ServiceToolIP
         private void _tcpRepository_Loaded()
         {
             this._TcpTreeItems.Clear();
+            this.SelectedTcpTreeItems.Clear();
+            this.SelectedTcpTreeItem = null;
             this.InitItems(this._tcpRepository.ConnectTcp.Items);
             if (this.SelectedTcpTreeItem == null)
             {
@@ -707,7 +709,7 @@ namespace ServiceToolIP
             // Address and password are always required; a username is required only while the
             // username field is visible, otherwise "Admin" is sent.
             if (String.IsNullOrEmpty(item.Address) || 
-                String.IsNullOrEmpty((this.SelectedTcpTreeItem as TcpTreeDeviceItemViewModel).Password) || 
+                String.IsNullOrEmpty((this.SelectedTcpTreeItem as TcpTreeDeviceItemViewModel).GetPassword()) || 
                 ( this.IsTcpUsernameVisible && String.IsNullOrEmpty((this.SelectedTcpTreeItem as TcpTreeDeviceItemViewModel).Username)))
             {
                 var ew = new ErrorWindow();
