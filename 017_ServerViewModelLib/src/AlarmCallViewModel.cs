@@ -109,12 +109,16 @@ namespace ServerViewModelLib
 
 
         /// <summary>
-        /// Each wrapped call is disposed with the view model; the repository handlers are not
-        /// detached here.
+        /// Each wrapped call is disposed with the view model, and the repository handlers are
+        /// detached.
         /// </summary>
         protected override void OnDispose()
         {
             base.OnDispose();
+            if (_alarmCallRepo != null)
+                _alarmCallRepo.Items.CollectionChanged -= new NotifyCollectionChangedEventHandler(AlarmCallRepoItems_CollectionChanged);
+            if (_alarmCallBackupRepo != null)
+                _alarmCallBackupRepo.Items.CollectionChanged -= new NotifyCollectionChangedEventHandler(AlarmCallBackupRepoItems_CollectionChanged);
 
             if (_calls != null)
             {
