@@ -556,9 +556,10 @@ namespace ServerViewModelLib
         /// </summary>
         protected override void OnDispose()
         {
-            // Each row is disposed; the repository subscription of this view model is not removed
-            // here.
+            // Each row is disposed, and the repository subscription of this view model is removed.
             base.OnDispose();
+            if (_errorCallRepo != null)
+                _errorCallRepo.Items.CollectionChanged -= ErrorCallRepoItems_CollectionChanged;
 
             if (_calls != null)
             {
