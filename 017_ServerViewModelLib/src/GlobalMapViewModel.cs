@@ -68,6 +68,10 @@ namespace ServerViewModelLib
 		{
 			base.OnDispose();
 
+			if (_liftsRepo != null)
+			{
+				_liftsRepo.Items.CollectionChanged -= LiftsRepoItems_CollectionChanged;
+			}
 			if (_filteredLifts != null)
 			{
 				_filteredLifts.CollectionChanged -= _liftsForLiveMap_CollectionChanged;
