@@ -1172,6 +1172,12 @@ namespace ServerViewModelLib {
             // into it after disposal.
             Messenger.Default.Unregister<LiftDetailRequest>(this, SetLiftDetail);
             Messenger.Default.Unregister<ClipResponse>(this, EditLiftClip);
+            if (_liftsRepo != null) {
+                _liftsRepo.Items.CollectionChanged -= LiftsRepoItems_CollectionChanged;
+                _alarmCallsRepo.Items.CollectionChanged -= AlarmCallsRepoItems_CollectionChanged;
+                _checkingCallsRepo.Items.CollectionChanged -= CheckingCallsRepoItems_CollectionChanged;
+                _dbCache.AfterUndoAll -= _dbCache_AfterUndoAll;
+            }
             if (Lift!=null) {
                 Lift.PropertyChanged -= Lift_PropertyChanged;
                 ((ObservableCollection<USER>) Lift.Users).CollectionChanged -= LiftDetailViewModel_CollectionChanged;
