@@ -139,6 +139,8 @@ namespace ServerViewModelLib
         {
             base.OnDispose();
             MenuNavigator.NavigatingConcreteEntity -= MenuNavigator_NavigatingConcreteEntity;
+            if (_userRepo != null)
+                _userRepo.Items.CollectionChanged -= UserRepoItems_CollectionChanged;
             if (_collViewUsers != null)
             {
                 foreach (User user in _collViewUsers)
