@@ -169,6 +169,10 @@ namespace ServerViewModelLib
          if (_dbCache != null)
          {
             _dbCache.BeforeSave -= BeforeSave;
+            _liftRepo.Items.CollectionChanged -= LiftRepoItems_CollectionChanged;
+            _checkCallRepo.Items.CollectionChanged -= CheckingCallRepoItems_CollectionChanged;
+            _userLifts.Items.CollectionChanged -= Items_CollectionChanged;
+            _liftGroupUsers.Items.CollectionChanged -= liftGroupUsers_Items_CollectionChanged;
          }
          MenuNavigator.NavigatingConcreteEntity -= MenuNavigator_NavigatingConcreteEntity;
          Messenger.Default.Unregister<DeleteLiftRequest>(this, DeleteLiftFromDbRequest);
