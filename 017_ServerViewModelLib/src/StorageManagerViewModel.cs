@@ -39,6 +39,10 @@ namespace ServerViewModelLib
         protected override void OnDispose()
         {
             base.OnDispose();
+            if (_fsStorageRepo != null)
+            {
+                _fsStorageRepo.Items.CollectionChanged -= FsStorageRepoItems_CollectionChanged;
+            }
 
             if (Storages.PlansStorage != null)
             {
