@@ -768,6 +768,16 @@ namespace ServerViewModelLib.Configuration.Reporting
 
 			if (_smtpTestTaskState != null)
 				_smtpTestTaskState.PropertyChanged -= (_smtpTestTaskState_PropertyChanged);
+
+			if (EntityManagerProxy.Manager != null)
+			{
+				EntityManagerProxy.Manager.GetRepository<SMTP_CLIENT>().Items.CollectionChanged -= smtpClient_CollectionChanged;
+				EntityManagerProxy.Manager.GetRepository<REPORT>().Items.CollectionChanged -= report_CollectionChanged;
+				EntityManagerProxy.Manager.GetRepository<REPORT_EMAIL_DESTINATION>().Items.CollectionChanged -= reportDestinations_CollectionChanged;
+			}
+			reportTaskColl.CollectionChanged -= reportTask_CollectionChanged;
+			taskStates.CollectionChanged -= taskStates_CollectionChanged;
+			reportSchedulerColl.CollectionChanged -= reportScheduler_CollectionChanged;
 		}
 
 		private void taskStates_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
