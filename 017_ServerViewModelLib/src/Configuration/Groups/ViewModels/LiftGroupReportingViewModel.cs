@@ -853,6 +853,15 @@ namespace ServerViewModelLib.Configuration.Groups.ViewModels
 
             _dbCache.AfterSave -= _dbCache_AfterSave;
             _dbCache.AfterUndoAll -= _dbCache_AfterUndoAll;
+            _reports.CollectionChanged -= report_CollectionChanged;
+            reportTaskColl.CollectionChanged -= reportTaskColl_CollectionChanged;
+            taskStates.CollectionChanged -= taskStates_CollectionChanged;
+            reportSchedulerColl.CollectionChanged -= reportScheduler_CollectionChanged;
+            _usersColl.CollectionChanged -= _usersColl_CollectionChanged;
+            _groupUsersColl.CollectionChanged -= _groupUsersColl_CollectionChanged;
+            _userDestinationsColl.CollectionChanged -= _smtpDestinations_CollectionChanged;
+            if (EntityManagerProxy.Manager != null)
+                EntityManagerProxy.Manager.GetRepository<serverModelLib.Model.SMTP_CLIENT>().Items.CollectionChanged -= smtpClient_CollectionChanged;
 
             RemoveUsers();
             _newItems.Clear();
