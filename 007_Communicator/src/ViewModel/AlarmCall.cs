@@ -29,7 +29,7 @@ namespace Communicator.ViewModel {
             get {
                 // The note is treated as a resource key. If no localized string exists, the raw
                 // note is shown.
-                String localizedStr = SharedStrings.Resources.ResourceManager.GetString(this.alarmCall.note);
+                String localizedStr = this.alarmCall.note == null ? null : SharedStrings.Resources.ResourceManager.GetString(this.alarmCall.note);
                 return (localizedStr != null) ? localizedStr : this.alarmCall.note;
             }
         }
