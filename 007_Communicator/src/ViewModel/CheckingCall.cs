@@ -22,7 +22,7 @@ namespace Communicator.ViewModel {
             get {
                 // The result string is treated as a resource key. Unlike AlarmCall, a missing
                 // translation gives an empty string instead of the raw text.
-                string localizedStr = SharedStrings.Resources.ResourceManager.GetString(this.checkingCall.result_string);
+                string localizedStr = this.checkingCall.result_string == null ? null : SharedStrings.Resources.ResourceManager.GetString(this.checkingCall.result_string);
                 return (localizedStr != null) ? localizedStr : string.Empty;
             }
         }
