@@ -6,7 +6,7 @@ namespace Restarter
 {
     /// <summary>
     /// Restarter.exe &lt;pid&gt; "&lt;program&gt;": waits for that process to end, then starts the program again.
-    /// 007, 018 and 022 start it to come back up in a newly chosen language.
+    /// Communicator, ServisMan and ServiceToolIP start it to come back up in a newly chosen language.
     /// </summary>
     public static class Program
     {

@@ -1,5 +1,5 @@
 // Stand-in for the installer host (the Windows setup's custom actions, or InstallUtil.exe) that
-// starts the installer classes of 008_DriverSetup and 019_ServiceToolDbHelper, which read
+// starts the installer classes of DriverSetup and ServiceToolDbHelper, which read
 // /name=value parameters from their Context. Mono's installutil sets no Context on them and
 // refuses such parameters, and Mono's Installer.Install, Commit and Uninstall leave the On...
 // steps to the host: this host runs those steps itself.

@@ -1,5 +1,5 @@
 /*
- * Stand-in for l8_video_player.dll, the native video player library that 010_L8VideoPlayer
+ * Stand-in for l8_video_player.dll, the native video player library that L8VideoPlayer
  * (L8VideoPlayer.External) imports. It is not the real player and decodes no camera archive
  * format: it plays plain image files so that the library's callers can run.
  *

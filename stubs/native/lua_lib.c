@@ -1,5 +1,5 @@
 /*
- * Stand-in for lua_lib.dll, the script compiler that 011_luaLibCS (luaLibCS.External) imports.
+ * Stand-in for lua_lib.dll, the script compiler that luaLibCS (luaLibCS.External) imports.
  * The unit's Lua tool chain is not rebuilt: lua_lib_compile reads the XML definition (the IO
  * module or notification settings), reports a malformed one in the error buffer as
  * "line N: message" with LN_RET_ERR, and otherwise writes the output file as Lua source that

@@ -1,5 +1,5 @@
 /*
- * Stand-in for pclib.dll, the native device and server protocol library that 012_pclibCS
+ * Stand-in for pclib.dll, the native device and server protocol library that pclibCS
  * (pclibCS.External.Externals) imports. No device or server is behind it: it plays the peer
  * itself, in this process, so that pclibCS's own transactions run for real.
  *

@@ -1,5 +1,5 @@
 /*
- * Stand-in for pjsip_lib.dll, the native SIP phone wrapper that 013_pjsipLibCS
+ * Stand-in for pjsip_lib.dll, the native SIP phone wrapper that pjsipLibCS
  * (pjsipLibCS.External.EntryPoints) imports. No SIP network or sound card is behind it: it keeps
  * lines, calls and audio devices in memory and answers through the callbacks given to
  * ln_pjsip_start, on a worker thread of its own, as a phone would. Callbacks are never called

@@ -1,5 +1,5 @@
 /* Stand-in for version_getter.dll, which gives the suite's build version strings
-   (imported by 009_L8Version). */
+   (imported by L8Version). */
 #define USER_VERSION "1.0.0"
 #define VERSION4 USER_VERSION ".0"
 #define VERSION5 VERSION4 ".0"

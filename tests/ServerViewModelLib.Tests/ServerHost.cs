@@ -19,7 +19,7 @@ using Xunit;
 namespace ServerViewModelLib.Tests
 {
     /// <summary>
-    /// Hosts 017 as the server administration program would: LnMain logged in to the pclib
+    /// Hosts ServerViewModelLib as the server administration program would: LnMain logged in to the pclib
     /// stand-in, a ServerModel set as EntityManagerProxy.Manager, and an administrator as
     /// LoggedUser.User. All model and view-model work runs on one dispatcher thread. The stand-in
     /// keeps its tables for the whole run, so every test names its rows afresh.
