@@ -160,14 +160,14 @@ namespace Communicator
 
             // The jump task starts this executable again with the exit argument carrying the
             // current process id.
-            var task1 = new JumpTask { 
+            var exitTask = new JumpTask { 
                 Title = SharedStrings.Resources.MainMenuExit, 
                 Arguments = "Exit-" + Process.GetCurrentProcess().Id.ToString(), 
                 ApplicationPath = System.Reflection.Assembly.GetEntryAssembly().Location };
 
-            JumpList jumpList1 = new JumpList();
-            jumpList1.JumpItems.Add(task1);
-            JumpList.SetJumpList(Current, jumpList1);
+            JumpList jumpList = new JumpList();
+            jumpList.JumpItems.Add(exitTask);
+            JumpList.SetJumpList(Current, jumpList);
 
             _mainWindowRepository.SetPageFactory(new PagesFactory());
 
