@@ -252,6 +252,7 @@ namespace Communicator.ViewModel
             }
             else if( e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset )
             {
+                // A Reset comes from Clear, so the lift has no users left.
                 foreach( USER i in _watchedUsers )
                 {
                     i.role.PropertyChanged -= role_PropertyChanged;
@@ -259,14 +260,6 @@ namespace Communicator.ViewModel
                 }
                 _watchedUsers.Clear();
                 ResponsibleTechnicians.Clear();
-                foreach( USER i in LiftInstance.users )
-                {
-                    if( i.role.is_technician != 0 )
-                        ResponsibleTechnicians.Add( i );
-                    i.role.PropertyChanged += role_PropertyChanged;
-                    i.PropertyChanged += role_PropertyChanged;
-                    _watchedUsers.Add( i );
-                }
             }
             else if( e.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Move && e.OldItems != null )
             {
