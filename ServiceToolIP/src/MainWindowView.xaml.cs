@@ -35,10 +35,10 @@ namespace ServiceToolIP
         {
            
             double x = ActualWidth + ActualHeight;
-            // Band 1 is a sum of 1792 to under 2134, e.g. 1200x800 gives 2000. Band 2 starts
-            // exactly at 2134 and runs to under 2800. Any other sum, including one below 1792,
-            // takes the GlobalStyleDictionary branch.
-            if (x >= 1024 + 768 && x < 1280 + 854)
+            // Band 1 is a sum under 2134, e.g. 1200x800 gives 2000. Band 2 starts
+            // exactly at 2134 and runs to under 2800. Any larger sum takes the GlobalStyleDictionary
+            // branch.
+            if (x < 1280 + 854)
             {
                 if((used == Resolutions.Nothing) || used != Resolutions.Resolution1024x768)
                 {

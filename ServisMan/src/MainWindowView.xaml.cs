@@ -41,7 +41,7 @@ namespace ServisMan
         private void MainWindowView_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             double rezolution = this.ActualWidth + this.ActualHeight;     //   1366 + 768 = 2134;
-            if (rezolution >= 1792 && rezolution < 2134) // small
+            if (rezolution < 2134) // small
             {
                 if (used == Resolutions.None || used != Resolutions.P1024x768)
                 {
