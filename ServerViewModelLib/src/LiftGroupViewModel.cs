@@ -780,15 +780,24 @@ namespace ServerViewModelLib
         }
 
 
+        /// <summary>
+        /// Every lift of this group, whatever the current assigned-lift filter.
+        /// </summary>
+        private List<LIFT> GroupLifts()
+        {
+            return _liftRepo.Items.Where(l => l.lift_group != null && l.lift_group.Equals(_liftGroup.LiftGroupEntity)).ToList();
+        }
+
         private void DeleteUser()
         {
             List<USER> users = new List<USER>(_selectedAssignedUsers);
+            // Every lift of the group, whatever the current assigned-lift filter, is unlinked
+            // from the user.
+            List<LIFT> lifts = GroupLifts();
             foreach (USER user in users)
             {
                 _liftGroup.Users.Remove(user);
-                // This walks every lift of the group, whatever the current assigned-lift filter,
-                // so all of them are unlinked from the user.
-                foreach (LIFT lift in _liftRepo.Items.Where(l => l.lift_group != null && l.lift_group.Equals(_liftGroup.LiftGroupEntity)).ToList())
+                foreach (LIFT lift in lifts)
                 {
                     user.lifts.Remove(lift);
                 }
@@ -839,7 +848,7 @@ namespace ServerViewModelLib
             }
             // New users are linked to every lift of the group, whatever the current assigned-lift
             // filter.
-            List<LIFT> lifts = new List<LIFT>(_liftRepo.Items.Where(l => l.lift_group != null && l.lift_group.Equals(_liftGroup.LiftGroupEntity)));
+            List<LIFT> lifts = GroupLifts();
 
             // Every new user is linked to every assigned lift; nothing here checks for an existing
             // link.
