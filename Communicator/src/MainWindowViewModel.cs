@@ -407,9 +407,9 @@ namespace Communicator
         {
             get
             {
-                // GetSelectedAudioDevice returns null when the stored name is not in the list, so
-                // .Name is read from a null result in that case.
-                AudioDevice dev = PlaybackDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.Voice).Name);
+                // GetSelectedAudioDevice returns null when the stored name is not in the list; no
+                // device is selected then.
+                AudioDevice dev = PlaybackDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.Voice)?.Name);
 
                 if (dev == null)
                 {
@@ -480,7 +480,7 @@ namespace Communicator
         {
             get
             {
-                AudioDevice dev = PlaybackDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.Ringing).Name);
+                AudioDevice dev = PlaybackDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.Ringing)?.Name);
 
                 if (dev == null)
                 {
@@ -571,7 +571,7 @@ namespace Communicator
         {
             get
             {
-                AudioDevice dev = RecordDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.Recording).Name);
+                AudioDevice dev = RecordDevices.FirstOrDefault(x => x.Name == GetSelectedAudioDevice(AudioDeviceType.Recording)?.Name);
 
                 if (dev == null)
                 {
