@@ -1512,6 +1512,7 @@ namespace Communicator
                         else
                         {
                             handler = null;
+                            SolveMic(callId);
                         }
                     }
                     else
