@@ -419,7 +419,7 @@ namespace Communicator.ViewModel {
         }
 
         //vypocet ci zaznam patri danemu vytahu
-        private bool AlarmCallFromLift(ALARM_CALL c, LIFT lift) {
+        private bool AlarmCallFromLift(ALARM_CALL c, LIFT lift, bool listed = false) {
             if (c == null)
                 return false;
 
@@ -427,8 +427,8 @@ namespace Communicator.ViewModel {
                 return false;
 
             // A call already listed is reported as not belonging to the lift, so adding a lift
-            // never lists the same alarm call twice.
-            if (LastCalls.Any(o => o.AlarmCall != null && o.AlarmCall.Equals(c))) {
+            // never lists the same alarm call twice. Removing asks about listed calls.
+            if (!listed && LastCalls.Any(o => o.AlarmCall != null && o.AlarmCall.Equals(c))) {
                 return false;
             }
 
@@ -454,7 +454,7 @@ namespace Communicator.ViewModel {
                     break;
                 case NotifyCollectionChangedAction.Remove:
                     foreach (LIFT l in e.OldItems)
-                        foreach (CallItemViewModel c in LastCalls.Where(c => AlarmCallFromLift(c.AlarmCall, l)).ToList()) {
+                        foreach (CallItemViewModel c in LastCalls.Where(c => AlarmCallFromLift(c.AlarmCall, l, true)).ToList()) {
                             LastCalls.Remove(c);
                             // A removed call item is disposed here, so it must not be reused after
                             // leaving the list.
