@@ -1594,8 +1594,10 @@ namespace Communicator
                         int snNumOffset = call.lift_tel_num.lift_alarm_call_resp_type == GenALARM_CALL_EVALUATE_TYPE.DB_CPC_ANTENNA_EXT ? cCPConstants.SerialNrOffsetExt : 0;
                         // The serial number is the tone data from snNumOffset up to the first "A",
                         // or to the end when there is no "A". For CPC_RADIAX calls the offset is
-                        // SerialNrOffsetExt; for all other types it is 0.
-                        call.sn_number = (handler.DtmfData.Contains("A") ? handler.DtmfData.Substring(snNumOffset, (handler.DtmfData.IndexOf("A")) - snNumOffset) : handler.DtmfData.Substring(snNumOffset));
+                        // SerialNrOffsetExt; for all other types it is 0. Data that ends or has its
+                        // "A" before the offset holds no serial.
+                        if (handler.DtmfData.Length >= snNumOffset && !(handler.DtmfData.Contains("A") && handler.DtmfData.IndexOf("A") < snNumOffset))
+                            call.sn_number = (handler.DtmfData.Contains("A") ? handler.DtmfData.Substring(snNumOffset, (handler.DtmfData.IndexOf("A")) - snNumOffset) : handler.DtmfData.Substring(snNumOffset));
 
                     }
                     saveDb = true;

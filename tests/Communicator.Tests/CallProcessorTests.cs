@@ -121,6 +121,17 @@ namespace Communicator.Tests
         }
 
         [Fact]
+        public void CpcAntennaExtDataWithItsEndBeforeTheSerialOffsetMatchesNoLift()
+        {
+            StartAlarmCall(CpcLift(false, "21" + "1A5"));
+
+            var result = Run(new CPCAntennaProcessor(_client));
+
+            Assert.Equal("1A5", result.Item3);
+            Assert.False(((CallProcessorBase)_handler).CompareLiftIdWithDtmfData("1", GenALARM_CALL_EVALUATE_TYPE.DB_CPC_ANTENNA_EXT));
+        }
+
+        [Fact]
         public void CpcKoneSkipsTheSerialOffsetBeforeTheData()
         {
             StartAlarmCall(CpcLift(true, "21" + "0" + "87654321A20"));

@@ -40,7 +40,8 @@ namespace Communicator.CallProcessor
 
         /// <summary>
         /// For CPCEXT calls the serial starts at SerialNrOffsetExt, otherwise at 0, and it ends at
-        /// the first 'A' or at the end of the data. A null DtmfData matches only a null liftId.
+        /// the first 'A' or at the end of the data. A null DtmfData matches only a null liftId; data
+        /// that ends or has its 'A' before the offset holds no serial and matches none.
         /// </summary>
         public override bool CompareLiftIdWithDtmfData(string liftId, GeneratedTables.GenALARM_CALL_EVALUATE_TYPE callEvaluteType)
         {
@@ -48,6 +49,10 @@ namespace Communicator.CallProcessor
             if (DtmfData != null)
             {
                 var offset = callEvaluteType == GeneratedTables.GenALARM_CALL_EVALUATE_TYPE.DB_CPC_ANTENNA_EXT ? Constants.SerialNrOffsetExt : 0;
+                if (DtmfData.Length < offset || DtmfData.Contains('A') && DtmfData.IndexOf('A') < offset)
+                {
+                    return false;
+                }
 
                 serialNumber = DtmfData.Contains('A') ? DtmfData.Substring(offset, DtmfData.IndexOf('A') - offset) : DtmfData.Substring(offset);
             }
