@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GalaSoft.MvvmLight.Messaging;
+using pclibCS.Database.Cache;
 using serverModelLib.Model;
 using ServerViewModelLib.Configuration.Groups.ViewModels;
 using Xunit;
@@ -52,6 +53,45 @@ namespace ServerViewModelLib.Tests
             });
             DbSave();
             WaitFor(() => Repo<REPORT_USER_DESTINATION>().Items.Any(d => d.user == user && d.report == reporting.Report));
+        }
+
+        [Fact]
+        public void GroupReport_SavedAfterTheGroupIsDeselected_SavesTheTaskAgain()
+        {
+            var group = NewEntity<LIFT_GROUP>(g => g.name = NewName());
+            DbSave();
+            var reporting = On(() =>
+            {
+                var vm = new LiftGroupReportingViewModel();
+                Messenger.Default.Send(new LiftGroupDetailRequest { Message = new LiftGroup(group) });
+                vm.TurnOnReporting.Execute(null);
+                Messenger.Default.Send(new LiftGroupDetailRequest { Message = null });
+                return vm;
+            });
+            DbSave();
+            // The task learns the report's id and the second save leaves nothing unsaved.
+            WaitFor(() => reporting.ReportTask.par3 == (int)reporting.Report.Id && !DbCache.GetInstance().DbDirty());
+            On(() => reporting.Dispose());
+        }
+
+        [Fact]
+        public void GroupReport_ChosenGroup_AnnouncesItsPeriodicReportState()
+        {
+            var group = NewEntity<LIFT_GROUP>(g => g.name = NewName());
+            var report = NewEntity<REPORT>(r => { r.lift_group = group; r.instant_group_description = group.name; });
+            DbSave();
+            NewEntity<TASK>(t => { t.type = GenTASK_TYPE.DB_REPORT; t.par1 = 1; t.par3 = (int)report.Id; });
+            DbSave();
+            On(() =>
+            {
+                var reporting = new LiftGroupReportingViewModel();
+                var changed = new List<string>();
+                reporting.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+                Messenger.Default.Send(new LiftGroupDetailRequest { Message = new LiftGroup(group) });
+                Assert.True(reporting.IsPeriodicReportActive);
+                Assert.Contains("IsPeriodicReportActive", changed);
+                reporting.Dispose();
+            });
         }
     }
 }

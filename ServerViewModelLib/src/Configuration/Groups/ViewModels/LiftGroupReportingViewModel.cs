@@ -162,6 +162,7 @@ namespace ServerViewModelLib.Configuration.Groups.ViewModels
                     _reportTask.PropertyChanged += _report_PropertyChanged;
                 }
                 OnPropertyChanged("ReportTask");
+                OnPropertyChanged("IsPeriodicReportActive");
             }
         }
 
@@ -232,10 +233,12 @@ namespace ServerViewModelLib.Configuration.Groups.ViewModels
             if (_reportScheduler.ran == 0)
             {
                 // Day 32 maps to the real length of the current month, e.g. 30 for April or 29 for
-                // February in a leap year, so the DateTime constructor gets a valid day.
+                // February in a leap year, so the DateTime constructor gets a valid day. A day the
+                // current month lacks (the 31st in April) is taken in the next month, which has it.
+                var month = (DayOfMonth != 32 && DayOfMonth > DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month)) ? DateTime.Now.AddMonths(1) : DateTime.Now;
                 _reportScheduler.first_run = new DateTime(
-                    DateTime.Now.Year,
-                    DateTime.Now.Month,
+                    month.Year,
+                    month.Month,
                     (DayOfMonth == 32) ? DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month) : DayOfMonth,
                     _reportScheduler.hours,
                     _reportScheduler.minutes,
@@ -951,7 +954,10 @@ namespace ServerViewModelLib.Configuration.Groups.ViewModels
                 // The pending items are cleared before the second save, so this handler finds
                 // nothing to do when that save raises AfterSave again.
                 _newItems.Clear();
-                SetReportingData();
+                if (LiftGroup != null)
+                {
+                    SetReportingData();
+                }
                 _dbCache.Save(null);
             }
         }
