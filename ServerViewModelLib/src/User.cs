@@ -447,10 +447,12 @@ namespace ServerViewModelLib {
             }
             set {
                 if (value == true) {
+                    if (!_channelTypeRepo.Items.Any(x => x.user_id == this._userEntity.Id && x.channel_type_id == GenCHANNEL_TYPE.DB_EMAIL)) {
                         _emailChannel = _channelTypeRepo.New();
                         _emailChannel.channel_type_id = GenCHANNEL_TYPE.DB_EMAIL;
                         _emailChannel.user_id = this._userEntity.Id;
                         _channelTypeRepo.Save(_emailChannel);
+                    }
                 } else {
                     _channelTypeRepo.Delete(_emailChannel);
                     _emailChannel = null;

@@ -38,5 +38,19 @@ namespace ServerViewModelLib.Tests
             DbSave();
             WaitFor(() => Repo<USER_CHANNEL_TYPE>().Items.Where(c => c.user_id == user.Id).Select(c => c.channel_type_id).SequenceEqual(new[] { GenCHANNEL_TYPE.DB_EMAIL }));
         }
+
+        [Fact]
+        public void EmailNotifications_SwitchedOnTwice_StaysReadable()
+        {
+            On(() =>
+            {
+                var entity = Repo<USER>().New();
+                var user = new User(entity, User.UserState.New) { Name = NewName(), Password = "secret" };
+                Assert.True(Repo<USER>().Save(entity));
+                user.EmailNotifications = true;
+                user.EmailNotifications = true;
+                Assert.True(user.EmailNotifications);
+            });
+        }
     }
 }
