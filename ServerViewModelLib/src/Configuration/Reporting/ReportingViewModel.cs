@@ -66,7 +66,7 @@ namespace ServerViewModelLib.Configuration.Reporting
 			}
 			set
 			{
-				AuthTypeItem oldValue = _selectedAuthType;
+				AuthTypeItem oldValue = SelectedAuthType;
 
 				_selectedAuthType = value;
 
@@ -75,8 +75,7 @@ namespace ServerViewModelLib.Configuration.Reporting
 				// kept.
 				if (SmtpClient != null)
 				{
-					// oldValue is dereferenced, so the first assignment must happen with
-					// SmtpClient null; the constructor does this before any client is loaded.
+					// oldValue is the mode the client holds now, as the getter reads it.
 					if (_selectedAuthType.Value == GenSMTP_AUTH_TYPE.DB_NONE)
 					{
 						if (((oldValue.Value == GenSMTP_AUTH_TYPE.DB_TLS) && (SmtpClient.port == 587)) ||
@@ -520,6 +519,7 @@ namespace ServerViewModelLib.Configuration.Reporting
 					_reportTask = value;
 					_reportTask.PropertyChanged += (_report_PropertyChanged);
 					OnPropertyChanged("ReportTask");
+					OnPropertyChanged("IsPeriodicReportActive");
 				}
 			}
 		}
@@ -918,9 +918,12 @@ namespace ServerViewModelLib.Configuration.Reporting
 			if (_reportScheduler.ran == 0)
 			{
 				//set first run time
+				// A day the current month lacks (the 31st in April) is taken in the next month,
+				// which has it.
+				DateTime month = (DayOfMonth != 32 && DayOfMonth > DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month)) ? DateTime.Now.AddMonths(1) : DateTime.Now;
 				_reportScheduler.first_run = new DateTime(
-					DateTime.Now.Year,
-					DateTime.Now.Month,
+					month.Year,
+					month.Month,
 					(DayOfMonth == 32 ? DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month) : DayOfMonth),
 					_reportScheduler.hours,
 					_reportScheduler.minutes,
