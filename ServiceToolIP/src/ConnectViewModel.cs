@@ -638,12 +638,12 @@ namespace ServiceToolIP
 
         #region Commands
         /// <summary>
-        /// USB mode is always connectable. TCP needs a single selected device and no repository
-        /// operation in progress.
+        /// Connect builds a TCP login in either mode, so it needs a single selected device and no
+        /// repository operation in progress.
         /// </summary>
         private bool CanConnect(Object val)
         {
-            return (!this.IsTcpSelected || (!this._repository.IsProcessing() && this.SelectedTcpTreeItem != null && this.SelectedTcpTreeItem is TcpTreeDeviceItemViewModel && SelectedTcpTreeItems.Count == 1));
+            return (!this._repository.IsProcessing() && this.SelectedTcpTreeItem != null && this.SelectedTcpTreeItem is TcpTreeDeviceItemViewModel && SelectedTcpTreeItems.Count == 1);
         }
 
         private bool CanDelete(Object val)
