@@ -244,7 +244,9 @@ namespace ServiceToolIP
                     vmNewMenuItem = null;
                     configNewMenuItem = null;
                     logsNewMenuItem = null;
-                    // The Device group is recreated on every connected build rather than reused.
+                    // The Device group is recreated on every connected build rather than reused; the
+                    // one of an earlier build goes first.
+                    _menuItems.Remove(diNewMenuItem);
                     diNewMenuItem = new NewMenuItem(SharedStrings.Resources.MainMenuDevice, "MainMenuDevice", null);
 
                     diNewMenuItem.Items.Clear();
@@ -279,6 +281,9 @@ namespace ServiceToolIP
 
             if (_lnMain.IsConnected)
             {
+                // The groups of an earlier connected build go before they are created again.
+                _menuItems.Remove(vmNewMenuItem);
+                _menuItems.Remove(diNewMenuItem);
 
                 vmNewMenuItem = new NewMenuItem(SharedStrings.Resources.MainMenuUserMsgs, "MainMenuUserMsgs", null);
 
@@ -340,7 +345,8 @@ namespace ServiceToolIP
             if (_lnMain.IsConnected)
             {
                 // The new item is stored in protocolLogsNewMenuItem in the same statement so the
-                // disconnected branch can find it later.
+                // disconnected branch can find it later; the one of an earlier build goes first.
+                logsNewMenuItem.Items.Remove(protocolLogsNewMenuItem);
                 logsNewMenuItem.Items.Add(protocolLogsNewMenuItem = new NewMenuItem(SharedStrings.Resources.MainMenuProtocolLogs, "MainMenu2ProtocolLogs", typeof(ProtocolLogs)));
             }
             else
