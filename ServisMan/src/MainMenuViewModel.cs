@@ -184,8 +184,7 @@ namespace ServisMan
         /// <summary>
         /// Safe to call repeatedly. The configuration item is added only once because
         /// AddConfigMenuItems checks for null first. Device and message items are recreated on each
-        /// connected call; callers are expected to rebuild after a state change, not to rebuild
-        /// twice in the same state.
+        /// connected call, in place of those of an earlier connected call.
         /// </summary>
         public void BuildMainMenu()
         {
@@ -205,6 +204,7 @@ namespace ServisMan
                         _menuItems.Remove(configNewMenuItem);
                     configNewMenuItem = null;
 
+                    _menuItems.Remove(diNewMenuItem);
                     diNewMenuItem = new NewMenuItem(Resources.MainMenuDevice, "MainMenuDevice", null);
                     // The new item's Items collection is cleared before adding, so the
                     // service-mode Device item holds exactly one entry.
@@ -226,6 +226,8 @@ namespace ServisMan
 
                 if (_lnMain.IsConnected)
                 {
+                    _menuItems.Remove(ssNewMenuItem);
+                    _menuItems.Remove(diNewMenuItem);
                     ssNewMenuItem = new NewMenuItem(Resources.MainMenuUserMsgs, "MainMenuUserMsgs", null);
                     ssNewMenuItem.Items.Add(new NewMenuItem(Resources.MainMenu2Vm, "MainMenuSmallStudio", typeof(SmallStudio)));
 
