@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
@@ -60,7 +61,7 @@ namespace pjsipLibCS
         private static PhoneOnCallEndsDel ends_del;
         private static PhoneOnCallEndsDel call_not_accepted_del;
         private static PhoneOnAcceptIncomingCallDel in_del;
-        private static SendDtmfDelayedDel _done;
+        private static readonly List<SendDtmfDelayedDel> _done = new List<SendDtmfDelayedDel>();
         private static PhoneOnIncomingMessage message;
         private static PhoneOnIncomingVideoWindowShown incoming_video_window;
         private static bool _active;
@@ -299,12 +300,28 @@ namespace pjsipLibCS
             return res == ELnRet.LN_RET_OK;
         }
 
+        /// <summary>
+        /// Each pending send's callback is held in _done until the library calls it, so a later
+        /// send does not leave an earlier one's delegate to the GC while its pointer is pending.
+        /// </summary>
+        private static SendDtmfDelayedDel Keep(SendDtmfDelayedDel done)
+        {
+            SendDtmfDelayedDel kept = null;
+            kept = callId =>
+            {
+                lock (_done) _done.Remove(kept);
+                done(callId);
+            };
+            lock (_done) _done.Add(kept);
+            return kept;
+        }
+
         public static bool SendDTMFDigits(int callId, int gapMs, string digits, SendDtmfDelayedDel done)
         {
             if (!_active) return false;
 
             var res = EntryPoints.SendDtmfDigits(callId, digits, gapMs,
-                done == null ? IntPtr.Zero : Marshal.GetFunctionPointerForDelegate(_done = done.Invoke));
+                done == null ? IntPtr.Zero : Marshal.GetFunctionPointerForDelegate(Keep(done)));
 
             return res == ELnRet.LN_RET_OK;
         }
@@ -315,7 +332,7 @@ namespace pjsipLibCS
             if (!_active) return false;
 
             var res = EntryPoints.SendDtmfDigitsDelayed(callId, digits, gapMs, delayMs,
-                done == null ? IntPtr.Zero : Marshal.GetFunctionPointerForDelegate(_done = done.Invoke));
+                done == null ? IntPtr.Zero : Marshal.GetFunctionPointerForDelegate(Keep(done)));
 
             return res == ELnRet.LN_RET_OK;
         }
@@ -325,7 +342,7 @@ namespace pjsipLibCS
             if (!_active) return false;
 
             var res = EntryPoints.SendDtmfDelayed(callId, delayInMs, digit,
-                done == null ? IntPtr.Zero : Marshal.GetFunctionPointerForDelegate(_done = done.Invoke));
+                done == null ? IntPtr.Zero : Marshal.GetFunctionPointerForDelegate(Keep(done)));
 
             return res == ELnRet.LN_RET_OK;
         }

@@ -174,6 +174,24 @@ namespace pjsipLibCS.Tests
         }
 
         [Fact]
+        public void ASecondSendWithACallbackKeepsTheFirstSendsCallback()
+        {
+            StartRegistered();
+            var callId = Ring("0987654");
+            Assert.True(Phone.AnswerCall(callId, true));
+            Next();
+
+            Assert.True(Phone.SendDTMFDigitsDelayed(callId, 10, 500, "1", id => _events.Add($"first {id}")));
+            Assert.True(Phone.SendDTMFDigits(callId, 10, "2", id => _events.Add($"second {id}")));
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+
+            Assert.Equal($"second {callId}", Next());
+            Assert.Equal($"first {callId}", Next());
+        }
+
+        [Fact]
         public void AudioDevicesAreListedAndSetAndAVolumeOutOfRangeFallsBack()
         {
             StartRegistered();
