@@ -138,6 +138,20 @@ namespace pclibCS.Tests
             File.Delete(local);
         }
 
+        [Fact]
+        public void AfterClearDatabaseCache_ARowIsCreatedCanceledAndDeletedAndReadsDoNothing()
+        {
+            // As LnMain closes the connection.
+            _cache.IsConnected = false;
+            _mapper.ClearDatabaseCache();
+
+            var row = new Row<GenDbPLAN>(_mapper);
+            row.CancelRow();
+            _mapper.Delete(row);
+            _mapper.Read(rows => Assert.True(false, "read without a cache"), typeof(GenDbPLAN));
+            _mapper.Init();
+        }
+
         public override void Dispose()
         {
             base.Dispose();

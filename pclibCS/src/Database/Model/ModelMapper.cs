@@ -29,7 +29,7 @@ namespace pclibCS.Database.Model
         public void Delete(IModelBase row)
         {
             // The Delete action is queued only when the cache actually held the row.
-            if (_cache.RemoveRow(row.GetRow()))
+            if (_cache != null && _cache.RemoveRow(row.GetRow()))
             {
                 _cache.AddCRUDAction(new CRUDAction(ELnCRUDType.Delete, row.GetRow(), row.GetRow(), 
                     GeneratedTables.GetInstance().TableTypesReverse[row.GetRow().GetType()], null));
@@ -38,7 +38,8 @@ namespace pclibCS.Database.Model
 
         public void Read(Action<GenTableBase[]> done, Type tableType)
         {
-            _cache.Read(done, new RowId() {TableId = GeneratedTables.GetInstance().TableTypesReverse[tableType]}, true);
+            if (_cache != null)
+                _cache.Read(done, new RowId() {TableId = GeneratedTables.GetInstance().TableTypesReverse[tableType]}, true);
         }
 
         /// <summary>
@@ -252,12 +253,14 @@ namespace pclibCS.Database.Model
 
         internal void RemoveRowErrors(GenTableBase row)
         {
-            _cache.RemoveRowErrors(row);
+            if (_cache != null)
+                _cache.RemoveRowErrors(row);
         }
 
         internal void NewRowCreatedByUser()
         {
-            _cache.NewRowCreatedByUser();
+            if (_cache != null)
+                _cache.NewRowCreatedByUser();
         }
 
         internal void NewRowAcceptedByUser()
@@ -267,12 +270,14 @@ namespace pclibCS.Database.Model
 
         public void NewRowCanceledByUser()
         {
-            _cache.NewRowCanceledByUser();
+            if (_cache != null)
+                _cache.NewRowCanceledByUser();
         }
 
         public void Init()
         {
-            _cache.Init();
+            if (_cache != null)
+                _cache.Init();
         }
 
         private void ProcessChange(ChangedRow change)
