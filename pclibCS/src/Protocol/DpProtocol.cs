@@ -568,7 +568,7 @@ namespace pclibCS.Protocol
                     if (pl == null)
                     {
                         Type serverTran = null;
-                        ushort id = 14;
+                        ushort id = (ushort)Externals.GetTransactionType(item);
                         TransactionsDefs.Defs.TryGetValue(id, out serverTran);
                         if (serverTran == null)
                         {
