@@ -55,6 +55,20 @@ namespace pclibCS.Tests
         }
 
         [Fact]
+        public void FileList_AttributesTestAsFlags()
+        {
+            Directory.CreateDirectory(Path.Combine(Remote, "cfg"));
+            File.WriteAllText(Path.Combine(Remote, "cfg", "settings.xml"), "");
+            var list = new FileList("/cfg");
+
+            Assert.True(RunSequence(null, list).Success);
+
+            var attr = (ELnFileAttr)((ELnFileData[])list.Data).Single(f => f.name == "settings.xml").attr;
+            Assert.True(attr.HasFlag(ELnFileAttr.LN_FILE_ATTR_OWNER_R | ELnFileAttr.LN_FILE_ATTR_OWNER_W));
+            Assert.False(attr.HasFlag(ELnFileAttr.LN_FILE_ATTR_ALL_X));
+        }
+
+        [Fact]
         public void Paralell_RunsItsTransactionsOnlyThroughTheTunnel()
         {
             Directory.CreateDirectory(Path.Combine(Remote, "7"));

@@ -5,7 +5,7 @@ namespace pclibCS.External
 {
     /// <summary>
     /// One entry of a remote folder listing. C layout: { char name[256]; uint32 attr; uint32 size; }.
-    /// attr holds one bit per ELnFileAttr member, at the member's value (bit 9 = directory).
+    /// attr holds one bit per ELnFileAttr member, the member's value (bit 9 = directory).
     /// </summary>
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
     public class ELnFileData
@@ -17,7 +17,7 @@ namespace pclibCS.External
 
         public bool Directory
         {
-            get { return (attr & (1u << (int)ELnFileAttr.LN_FILE_ATTR_DIR)) != 0; }
+            get { return (attr & (uint)ELnFileAttr.LN_FILE_ATTR_DIR) != 0; }
         }
     }
 }
