@@ -102,6 +102,21 @@ namespace pclibCS.Tests
         }
 
         [Fact]
+        public void UnknownTunnelAndFolderNotCreated_ReadAsTheirOwnErrorCodes()
+        {
+            Directory.CreateDirectory(Path.Combine(Remote, "logs"));
+            var create = new CreateDir("/logs");
+            var close = new TunelClose(5);
+
+            Assert.False(RunSequence(null, create).Success);
+            Assert.False(RunSequence(null, close).Success);
+
+            Assert.Equal(ELnDpErrorCodes.LN_DP_ERR_CODE_FILE_DIR_NOT_CREATED, (ELnDpErrorCodes)create.ErrorCode);
+            Assert.Equal(ELnDpErrorCodes.LN_DP_ERR_CODE_UNKNOWN_TUNNEL, (ELnDpErrorCodes)close.ErrorCode);
+            Assert.NotEqual(create.ErrorCode, close.ErrorCode);
+        }
+
+        [Fact]
         public void TunnelToAnAbsentPeer_FailsEveryTransaction()
         {
             var list = new FileList("/");

@@ -2,7 +2,7 @@ namespace pclibCS.External
 {
     /// <summary>
     /// Codes start at 10, e.g. ORDER is 11 and ACCESS_DENIED is 41. Inserting a member shifts every
-    /// later code, so new ones belong at the end.
+    /// later code, so new ones belong at the end, from 43 on (42 is UNKNOWN_TUNNEL's).
     /// </summary>
     public enum ELnDpErrorCodes
     {
@@ -29,7 +29,11 @@ namespace pclibCS.External
         LN_DP_ERR_CODE_NOT_CNF_GET_LIST,
         LN_DP_ERR_CODE_FILE_REMOVE,
         LN_DP_ERR_CODE_FILE_NOT_SAVED,
-        LN_DP_ERR_CODE_UNKNOWN_TUNNEL,
+        /// <summary>
+        /// Its implicit 33 is FILE_DIR_NOT_CREATED's (the run 33 to 41 is fixed: callers take 40 as
+        /// BUSY), so it takes the first code past the last member.
+        /// </summary>
+        LN_DP_ERR_CODE_UNKNOWN_TUNNEL = 42,
         /// <summary>
         /// This explicit value fixes the rest at 33 to 41, whatever changes above.
         /// </summary>
